@@ -1,0 +1,9 @@
+namespace Core.Entities
+{
+    /// <summary>
+    /// Has no behavior beyond Building.
+    /// </summary>
+    public class Vault : Building
+    {
+    }
+}

@@ -1,0 +1,19 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.TextCore;
+using SimpleJSON;
+
+namespace Core
+{
+    /// <summary>
+    /// Init runs at subsystem registration but has no effect.
+    /// </summary>
+    public class FontIcon : MonoBehaviour
+    {
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+        static void Init() 
+        {
+            
+        }
+    }
+}

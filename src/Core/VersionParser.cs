@@ -1,0 +1,71 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+namespace Core
+{
+    public class VersionParser
+    {
+        /// <summary>
+        /// Returns a yyyy-MM-dd date or a string starting with ERROR; callers compare it as a
+        /// string.
+        /// </summary>
+        public string ParseCreatedAtFromPageContent(string pageContent)
+        {
+            int gameInfoDivIndex = pageContent.IndexOf("id=\"game_info_panel_");
+            if (gameInfoDivIndex == -1)
+            {
+                return "ERROR: COULD NOT FIND DIV";
+            }
+
+            // These lookups are chained, and a -1 from any of them is only caught if the abbr
+            // search fails.
+            int tableIndex = pageContent.IndexOf("<table", gameInfoDivIndex);
+            int tbodyIndex = pageContent.IndexOf("<tbody", tableIndex);
+            int firstRowIndex = pageContent.IndexOf("<tr", tbodyIndex);
+            // Starts one character past the row so the search for the first cell begins inside
+            // that row.
+            int firstCellIndex = pageContent.IndexOf("<td", firstRowIndex + 1);
+            int abbrIndex = pageContent.IndexOf("<abbr title=\"", firstCellIndex);
+            if (abbrIndex == -1)
+            {
+                return "ERROR: COULD NOT FIND ABBR";
+            }
+
+            string dateString = pageContent.Substring(abbrIndex + "<abbr title=\"".Length,
+                pageContent.IndexOf("\"", abbrIndex + "<abbr title=\"".Length) -
+                (abbrIndex + "<abbr title=\"".Length));
+
+            // Expects text such as 05 March 2024 @ 14:30 UTC; anything else returns the parse
+            // error string.
+            if (!DateTime.TryParseExact(dateString, "dd MMMM yyyy @ HH:mm UTC", CultureInfo.InvariantCulture,
+                    DateTimeStyles.AssumeUniversal, out DateTime date))
+            {
+                return "ERROR: COULD NOT PARSE DATE";
+            }
+
+            return date.ToString("yyyy-MM-dd");
+        }
+
+        public VersionInfo GetCurrentVersionInfo()
+        {
+            // Reads from the Assets/Resources folder on disk under Application.dataPath.
+            string filePath = Path.Combine(Application.dataPath, "Resources", "Version.txt");
+
+            if (!File.Exists(filePath))
+            {
+                Debug.LogWarning("Version file not found: " + filePath);
+                // Marked Unknown so that UpdateInfo skips the comparison.
+                return new VersionInfo
+                {
+                    Version = "Unknown",
+                    CreatedAt = DateTime.MinValue.ToString("yyyy-MM-dd")
+                };
+            }
+
+            string jsonContent = File.ReadAllText(filePath);
+            return JsonUtility.FromJson<VersionInfo>(jsonContent);
+        }
+    }
+}
