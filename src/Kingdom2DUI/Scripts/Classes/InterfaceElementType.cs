@@ -1,0 +1,7 @@
+namespace Kingdom2DUI.Scripts.Classes
+{
+    public enum InterfaceElementType
+    {
+        Button
+    }
+}
