@@ -1,11 +1,23 @@
 using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 
-// The example host: does the engine's part (boots the game on the stand-in's player loop).
+// The example host: does the engine's part and no more. It boots whatever the game assembly holds on the
+// stand-in's player loop, with src/ as the data folder, and steps frames; the game's log goes to the console.
 public static class Program
 {
+    /// <summary>The build-settings scenes, in order: the first is loaded at start.</summary>
+    public static readonly string[] Scenes = { "MainMenu", "KingSelection", "YearShowcase", "Gameplay", "AfterGame" };
+
     public static int Main(string[] args)
     {
-        Console.WriteLine("The stand-in's player loop is not written yet.");
+        float seconds = args.Length > 0 ? float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : 5f;
+        string persistent = Path.Combine(Path.GetTempPath(), "game-persistent-data");
+        Player.Boot(Player.FindDataPath(), persistent, Scenes);
+        Player.Run(seconds, 1f / 60f);
+        Scene scene = SceneManager.GetActiveScene();
+        Console.WriteLine($"Ran {Time.frameCount} frames ({Time.unscaledTime:F1} s); active scene '{scene.name}' with {scene.rootCount} root objects{(Player.HasQuit ? "; quit" : "")}.");
         return 0;
     }
 }

@@ -1,0 +1,42 @@
+// Stand-in for the Unity engine (UnityEngine): immediate-mode GUI. Nothing is drawn; calls are accepted.
+namespace UnityEngine
+{
+    public enum ScaleMode
+    {
+        StretchToFill = 0,
+        ScaleAndCrop = 1,
+        ScaleToFit = 2,
+    }
+
+    public class GUIStyleState
+    {
+        public Color textColor { get; set; } = Color.black;
+    }
+
+    public class GUIStyle
+    {
+        public int fontSize { get; set; }
+        public GUIStyleState normal { get; set; } = new GUIStyleState();
+    }
+
+    public static class GUI
+    {
+        public static Color color { get; set; } = Color.white;
+
+        public static void Label(Rect position, string text, GUIStyle style)
+        {
+        }
+
+        public static void DrawTexture(Rect position, Texture image)
+        {
+        }
+
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
+        {
+        }
+    }
+
+    public sealed class Event
+    {
+    }
+}

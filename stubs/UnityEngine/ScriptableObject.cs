@@ -1,0 +1,40 @@
+// Stand-in for the Unity engine (UnityEngine): ScriptableObject, a data asset outside the scenes.
+using System;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject so = Create(type);
+            so.Enable();
+            return so;
+        }
+
+        /// <summary>A new instance that has not had Awake/OnEnable yet (for loading and cloning).</summary>
+        internal static ScriptableObject Create(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Serialization.FillDefaults(so);
+            Player.Remember(so);
+            return so;
+        }
+
+        /// <summary>Awake then OnEnable, as the engine calls them on a created or loaded asset.</summary>
+        internal void Enable()
+        {
+            Player.SendMessage(this, "Awake");
+            Player.SendMessage(this, "OnEnable");
+        }
+
+        internal override void DestroyNow()
+        {
+            Player.SendMessage(this, "OnDisable");
+            Player.SendMessage(this, "OnDestroy");
+            base.DestroyNow();
+        }
+    }
+}
