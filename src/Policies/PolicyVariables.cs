@@ -5,12 +5,12 @@ namespace Policies
 {
 	/// <summary>
 	/// The run's values the chosen policies change and the troops, buildings, pit and shop read.
-	/// Multipliers start at 1 and flags off; each run starts from a fresh set.
+	/// Multipliers start at 1 and flags off; a new run sets a fresh Instance.
 	/// </summary>
 	[Serializable]
 	public class PolicyVariables
 	{
-		public static PolicyVariables Instance { get; private set; } = new PolicyVariables();
+		public static PolicyVariables Instance { get; set; } = new PolicyVariables();
 
 		public float TROOPS_MAX_HP_BOOST = 1f;
 		public float TROOPS_STRENGTH_BOOST = 1f;
@@ -38,13 +38,5 @@ namespace Policies
 		public bool POWERFUL_WEAK_MAGES;
 
 		public Boost WAR_HORNS_BOOST = Boost.CreateDefault();
-
-		/// <summary>
-		/// Starts a run's values afresh.
-		/// </summary>
-		public static void Reset()
-		{
-			Instance = new PolicyVariables();
-		}
 	}
 }
