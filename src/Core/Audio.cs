@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Pool;
 using UnityEngine.UI;
+using Core.Audios;
 
 namespace Core
 {

@@ -8,12 +8,7 @@ using UnityEngine.Localization;
 
 using Core.Entities;
 using Core.Itens;
-using Core.Particles;
-using Core.Sound;
 using Core.UIElements;
-using Localized;
-using Core.Timeline;
-using Core.Utils;
 using Kingdom2DUI.Scripts.Classes;
 
 namespace Core {

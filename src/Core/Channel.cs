@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-namespace Core
+namespace Core.Channels
 {
     /// <summary>
     /// This class provides functions for linking UI elements and methods to package Channels

@@ -33,28 +33,28 @@ namespace Core
 
             m_NormalButton = Q<Button>("NormalSpeedBtn");
             SelectOnHover(m_NormalButton);
-            Link(m_NormalButton, SetNormalSpeed);
+            m_NormalButton.Link(SetNormalSpeed);
             m_NormalButton.QChilds<Image>("Selected").gameObject.SetActive(false);
             Audio.LinkClickSFX("UI_ButtonClick", m_NormalButton);
             Audio.LinkHoverSFX("UI_ButtonHover", m_NormalButton);
 
             m_FastButton = Q<Button>("FastSpeedBtn");
             SelectOnHover(m_FastButton);
-            Link(m_FastButton, SetFastSpeed);
+            m_FastButton.Link(SetFastSpeed);
             m_FastButton.QChilds<Image>("Selected").gameObject.SetActive(false);
             Audio.LinkClickSFX("UI_ButtonClick", m_FastButton);
             Audio.LinkHoverSFX("UI_ButtonHover", m_FastButton);
 
             m_SuperFastButton = Q<Button>("SuperFastSpeedBtn");
             SelectOnHover(m_SuperFastButton);
-            Link(m_SuperFastButton, SetSuperFastSpeed);
+            m_SuperFastButton.Link(SetSuperFastSpeed);
             m_SuperFastButton.QChilds<Image>("Selected").gameObject.SetActive(false);
             Audio.LinkClickSFX("UI_ButtonClick", m_SuperFastButton);
             Audio.LinkHoverSFX("UI_ButtonHover", m_SuperFastButton);
 
             m_PauseGameBtn = Q<Button>("PauseGameBtn");
             SelectOnHover(m_PauseGameBtn);
-            Link(m_PauseGameBtn, PauseGameBtn_Clicked);
+            m_PauseGameBtn.Link(PauseGameBtn_Clicked);
             Audio.LinkClickSFX("UI_ButtonClick", m_PauseGameBtn);
             Audio.LinkHoverSFX("UI_ButtonHover", m_PauseGameBtn);
 
@@ -99,10 +99,10 @@ namespace Core
         /// </summary>
         public void OnParentDisabled()
         {
-            Unlink(m_NormalButton, SetNormalSpeed);
-            Unlink(m_FastButton, SetFastSpeed);
-            Unlink(m_SuperFastButton, SetSuperFastSpeed);
-            Unlink(m_PauseGameBtn, PauseGameBtn_Clicked);
+            m_NormalButton.Unlink(SetNormalSpeed);
+            m_FastButton.Unlink(SetFastSpeed);
+            m_SuperFastButton.Unlink(SetSuperFastSpeed);
+            m_PauseGameBtn.Unlink(PauseGameBtn_Clicked);
         }
 
         public void Show() => EnableUI<GameplayUI_ChangeSpeedView>(true);

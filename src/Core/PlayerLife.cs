@@ -1,5 +1,4 @@
 using UnityEngine;
-using Core.Managers.Mechanics;
 
 namespace Core
 {

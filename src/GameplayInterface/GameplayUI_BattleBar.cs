@@ -38,7 +38,7 @@ namespace GameplayInterface
             // Controller.PanelAnimation.
             if (Controller == null) return;
 
-            FadeInFromBottomAnimation(0.5f, Controller.PanelAnimation);
+            ((IUIFadeInFromBottomAnimation)this).FadeInFromBottomAnimation(0.5f, Controller.PanelAnimation);
         }
 
         public void Initialize()

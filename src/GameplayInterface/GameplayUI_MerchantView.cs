@@ -70,7 +70,7 @@ namespace GameplayInterface
         {
             if (Controller == null) return;
 
-            FadeInFromBottomAnimation(0.5f, Controller.PanelAnimation);
+            ((IUIFadeInFromBottomAnimation)this).FadeInFromBottomAnimation(0.5f, Controller.PanelAnimation);
         }
 
         public void Initialize()

@@ -45,7 +45,7 @@ namespace KingSelectionUI
         #region [Unity Methods]
         private void OnEnable()
         {
-            this.FadeInFromBottomAnimationLocal(1f, Controller.PanelAnimation);
+            ((IUIFadeInFromBottomAnimation)this).FadeInFromBottomAnimationLocal(1f, Controller.PanelAnimation);
         }
 
         private void LateUpdate()

@@ -32,7 +32,7 @@ namespace MainMenuUI
         private void OnEnable()
         {
             // This panel appears from Bottom
-            this.FadeInFromBottomAnimationLocal(0.5f, Controller.PanelAnimation);
+            ((IUIFadeInFromBottomAnimation)this).FadeInFromBottomAnimationLocal(0.5f, Controller.PanelAnimation);
 
             // Translate
             TranslateOptions();

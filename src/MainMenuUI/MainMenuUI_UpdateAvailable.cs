@@ -17,7 +17,7 @@ namespace MainMenuUI
         /// </summary>
         private void OnEnable()
         {
-            this.FadeInFromBottomAnimationLocal(0.5f, Controller.PanelAnimation);
+            ((IUIFadeInFromBottomAnimation)this).FadeInFromBottomAnimationLocal(0.5f, Controller.PanelAnimation);
 
             Q<TMP_Text>("Title").text = LocalizationManager.GetTermTranslation("MainMenu_UpdateAvailable_Title");
             Q<TMP_Text>("Subtitle").text = LocalizationManager.GetTermTranslation("MainMenu_UpdateAvailable_Subtitle");

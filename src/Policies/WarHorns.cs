@@ -5,7 +5,7 @@ namespace Policies
 {
 	public class WarHorns : Policy
 	{
-		[SerializeField] Boost m_WarHornsBoost = new Boost(1.5f, 1.5f, 1.5f, 1, 1, 1, 1, 0, 0, 0, 1f, 1f, 0f, 0f);
+		[SerializeField] Boost m_WarHornsBoost = new Boost(1.5f, 1.5f, 1.5f, 1, 1, 1, 1, 0, 0, 0, 1f, 1f, 0, 0);
 
 		public override void Apply()
 		{

@@ -1,4 +1,4 @@
-using Core.Policies;
+using Policies;
 
 namespace Core.Entities
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Core.Itens;
-using Core.Policies;
+using Policies;
 using CoreLib;
 using UnityEngine;
 
@@ -28,8 +28,8 @@ namespace Core.Entities
 			base.Awake();
 			// These are static events, so the matching unsubscribes in OnDestroy keep a destroyed
 			// altar from being called.
-			Core.Kingdoms.Wave.Begin += this.OnWaveBegin;
-			Core.Kingdoms.Wave.OnEntityDeath += this.OnEntityDeath;
+			Core.Wave.Begin += this.OnWaveBegin;
+			Core.Wave.OnEntityDeath += this.OnEntityDeath;
 			// Starts empty on every Awake. Nothing here clears it afterwards, so boosts accumulate
 			// across waves.
 			m_EntityBoosts = new List<Boost>();
@@ -37,18 +37,18 @@ namespace Core.Entities
 
 		private void OnDestroy()
 		{
-			Core.Kingdoms.Wave.Begin -= this.OnWaveBegin;
-			Core.Kingdoms.Wave.OnEntityDeath -= this.OnEntityDeath;
+			Core.Wave.Begin -= this.OnWaveBegin;
+			Core.Wave.OnEntityDeath -= this.OnEntityDeath;
 		}
 
 		private void Update()
 		{
-			if (!Core.Kingdoms.Wave.Data.Running)
+			if (!Core.Wave.Data.Running)
 			{
 				return;
 			}
 
-			if (!Core.Kingdoms.Wave.Data.CombatOn)
+			if (!Core.Wave.Data.CombatOn)
 			{
 				return;
 			}
@@ -76,7 +76,7 @@ namespace Core.Entities
 				return;
 			}
 
-			if (!Core.Kingdoms.Wave.Data.Running)
+			if (!Core.Wave.Data.Running)
 			{
 				return;
 			}
@@ -95,7 +95,7 @@ namespace Core.Entities
 
 		private void SpawnDemon()
 		{
-			AudioUtils.Audio.Sfx("Attack_KingOfBlood")
+			Core.Audio.Sfx("Attack_KingOfBlood")
 			          .SetNickname("KingOfBloodAttack")
 			          .SetPriority(AudioPriority.BUILDING_EFFECT_OR_ATTACK)
 			          .ForcePlay();

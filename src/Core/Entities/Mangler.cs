@@ -36,7 +36,7 @@ namespace Core.Entities
 				               if(m_AttackEntity == null) return;
 				               if(!m_AttackEntity.IsAlive) return;
 				               m_Animator.Play("Shoot");
-				               AudioUtils.Audio.Sfx("Attack_Mangler")
+				               Core.Audio.Sfx("Attack_Mangler")
 				                         .SetPriority(AudioPriority.TROOP_ATTACK)
 				                         .ForcePlay();
 				               Vector2 targ = m_AttackEntity.transform.position;
@@ -63,7 +63,7 @@ namespace Core.Entities
 				                                       }
 				                                       
 				                                       CombustionEffect.Create(targ, Scriptable.ProjectileRange);
-				                                       AudioUtils.Audio.Sfx("Mangler_Connect")
+				                                       Core.Audio.Sfx("Mangler_Connect")
 				                                                 .SetPriority(AudioPriority.TROOP_ATTACK)
 				                                                 .ForcePlay();
 			                                       });

@@ -171,6 +171,8 @@ namespace Core.Itens
         {
         }
 
+        public virtual void First(KingdomArea area) => First(area, default);
+
         public void Repeated()
         {
             Repeated(_area, _spawnArea);

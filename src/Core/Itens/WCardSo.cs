@@ -1,8 +1,7 @@
-using Core.Decks;
+using System.Collections.Generic;
 using Core.Kingdoms;
 using CoreLib;
 using UnityEngine;
-using Wave = Core.Kingdoms.Wave;
 
 namespace Core.Itens
 {
@@ -34,5 +33,8 @@ namespace Core.Itens
 			sr.sortingLayerName = "User Interface";
 			wCardPlaceHolder.transform.position = position;
 		}
+
+		protected override List<CardEffect> GetWaveStartEffects() => new();
+		protected override List<CardEffect> GetWaveEndEffects() => new();
 	}
 }

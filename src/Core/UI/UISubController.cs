@@ -67,11 +67,11 @@ namespace Core.UI
         /// <summary>
         /// Regresar un componente del objeto
         /// </summary>
-        public TComponent Q<TComponent>() where TComponent : MonoBehaviour => Q<TComponent>(gameObject);
+        public TComponent Q<TComponent>() where TComponent : UnityEngine.MonoBehaviour => Q<TComponent>(gameObject);
         /// <summary>
         /// Depth-first over descendants only; a component on root itself is never returned.
         /// </summary>
-        public TComponent Q<TComponent>(GameObject root) where TComponent : MonoBehaviour {
+        public TComponent Q<TComponent>(GameObject root) where TComponent : UnityEngine.MonoBehaviour {
             for (int i = 0; i < root.transform.childCount; i++) {
                 GameObject currentChild = root.transform.GetChild(i).gameObject;
                 if (currentChild.TryGetComponent<TComponent>(out var result)) {
@@ -100,7 +100,7 @@ namespace Core.UI
         /// Regresa el componente de los objetos con el respectivo nombre en el arreglo den 'names'
         /// </summary>
         /// <exception cref="Exception"></exception>
-        public TComponent[] Q<TComponent>(params string[] names) where TComponent : MonoBehaviour {
+        public TComponent[] Q<TComponent>(params string[] names) where TComponent : UnityEngine.MonoBehaviour {
             // An empty or null list is an error; unknown names only give null slots and warnings.
             if (names == null || names.Length == 0) throw new Exception("You've tryed to Q<> with an empty string queue");
             TComponent[] result = new TComponent[names.Length];

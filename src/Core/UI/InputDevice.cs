@@ -1,0 +1,6 @@
+namespace Core.UI
+{
+    public enum InputDevice
+    {
+    }
+}
