@@ -59,6 +59,9 @@ namespace UnityEngine.SceneManagement
         private static SceneData s_Active;
         private static SceneData s_DontDestroy;
 
+        static SceneManager() => Reset(new string[0]);
+
+
         public static event UnityAction<Scene, Scene> activeSceneChanged;
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
@@ -225,15 +228,26 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single)
                 foreach (SceneData old in s_Loaded.ToArray())
                     Unload(old);
+            SceneData previous = s_Active;
+            SceneData data = Open(name, mode);
+            Announce(previous, data, mode);
+        }
+
+        /// <summary>The scene is there (objects made from now on go in it); its load is told by Announce.</summary>
+        internal static SceneData Open(string name, LoadSceneMode mode)
+        {
             var data = new SceneData { name = name, path = SceneUtility.PathOf(name), buildIndex = s_BuildScenes.IndexOf(name) };
             s_Loaded.Add(data);
             Time.LevelLoadTime = Time.time;
             if (mode == LoadSceneMode.Single || s_Active == null)
-            {
-                SceneData old = s_Active;
                 s_Active = data;
-                activeSceneChanged?.Invoke(new Scene(old), new Scene(data));
-            }
+            return data;
+        }
+
+        internal static void Announce(SceneData previous, SceneData data, LoadSceneMode mode)
+        {
+            if (s_Active == data && previous != data)
+                activeSceneChanged?.Invoke(new Scene(previous), new Scene(data));
             sceneLoaded?.Invoke(new Scene(data), mode);
         }
 

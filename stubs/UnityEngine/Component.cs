@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Component, Behaviour and MonoBehaviour.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -74,18 +73,10 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine);
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var method = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            return StartCoroutine((IEnumerator)method.Invoke(this, null));
-        }
-
         public void StopCoroutine(Coroutine routine) => Player.StopCoroutine(this, routine, null);
 
         public void StopCoroutine(IEnumerator routine) => Player.StopCoroutine(this, null, routine);
 
         public void StopAllCoroutines() => Player.StopCoroutines(this);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

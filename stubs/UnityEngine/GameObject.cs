@@ -10,6 +10,7 @@ namespace UnityEngine
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
         internal SceneData m_Scene;
+        internal bool m_IsPrefab;
         private Transform m_Transform;
 
         public GameObject() : this("New Game Object") { }

@@ -40,8 +40,27 @@ namespace UnityEngine
             throw new DirectoryNotFoundException("No src/Game.csproj above " + AppContext.BaseDirectory);
         }
 
-        /// <summary>Makes Resources.Load return this object for this path (a prefab or asset the host made).</summary>
-        public static void Register(string resourcePath, Object asset) => Resources.Register(resourcePath, asset);
+        /// <summary>
+        /// Makes Resources.Load return this object for this path (an asset the host made). A game object becomes a
+        /// prefab: out of the scenes, never updated; Instantiate makes the live copies. Registrations last until Reset.
+        /// </summary>
+        public static void Register(string resourcePath, Object asset)
+        {
+            if (asset is GameObject go)
+            {
+                SceneManager.RemoveRoot(go);
+                go.m_IsPrefab = true;
+            }
+            Resources.Register(resourcePath, asset);
+        }
+
+        /// <summary>A new, empty prefab registered under the path; its components get no messages until copied.</summary>
+        public static GameObject CreatePrefab(string resourcePath)
+        {
+            var go = new GameObject(resourcePath.Substring(resourcePath.LastIndexOf('/') + 1));
+            Register(resourcePath, go);
+            return go;
+        }
 
         /// <summary>
         /// Starts the game afresh: every [RuntimeInitializeOnLoadMethod] of the loaded game assemblies runs in the
@@ -49,7 +68,7 @@ namespace UnityEngine
         /// </summary>
         public static void Boot(string dataPath, string persistentDataPath, params string[] sceneNames)
         {
-            Reset();
+            ResetRuntime();
             Application.dataPath = dataPath.Replace('\\', '/');
             Application.persistentDataPath = persistentDataPath.Replace('\\', '/');
             Directory.CreateDirectory(persistentDataPath);
@@ -58,34 +77,38 @@ namespace UnityEngine
             RunInitializers(initializers, RuntimeInitializeLoadType.SubsystemRegistration);
             RunInitializers(initializers, RuntimeInitializeLoadType.AfterAssembliesLoaded);
             RunInitializers(initializers, RuntimeInitializeLoadType.BeforeSplashScreen);
+            SceneData first = sceneNames.Length > 0 ? SceneManager.Open(sceneNames[0], LoadSceneMode.Single) : null;
             RunInitializers(initializers, RuntimeInitializeLoadType.BeforeSceneLoad);
-            if (sceneNames.Length > 0)
-                SceneManager.LoadNow(sceneNames[0], LoadSceneMode.Single);
+            if (first != null)
+                SceneManager.Announce(null, first, LoadSceneMode.Single);
             RunInitializers(initializers, RuntimeInitializeLoadType.AfterSceneLoad);
         }
 
         /// <summary>Drops every object, scene, coroutine, registered resource and engine setting, so a test can boot afresh.</summary>
         public static void Reset()
         {
+            ResetRuntime();
+            Resources.Reset();
+        }
+
+        /// <summary>All but the registered resources (prefabs are assets, kept for the boot that follows).</summary>
+        private static void ResetRuntime()
+        {
             foreach (GameObject go in SceneManager.AllGameObjects())
-            {
-                foreach (Component c in go.m_Components)
-                    c.m_Destroyed = true;
-                go.m_Destroyed = true;
-            }
+                MarkDestroyed(go);
             foreach (Object asset in s_Assets)
-                asset.m_Destroyed = true;
+                asset.m_Destroyed |= !Resources.IsRegistered(asset);
             s_PendingStart.Clear();
             s_Coroutines.Clear();
             s_PendingDestroy.Clear();
-            s_Assets.Clear();
+            s_Assets.RemoveAll(asset => asset.m_Destroyed);
             s_OpenedUrls.Clear();
             s_FixedAccumulator = 0f;
             s_FixedSteps = s_EndOfFrames = 0;
             HasQuit = false;
             Time.Reset();
             Application.Reset();
-            Resources.Reset();
+            Resources.ResetLoaded();
             Screen.Reset();
             SceneManager.Reset(new string[0]);
         }
@@ -205,6 +228,8 @@ namespace UnityEngine
 
         internal static void Activate(GameObject go)
         {
+            if (go.transform.root.gameObject.m_IsPrefab)
+                return;
             foreach (Transform t in go.transform.SelfAndDescendants())
                 foreach (Component c in t.gameObject.m_Components.ToArray())
                     Activate(c);
@@ -212,7 +237,7 @@ namespace UnityEngine
 
         internal static void Activate(Component c)
         {
-            if (!(c is MonoBehaviour mb) || mb.m_Destroyed || !mb.gameObject.activeInHierarchy)
+            if (!(c is MonoBehaviour mb) || mb.m_Destroyed || !mb.gameObject.activeInHierarchy || mb.transform.root.gameObject.m_IsPrefab)
                 return;
             if (!mb.m_Awoken)
             {
@@ -309,6 +334,13 @@ namespace UnityEngine
             c.m_Destroyed = true;
         }
 
+        private static void MarkDestroyed(GameObject go)
+        {
+            foreach (Component c in go.m_Components)
+                c.m_Destroyed = true;
+            go.m_Destroyed = true;
+        }
+
         /// <summary>Keeps an object that lives outside the scenes (an asset) findable by FindObjectsOfType.</summary>
         internal static void Remember(Object asset) => s_Assets.Add(asset);
 
@@ -364,6 +396,12 @@ namespace UnityEngine
                 if (c.m_Stack.Count == 0)
                 {
                     Finish(c);
+                    foreach (Coroutine waiter in s_Coroutines.ToArray())
+                        if (waiter.m_Waiting == c && waiter.m_Owner)
+                        {
+                            waiter.m_Waiting = null;
+                            Advance(waiter);
+                        }
                     return;
                 }
                 IEnumerator top = c.m_Stack.Peek();

@@ -92,15 +92,27 @@ namespace UnityEngine
             s_Paths[asset] = path;
         }
 
+        internal static bool IsRegistered(Object asset) => s_Registered.ContainsValue(asset);
+
         /// <summary>The resource path an object was loaded or registered under, or null.</summary>
         internal static string PathOf(Object asset) =>
             asset is not null && s_Paths.TryGetValue(asset, out string path) ? path : null;
 
         internal static void Reset()
         {
+            foreach (Object asset in s_Registered.Values)
+                Object.DestroyImmediate(asset);
             s_Registered.Clear();
+            ResetLoaded();
+        }
+
+        /// <summary>Forgets the assets loaded from files (the next Load reads them afresh); registrations stay.</summary>
+        internal static void ResetLoaded()
+        {
             s_Loaded.Clear();
             s_Paths.Clear();
+            foreach (var pair in s_Registered)
+                s_Paths[pair.Value] = pair.Key;
         }
 
         /// <summary>The object itself if it is of the type, or its component of that type if it is a game object.</summary>
