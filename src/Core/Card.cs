@@ -96,7 +96,7 @@ namespace Core
         public static void SubstituteCard(CardSo oldCard, CardSo newCard)
         {
             // Returns without change when the old card is not in the deck.
-            int index = Array.IndexOf(Wave.PlayerDeck.GroupArray, oldCard);
+            int index = Array.FindIndex(Wave.PlayerDeck.GroupArray, entry => entry.Card == oldCard);
             if (index < 0)
                 return;
 
