@@ -96,9 +96,9 @@ namespace UnityEngine
 
         public bool allowSceneActivation { get; set; } = true;
 
-        public float progress => m_IsDone ? 1f : m_Progress;
+        public virtual float progress => m_IsDone ? 1f : m_Progress;
 
-        public bool isDone => m_IsDone;
+        public virtual bool isDone => m_IsDone;
 
         internal void SetProgress(float value) => m_Progress = value;
 

@@ -171,10 +171,29 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keeps its parameters and the state last played.</summary>
+    public class AnimatorControllerParameter
+    {
+        public string name { get; internal set; }
+    }
+
+    /// <summary>
+    /// Keeps its parameters and the state last played. There is no controller asset: the parameters are the ones
+    /// set so far (a host declares one by setting it).
+    /// </summary>
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
+
+        public AnimatorControllerParameter[] parameters
+        {
+            get
+            {
+                var list = new List<AnimatorControllerParameter>();
+                foreach (string key in m_Parameters.Keys)
+                    list.Add(new AnimatorControllerParameter { name = key });
+                return list.ToArray();
+            }
+        }
 
         public string CurrentState { get; private set; }
 

@@ -14,6 +14,21 @@ namespace UnityEngine
             return so;
         }
 
+        /// <summary>An instance of the ScriptableObject class of this (short) name.</summary>
+        public static ScriptableObject CreateInstance(string className)
+        {
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (asm.IsDynamic)
+                    continue;
+                foreach (Type t in asm.GetExportedTypes())
+                    if (t.Name == className && typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract)
+                        return CreateInstance(t);
+            }
+            Debug.LogError($"Instance of {className} couldn't be created because there is no script with that name.");
+            return null;
+        }
+
         /// <summary>A new instance that has not had Awake/OnEnable yet (for loading and cloning).</summary>
         internal static ScriptableObject Create(Type type)
         {
