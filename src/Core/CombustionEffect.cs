@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 
-using Cinemachine.Utility;
 
 using GameplayInterface;
 

@@ -1,7 +1,5 @@
 using TMPro;
 using UnityEngine;
-using UnityEngine.TextCore;
-using SimpleJSON;
 
 namespace Core
 {

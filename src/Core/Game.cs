@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem.UI;
 using I2.Loc;
-using SimpleJSON;
 using System.Data.Common;
 using System.Globalization;
 
