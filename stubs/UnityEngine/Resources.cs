@@ -145,6 +145,8 @@ namespace UnityEngine
             Type type = asked;
             if (json != null && json.TryGetPropertyValue("$type", out JsonNode typeName) && typeName != null)
                 type = FindType(typeName.GetValue<string>()) ?? throw new TypeLoadException($"Resources/{path}.json: no type {typeName}");
+            if (typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type))
+                return null;
             if (type == typeof(Object) || type.IsAbstract)
                 throw new InvalidOperationException($"Resources/{path}.json: the asset needs \"$type\" to load as {asked.Name}.");
             Object asset = typeof(ScriptableObject).IsAssignableFrom(type)

@@ -21,7 +21,16 @@ namespace UnityEngine
             {
                 if (asm.IsDynamic)
                     continue;
-                foreach (Type t in asm.GetExportedTypes())
+                Type[] types;
+                try
+                {
+                    types = asm.GetTypes();
+                }
+                catch (System.Reflection.ReflectionTypeLoadException e)
+                {
+                    types = Array.FindAll(e.Types, t => t != null);
+                }
+                foreach (Type t in types)
                     if (t.Name == className && typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract)
                         return CreateInstance(t);
             }
