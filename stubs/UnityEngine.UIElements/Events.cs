@@ -1,0 +1,64 @@
+// Stand-in for UnityEngine.UIElements (UI Toolkit): the events an element's callbacks receive.
+namespace UnityEngine.UIElements
+{
+    public delegate void EventCallback<in TEventType>(TEventType evt);
+
+    public abstract class EventBase
+    {
+        public VisualElement target { get; set; }
+        public VisualElement currentTarget { get; internal set; }
+        public virtual bool bubbles => true;
+        public bool isPropagationStopped { get; private set; }
+
+        public void StopPropagation() => isPropagationStopped = true;
+    }
+
+    public abstract class EventBase<T> : EventBase where T : EventBase<T>, new()
+    {
+    }
+
+    public abstract class PointerEventBase<T> : EventBase<T> where T : PointerEventBase<T>, new()
+    {
+        public Vector3 position { get; set; }
+    }
+
+    public class PointerEnterEvent : PointerEventBase<PointerEnterEvent>
+    {
+        public override bool bubbles => false;
+    }
+
+    public class PointerLeaveEvent : PointerEventBase<PointerLeaveEvent>
+    {
+        public override bool bubbles => false;
+    }
+
+    /// <summary>
+    /// A press and release on an element; a Button raises its clicked on it.
+    /// </summary>
+    public class ClickEvent : PointerEventBase<ClickEvent>
+    {
+    }
+
+    public abstract class FocusEventBase<T> : EventBase<T> where T : FocusEventBase<T>, new()
+    {
+        public VisualElement relatedTarget { get; set; }
+    }
+
+    public class FocusInEvent : FocusEventBase<FocusInEvent>
+    {
+    }
+
+    public class FocusOutEvent : FocusEventBase<FocusOutEvent>
+    {
+    }
+
+    public class FocusEvent : FocusEventBase<FocusEvent>
+    {
+        public override bool bubbles => false;
+    }
+
+    public class BlurEvent : FocusEventBase<BlurEvent>
+    {
+        public override bool bubbles => false;
+    }
+}
