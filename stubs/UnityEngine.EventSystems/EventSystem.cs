@@ -61,7 +61,6 @@ namespace UnityEngine.EventSystems
         }
 
         public EventSystem eventSystem { get; }
-        public GameObject selectedObject => eventSystem?.currentSelectedGameObject;
     }
 
     public class PointerEventData : BaseEventData
@@ -69,8 +68,6 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
-
-        public Vector2 position { get; set; }
     }
 
     public enum EventTriggerType

@@ -37,11 +37,6 @@ namespace UnityEngine.UIElements
             focusable = true;
         }
 
-        public Button(Action clickEvent) : this()
-        {
-            clicked += clickEvent;
-        }
-
         protected override void HandleEvent(EventBase evt)
         {
             base.HandleEvent(evt);

@@ -19,7 +19,6 @@ namespace UnityEngine.UIElements
 
     public abstract class PointerEventBase<T> : EventBase<T> where T : PointerEventBase<T>, new()
     {
-        public Vector3 position { get; set; }
     }
 
     public class PointerEnterEvent : PointerEventBase<PointerEnterEvent>
@@ -50,15 +49,5 @@ namespace UnityEngine.UIElements
 
     public class FocusOutEvent : FocusEventBase<FocusOutEvent>
     {
-    }
-
-    public class FocusEvent : FocusEventBase<FocusEvent>
-    {
-        public override bool bubbles => false;
-    }
-
-    public class BlurEvent : FocusEventBase<BlurEvent>
-    {
-        public override bool bubbles => false;
     }
 }

@@ -153,12 +153,6 @@ namespace UnityEngine.UIElements
 
         public void Focus() => focusController.SetFocus(this);
 
-        public void Blur()
-        {
-            if (focusController.focusedElement == this)
-                focusController.SetFocus(null);
-        }
-
         public class UxmlTraits : UnityEngine.UIElements.UxmlTraits
         {
             public override void Init(VisualElement ve, IUxmlAttributes bag, CreationContext cc)
@@ -231,8 +225,8 @@ namespace UnityEngine.UIElements
     }
 
     /// <summary>
-    /// Which element of a tree has the focus; moving it sends FocusOut/Blur to the old element and
-    /// FocusIn/Focus to the new one.
+    /// Which element of a tree has the focus; moving it sends FocusOutEvent to the old element and
+    /// FocusInEvent to the new one.
     /// </summary>
     public class FocusController
     {
@@ -245,15 +239,9 @@ namespace UnityEngine.UIElements
                 return;
             focusedElement = element;
             if (old != null)
-            {
                 old.SendEvent(new FocusOutEvent { relatedTarget = element });
-                old.SendEvent(new BlurEvent { relatedTarget = element });
-            }
             if (element != null)
-            {
                 element.SendEvent(new FocusInEvent { relatedTarget = old });
-                element.SendEvent(new FocusEvent { relatedTarget = old });
-            }
         }
     }
 
