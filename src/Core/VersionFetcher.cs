@@ -17,9 +17,8 @@ namespace Core
         {
             pageLoader.LoadPageContent(GameUrl, pageContent =>
             {
-                // The page content is null after a request error and is passed to the parser
-                // unchanged.
-                string createdAt = versionParser.ParseCreatedAtFromPageContent(pageContent);
+                // After a request error the page content is null and is parsed as an empty page.
+                string createdAt = versionParser.ParseCreatedAtFromPageContent(pageContent ?? "");
                 onComplete(new VersionInfo
                 {
                     Version = "Unknown",
