@@ -34,7 +34,7 @@ namespace UnityEngine
             get
             {
                 if (m_Playing && !loop && pitch != 0
-                    && Time.unscaledTime - m_StartTime >= clip.length / Mathf.Abs(pitch))
+                    && Time.unscaledTime - m_StartTime > clip.length / Mathf.Abs(pitch))
                 {
                     m_Playing = false;
                 }
