@@ -8,8 +8,8 @@ namespace Kingdom2DUI.Scripts.Classes
 {
     /// <summary>
     /// Base of a UI Toolkit screen: the root of the UIDocument on this object, its elements
-    /// looked up by name, and a navigation list whose elements the directional inputs focus in
-    /// turn.
+    /// looked up by name, and a navigation list whose elements the left and right inputs focus
+    /// in turn.
     /// </summary>
     [RequireComponent(typeof(UIDocument))]
     public abstract class UIController : MonoBehaviour
@@ -33,9 +33,9 @@ namespace Kingdom2DUI.Scripts.Classes
         {
             if (m_Navigation.Count == 0) return;
 
-            if (Core.Input.Left.IsDown || Core.Input.Up.IsDown)
+            if (Core.Input.Left.IsDown)
                 Navigate(-1);
-            else if (Core.Input.Right.IsDown || Core.Input.Down.IsDown)
+            else if (Core.Input.Right.IsDown)
                 Navigate(1);
         }
 
