@@ -131,6 +131,8 @@ namespace UnityEngine
             }
             if (value is IDictionary dictionary)
                 return Activator.CreateInstance(t, dictionary);
+            if (value is Events.UnityEventBase)
+                return NewInstance(t);
             if (!IsSerializable(t))
                 return value;
             object clone = NewInstance(t);
