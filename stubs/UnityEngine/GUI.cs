@@ -1,4 +1,7 @@
-// Stand-in for the Unity engine (UnityEngine): immediate-mode GUI. Nothing is drawn; calls are accepted.
+// Stand-in for the Unity engine (UnityEngine): immediate-mode GUI. Nothing is drawn; the labels of the last frame are
+// kept (Player.Labels).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum ScaleMode
@@ -21,11 +24,11 @@ namespace UnityEngine
 
     public static class GUI
     {
+        internal static readonly List<string> s_Labels = new List<string>();
+
         public static Color color { get; set; } = Color.white;
 
-        public static void Label(Rect position, string text, GUIStyle style)
-        {
-        }
+        public static void Label(Rect position, string text, GUIStyle style) => s_Labels.Add(text);
 
         public static void DrawTexture(Rect position, Texture image)
         {

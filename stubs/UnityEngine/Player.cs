@@ -31,6 +31,9 @@ namespace UnityEngine
         /// <summary>The URLs Application.OpenURL was asked to open, in order.</summary>
         public static IReadOnlyList<string> OpenedUrls => s_OpenedUrls;
 
+        /// <summary>The texts GUI.Label drew in the last frame's OnGUI.</summary>
+        public static IReadOnlyList<string> Labels => GUI.s_Labels;
+
         /// <summary>The game's data folder: the src/ folder beside the nearest src/Game.csproj above the running program.</summary>
         public static string FindDataPath()
         {
@@ -91,9 +94,15 @@ namespace UnityEngine
             Resources.Reset();
         }
 
-        /// <summary>All but the registered resources (prefabs are assets, kept for the boot that follows).</summary>
+        /// <summary>
+        /// All but the registered resources (prefabs are assets, kept for the boot that follows). The live objects are
+        /// destroyed first (OnDisable, OnDestroy), as when the player stops.
+        /// </summary>
         private static void ResetRuntime()
         {
+            foreach (GameObject go in SceneManager.AllGameObjects())
+                if (!go.m_Destroyed && go.transform.parent is null)
+                    DestroyGameObject(go);
             foreach (GameObject go in SceneManager.AllGameObjects())
                 MarkDestroyed(go);
             foreach (Object asset in s_Assets)
@@ -140,6 +149,7 @@ namespace UnityEngine
             Broadcast("Update");
             Resume(Phase.Update);
             Broadcast("LateUpdate");
+            GUI.s_Labels.Clear();
             Broadcast("OnGUI");
             s_EndOfFrames++;
             Resume(Phase.EndOfFrame);

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading;
 using Core;
 using UnityEngine;
 using Xunit;
@@ -39,6 +40,17 @@ namespace Game.Tests
             VersionInfo info = new VersionParser().GetCurrentVersionInfo();
             Assert.Equal(("1.2.0", "2024-03-05"), (info.Version, info.CreatedAt));
             Directory.Delete(data, true);
+        }
+
+        [Fact]
+        public void WithoutThePageTheCheckEndsAsForAPageWithoutTheDate()
+        {
+            Host.Boot();
+            bool done = false;
+            UpdateChecker.UpdateInfo(() => done = true);
+
+            Assert.True(SpinWait.SpinUntil(() => { Player.Step(0.1f); return done; }, 30000));
+            Assert.Equal("ERROR: COULD NOT FIND DIV", UpdateChecker.OnlineInfoCache.CreatedAt);
         }
     }
 }
