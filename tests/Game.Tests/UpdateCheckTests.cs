@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using Core;
@@ -29,17 +32,30 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ReadsVersionTxtOrMarksTheVersionUnknown()
+        public void ReadsTheShippedVersionTxtOrMarksTheVersionUnknown()
         {
-            string data = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(Path.Combine(data, "Resources"));
-            Player.Boot(data, Path.Combine(data, "persistent"));
-            Assert.Equal("Unknown", new VersionParser().GetCurrentVersionInfo().Version);
+            string persistent = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Player.Boot(Player.FindDataPath(), persistent);
+            VersionInfo shipped = new VersionParser().GetCurrentVersionInfo();
+            Assert.NotEqual("Unknown", shipped.Version);
+            Assert.True(DateTime.TryParseExact(shipped.CreatedAt, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _));
 
-            File.WriteAllText(Path.Combine(data, "Resources", "Version.txt"), "{\"Version\":\"1.2.0\",\"CreatedAt\":\"2024-03-05\"}");
-            VersionInfo info = new VersionParser().GetCurrentVersionInfo();
-            Assert.Equal(("1.2.0", "2024-03-05"), (info.Version, info.CreatedAt));
-            Directory.Delete(data, true);
+            Player.Boot(persistent, persistent);
+            Assert.Equal("Unknown", new VersionParser().GetCurrentVersionInfo().Version);
+            Directory.Delete(persistent, true);
+        }
+
+        [Fact]
+        public void TheCheckEndsWithItsCallbackWhenThePageCannotBeFetched()
+        {
+            Player.Boot(Player.FindDataPath(), Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            bool done = false;
+            UpdateChecker.UpdateInfo(() => done = true);
+            for (var clock = Stopwatch.StartNew(); !done && clock.Elapsed.TotalSeconds < 30; Thread.Sleep(10))
+                Player.Step(1f / 60f);
+            Assert.True(done);
+            Assert.StartsWith("ERROR", UpdateChecker.OnlineInfoCache.CreatedAt);
+            Assert.NotEqual("Unknown", UpdateChecker.LocalInfoCache.Version);
         }
 
         [Fact]
