@@ -154,11 +154,9 @@ namespace Core
             {
                 updatedType = InputType.Keyboard;
             }
-            else
+            else if (PressedGamepad())
             {
-                // The gamepad result is discarded, so gamepad use never changes the type here;
-                // only keyboard or mouse does.
-                PressedGamepad();
+                updatedType = InputType.Gamepad;
             }
 
             if (updatedType == InputDevice)

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): the legacy Input manager. No device is attached here:
-// keys and buttons read as up, axes as 0, no touches; the settings keep what is set.
+// Stand-in for the Unity engine (UnityEngine): the legacy Input manager. anyKey reads the buttons of the
+// Input System's devices; otherwise no device is attached here: keys and buttons read as up, axes as 0,
+// no touches; the settings keep what is set.
 using System;
 
 namespace UnityEngine
@@ -51,7 +52,8 @@ namespace UnityEngine
         public static float GetAxis(string axisName) => 0f;
         public static float GetAxisRaw(string axisName) => 0f;
 
-        public static bool anyKey => false;
+        public static bool anyKey => InputSystem.Keyboard.current?.IsPressed() == true
+            || InputSystem.Mouse.current?.IsPressed() == true || InputSystem.Gamepad.current?.IsPressed() == true;
         public static bool anyKeyDown => false;
         public static Touch[] touches => new Touch[0];
         public static int touchCount => 0;
