@@ -126,7 +126,7 @@ namespace Core
                 var group = this.GetOccupiedGroup(request.Value.Entity.IsEnemy);
                 var response = new BattlePointResponse(group);
 
-                group.Join(request.Value.Entity as Troop);
+                group?.Join(request.Value.Entity as Troop);
 
                 request.Value.Callback.Invoke(response);
             }

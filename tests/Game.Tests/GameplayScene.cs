@@ -1,0 +1,141 @@
+using System;
+using System.IO;
+using Core;
+using Core.Collections;
+using Core.Entities;
+using Core.Itens;
+using Core.Kingdoms;
+using TMPro;
+using UnityEngine;
+using ScriptableObject = UnityEngine.ScriptableObject;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// A run's content and the Gameplay scene as they would be held: two kings with a one-troop
+    /// deck each (the player's soldier, the rival's imp), the kings and formations the shipped
+    /// wave options name, the unit and effect prefabs, and the scene's camera, battle grid, hit
+    /// numbers, HUD (GameplayHud), Card and one kingdom area.
+    /// </summary>
+    public static class GameplayScene
+    {
+        public static KingCollectionSo Kings;
+
+        /// <summary>Boots the game and registers the run's assets; a run then starts with Wave.StartNewGame(0, Kings, "Gameplay").</summary>
+        public static void Boot()
+        {
+            Player.Reset();
+            Player.Boot(Player.FindDataPath(), Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), "KingSelection", "Gameplay");
+            SaveSettings.Instance.TUTORIAL_ALREADY_PLAYED = true;
+
+            Kings = Asset<KingCollectionSo>("Levels/Kings");
+            GameplayHud.SetField(Kings, "_groupArray", new[]
+            {
+                King("KingOfNothing", CardOwnership.KingOfNothing, Unit("Soldier", 30f, 10f)),
+                King("KingOfSpells", CardOwnership.KingOfSpells, Unit("Imp", 5f, 1f))
+            });
+            var formation = Player.CreatePrefab("Levels/Formation");
+            formation.AddComponent<FormationArea>();
+            GameplayHud.SetField(Asset<GameObjectCollectionSo>("Levels/Formations"), "_groupArray", new[] { formation });
+
+            Player.CreatePrefab("Effects/Freeze").AddComponent<ParticleSystem>();
+            Player.CreatePrefab("Effects/Damage").AddComponent<ParticleSystem>();
+            var spawned = new EffectIdentifier();
+            GameplayHud.SetField(spawned, "m_Identifier", "SpawnRandomAdjacentTroopEffect");
+            GameplayHud.SetField(spawned, "m_Effect", Player.CreatePrefab("Effects/Spawned"));
+            GameplayHud.SetField(Asset<GameEffectSO>("Effects/GameEffects"), "m_Ids", new[] { spawned });
+            Asset<KingFramesSo>("Itens/KingFrames");
+
+            var hitNumber = Player.CreatePrefab("Effects/HitNumber");
+            new GameObject("Text", typeof(TMP_Text)).transform.SetParent(hitNumber.transform);
+        }
+
+        /// <summary>Steps frames of 1/30 s until the condition holds, for at most the given seconds.</summary>
+        public static bool RunUntil(Func<bool> condition, float seconds)
+        {
+            for (float t = 0; t < seconds && !condition(); t += 1f / 30f)
+                Player.Step(1f / 30f);
+            return condition();
+        }
+
+        /// <summary>The loaded Gameplay scene's objects; returns its kingdom area.</summary>
+        public static KingdomArea Build()
+        {
+            new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+
+            var grid = new GameObject("Grid");
+            grid.SetActive(false);
+            GameplayHud.SetField(grid.AddComponent<Core.Grid>(), "m_Size", 1f);
+            GameplayHud.SetField(grid.GetComponent<Core.Grid>(), "m_Offset", new Vector2(-3, -3));
+            GameplayHud.SetField(grid.GetComponent<Core.Grid>(), "m_GridSize", new Vector2Int(6, 6));
+            grid.AddComponent<BattlePointManager>();
+            grid.SetActive(true);
+
+            var hitSettings = ScriptableObject.CreateInstance<HitEffectSO>();
+            GameplayHud.SetField(hitSettings, "m_HitEffectPrefab", Resources.Load<GameObject>("Effects/HitNumber"));
+            GameplayHud.SetField(hitSettings, "m_MaxPoolSize", 4);
+            var hits = new GameObject("HitEffect");
+            hits.SetActive(false);
+            GameplayHud.SetField(hits.AddComponent<HitEffect>(), "m_Settings", hitSettings);
+            hits.SetActive(true);
+
+            GameplayHud.Build(boot: false);
+            new GameObject("Card").AddComponent<Card>();
+
+            var area = new GameObject("KingdomArea", typeof(SpriteRenderer));
+            area.SetActive(false);
+            new GameObject("DamageTxt", typeof(TMP_Text)).transform.SetParent(area.transform);
+            area.transform.position = new Vector3(-1, 0);
+            area.SetActive(true);
+            return area.AddComponent<KingdomArea>();
+        }
+
+        private static KingSo King(string name, CardOwnership owner, TroopSo troop)
+        {
+            var castle = ScriptableObject.CreateInstance<CastleSo>();
+            castle.Owner = owner;
+            var deck = ScriptableObject.CreateInstance<DeckSo>();
+            GameplayHud.SetField(deck, "_groupArray", new[] { new DeckEntry { Card = troop } });
+            deck.StartCards_Slot01 = deck.StartCards_Slot02 = deck.StartCards_Slot03 = new CardSo[] { troop };
+            var king = ScriptableObject.CreateInstance<KingSo>();
+            king.name = name;
+            king.Castle = castle;
+            king.Deck = deck;
+            return king;
+        }
+
+        /// <summary>A melee battle troop card of cost 1 and one unit, and its unit prefab.</summary>
+        private static TroopSo Unit(string name, float hp, float strength)
+        {
+            var stats = ScriptableObject.CreateInstance<EntitySo>();
+            stats.MaxHP = hp;
+            stats.AttackStrength = strength;
+            stats.AttackDelay = 0.5f;
+            stats.WalkSpeed = 3f;
+            stats.StopWalkDistance = 0.3f;
+            stats.CriticalMultiplier = 1f;
+
+            var prefab = Player.CreatePrefab("Units/" + name);
+            prefab.AddComponent<CircleCollider2D>();
+            prefab.AddComponent<Animator>();
+            new GameObject("Sprite", typeof(SpriteRenderer)).transform.SetParent(prefab.transform);
+            GameplayHud.SetField(prefab.AddComponent<Soldier>(), "_config", stats);
+
+            var card = ScriptableObject.CreateInstance<TroopSo>();
+            card.name = name;
+            card.ObjectPrefab = prefab;
+            card.FTroopCount = 1;
+            card.Cost = 1;
+            card.Type = EntityType.Battle;
+            card.Range = EntityRange.Melee;
+            return card;
+        }
+
+        private static T Asset<T>(string path) where T : ScriptableObject
+        {
+            var asset = ScriptableObject.CreateInstance<T>();
+            Player.Register(path, asset);
+            return asset;
+        }
+    }
+}
