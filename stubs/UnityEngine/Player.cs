@@ -21,6 +21,9 @@ namespace UnityEngine
         private static readonly List<Object> s_Assets = new List<Object>();
         private static readonly List<string> s_OpenedUrls = new List<string>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
+        private static List<(MethodInfo method, RuntimeInitializeLoadType type)> s_Initializers;
+        private static GameObject s_MouseOver;
+        private static bool s_MousePressed;
         private static float s_FixedAccumulator;
         private static int s_FixedSteps;
         private static int s_EndOfFrames;
@@ -76,7 +79,7 @@ namespace UnityEngine
             Application.persistentDataPath = persistentDataPath.Replace('\\', '/');
             Directory.CreateDirectory(persistentDataPath);
             SceneManager.Reset(sceneNames);
-            var initializers = Initializers();
+            var initializers = s_Initializers ??= Initializers();
             RunInitializers(initializers, RuntimeInitializeLoadType.SubsystemRegistration);
             RunInitializers(initializers, RuntimeInitializeLoadType.AfterAssembliesLoaded);
             RunInitializers(initializers, RuntimeInitializeLoadType.BeforeSplashScreen);
@@ -113,6 +116,8 @@ namespace UnityEngine
             s_Assets.RemoveAll(asset => asset.m_Destroyed);
             s_OpenedUrls.Clear();
             s_FixedAccumulator = 0f;
+            s_MouseOver = null;
+            s_MousePressed = false;
             s_FixedSteps = s_EndOfFrames = 0;
             HasQuit = false;
             Time.Reset();
@@ -122,7 +127,7 @@ namespace UnityEngine
             SceneManager.Reset(new string[0]);
         }
 
-        /// <summary>One frame: FixedUpdate steps, Start, Update, coroutines, LateUpdate, OnGUI, end of frame, destroys, scene loads.</summary>
+        /// <summary>One frame: FixedUpdate steps, Start, mouse events, Update, coroutines, LateUpdate, OnGUI, end of frame, destroys, scene loads.</summary>
         public static void Step(float deltaTime)
         {
             if (HasQuit)
@@ -146,6 +151,7 @@ namespace UnityEngine
             }
             Time.deltaTime = frameDelta;
             RunStarts();
+            SendMouseEvents();
             Broadcast("Update");
             Resume(Phase.Update);
             Broadcast("LateUpdate");
@@ -232,6 +238,52 @@ namespace UnityEngine
                 if (SendMessage(mb, "Start") is IEnumerator routine)
                     StartCoroutine(mb, routine);
             }
+        }
+
+        // ---- mouse events ----
+
+        /// <summary>
+        /// OnMouseOver each frame the mouse is over an object's collider, OnMouseExit when it leaves, OnMouseDown when
+        /// the left button goes down over it. The mouse is the Input System's; the object is the nearest box collider
+        /// on the ray through it from Camera.main, else a 2D collider that holds the point.
+        /// </summary>
+        private static void SendMouseEvents()
+        {
+            InputSystem.Mouse mouse = InputSystem.Mouse.current;
+            Camera cam = Camera.main;
+            if (mouse == null)
+                return;
+            bool pressed = mouse.leftButton.isPressed;
+            GameObject hit = cam == null ? null : MouseHit(cam, mouse.position.ReadValue());
+            if (s_MouseOver != hit && s_MouseOver)
+                SendToBehaviours(s_MouseOver, "OnMouseExit");
+            s_MouseOver = hit;
+            if (hit)
+            {
+                SendToBehaviours(hit, "OnMouseOver");
+                if (pressed && !s_MousePressed)
+                    SendToBehaviours(hit, "OnMouseDown");
+            }
+            s_MousePressed = pressed;
+        }
+
+        private static GameObject MouseHit(Camera cam, Vector2 screenPosition)
+        {
+            Vector3 world = cam.ScreenToWorldPoint(screenPosition);
+            Vector3 origin = new Vector3(world.x, world.y, cam.transform.position.z);
+            if (Physics.Raycast(origin, cam.transform.forward, out RaycastHit hit, float.PositiveInfinity))
+                return hit.collider.gameObject;
+            foreach (Collider2D collider in Object.FindObjectsOfType<Collider2D>())
+                if (collider.enabled && collider.gameObject.layer != 2 && collider.OverlapsCircle(world, 0f))
+                    return collider.gameObject;
+            return null;
+        }
+
+        private static void SendToBehaviours(GameObject go, string message)
+        {
+            foreach (Component c in go.m_Components.ToArray())
+                if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed)
+                    SendMessage(mb, message);
         }
 
         // ---- lifecycle ----
