@@ -78,7 +78,7 @@ namespace UnityEngine.SceneManagement
             SceneData old = s_Active;
             s_Active = scene.m_Data;
             if (old != s_Active)
-                activeSceneChanged?.Invoke(new Scene(old), scene);
+                Raise(() => activeSceneChanged?.Invoke(new Scene(old), scene));
             return true;
         }
 
@@ -247,8 +247,21 @@ namespace UnityEngine.SceneManagement
         internal static void Announce(SceneData previous, SceneData data, LoadSceneMode mode)
         {
             if (s_Active == data && previous != data)
-                activeSceneChanged?.Invoke(new Scene(previous), new Scene(data));
-            sceneLoaded?.Invoke(new Scene(data), mode);
+                Raise(() => activeSceneChanged?.Invoke(new Scene(previous), new Scene(data)));
+            Raise(() => sceneLoaded?.Invoke(new Scene(data), mode));
+        }
+
+        /// <summary>A handler's exception is logged and the frame goes on, as the engine does.</summary>
+        private static void Raise(Action raise)
+        {
+            try
+            {
+                raise();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         private static void Unload(SceneData scene)
@@ -259,7 +272,7 @@ namespace UnityEngine.SceneManagement
             s_Loaded.Remove(scene);
             if (s_Active == scene)
                 s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : null;
-            sceneUnloaded?.Invoke(new Scene(scene));
+            Raise(() => sceneUnloaded?.Invoke(new Scene(scene)));
         }
     }
 
