@@ -14,6 +14,13 @@ public static class Program
     {
         float seconds = args.Length > 0 ? float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : 5f;
         string persistent = Path.Combine(Path.GetTempPath(), "game-persistent-data");
+        // The popup prefabs the game finds under Resources/Popups (prefabs are not files here): its two defaults.
+        foreach (string name in new[] { "World", "Screen" })
+        {
+            GameObject popup = Player.CreatePrefab("Popups/" + name);
+            popup.AddComponent<TMPro.TMP_Text>();
+            JsonUtility.FromJsonOverwrite($"{{\"_popupType\":{(name == "World" ? 0 : 1)},\"_mainText\":\"Popups/{name}\"}}", popup.AddComponent<Core.Popups.StaticPopup>());
+        }
         Player.Boot(Player.FindDataPath(), persistent, Scenes);
         Player.Run(seconds, 1f / 60f);
         Scene scene = SceneManager.GetActiveScene();

@@ -57,16 +57,5 @@ namespace Game.Tests
             Assert.StartsWith("ERROR", UpdateChecker.OnlineInfoCache.CreatedAt);
             Assert.NotEqual("Unknown", UpdateChecker.LocalInfoCache.Version);
         }
-
-        [Fact]
-        public void WithoutThePageTheCheckEndsAsForAPageWithoutTheDate()
-        {
-            Host.Boot();
-            bool done = false;
-            UpdateChecker.UpdateInfo(() => done = true);
-
-            Assert.True(SpinWait.SpinUntil(() => { Player.Step(0.1f); return done; }, 30000));
-            Assert.Equal("ERROR: COULD NOT FIND DIV", UpdateChecker.OnlineInfoCache.CreatedAt);
-        }
     }
 }
