@@ -64,7 +64,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, Scene> activeSceneChanged;
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
 
         public static int sceneCount => s_Loaded.Count;
         public static int sceneCountInBuildSettings => s_BuildScenes.Count;
@@ -166,7 +165,6 @@ namespace UnityEngine.SceneManagement
             s_DontDestroy = new SceneData { name = "DontDestroyOnLoad", path = "" };
             activeSceneChanged = null;
             sceneLoaded = null;
-            sceneUnloaded = null;
         }
 
         internal static void AddRoot(GameObject go, SceneData scene)
@@ -272,7 +270,6 @@ namespace UnityEngine.SceneManagement
             s_Loaded.Remove(scene);
             if (s_Active == scene)
                 s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : null;
-            Raise(() => sceneUnloaded?.Invoke(new Scene(scene)));
         }
     }
 
@@ -287,12 +284,6 @@ namespace UnityEngine.SceneManagement
         {
             string name = NameOf(buildIndex);
             return name == null ? "" : PathOf(name);
-        }
-
-        public static int GetBuildIndexByScenePath(string scenePath)
-        {
-            var list = new List<string>(SceneManager.BuildScenes);
-            return list.IndexOf(Path.GetFileNameWithoutExtension(scenePath ?? ""));
         }
     }
 }

@@ -45,9 +45,9 @@ namespace UnityEngine
 
         private static float[] Identity() => new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
 
-        public static Matrix4x4 identity => new Matrix4x4 { m_Values = Identity() };
+        internal static Matrix4x4 identity => new Matrix4x4 { m_Values = Identity() };
 
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+        internal static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
             var m = identity;
             Vector3 cx = q * new Vector3(s.x, 0f, 0f), cy = q * new Vector3(0f, s.y, 0f), cz = q * new Vector3(0f, 0f, s.z);
@@ -114,7 +114,7 @@ namespace UnityEngine
             return w != 0f ? v / w : v;
         }
 
-        public Matrix4x4 inverse
+        internal Matrix4x4 inverse
         {
             get
             {

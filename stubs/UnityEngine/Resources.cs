@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             path = Normalize(path);
@@ -43,10 +41,8 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-
         /// <summary>Every asset in the folder and below: the registered ones, then the files, by path.</summary>
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        private static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             string folder = Normalize(path);
             string prefix = folder.Length == 0 ? "" : folder + "/";
