@@ -16,7 +16,7 @@ namespace Game.Tests
         {
             Host.Boot(first: "Gameplay");
             Host.Run();
-            GameplayHud.Build();
+            GameplayHud.Build(boot: false);
             GameObject hitPrefab = Player.CreatePrefab("Effects/Hit");
             new GameObject("Text", typeof(TMP_Text)).transform.SetParent(hitPrefab.transform);
             var hitSettings = ScriptableObject.CreateInstance<HitEffectSO>();
