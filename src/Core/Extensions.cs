@@ -150,11 +150,11 @@ namespace Core
         public static T QChilds<T>(this GameObject root, string name) where T : Component => root.transform.QChilds<T>(name);
 
         /// <summary>
-        /// Puts the translation of the I2 term into the first text under root.
+        /// Puts the translation of the I2 term into the first text under root, hidden rows included.
         /// </summary>
         public static void TranslateChildrenText(this Component root, string term)
         {
-            root.GetComponentInChildren<TMP_Text>().text = LocalizationManager.GetTermTranslation(term);
+            root.GetComponentInChildren<TMP_Text>(true).text = LocalizationManager.GetTermTranslation(term);
         }
         #endregion
 

@@ -225,6 +225,7 @@ namespace Core
             }
 
             m_FullscreenToggle.isOn = settings.OPTIONS_FULLSCREEN_TOGGLE_VALUE;
+            m_PlotDamageToggle.isOn = settings.OPTIONS_SHOW_PLOT_DAMAGE_TOGGLE_VALUE;
 
             // Volumes go to the mixer after a delay of Time.deltaTime through a routine, not right
             // here during Initialize.

@@ -186,7 +186,7 @@ namespace MainMenuUI
 			startBtn      .GetComponentInChildren<TMP_Text>().text = LocalizationManager.GetTermTranslation("MainMenu_Main_Start");
 			optionsBtn    .GetComponentInChildren<TMP_Text>().text = LocalizationManager.GetTermTranslation("MainMenu_Main_Options");
 			quitBtn       .GetComponentInChildren<TMP_Text>().text = LocalizationManager.GetTermTranslation("MainMenu_Main_Quit");
-			updateBtn     .GetComponentInChildren<TMP_Text>().text = LocalizationManager.GetTermTranslation("MainMenu_Main_UpdateAvailable");
+			updateBtn     .GetComponentInChildren<TMP_Text>(true).text = LocalizationManager.GetTermTranslation("MainMenu_Main_UpdateAvailable");
 			
 			Q<TMP_Text>("9KingsWishlistTitle").text = LocalizationManager.GetTermTranslation("Wishlist9Kings");
 		}
@@ -410,7 +410,7 @@ namespace MainMenuUI
 					m_CustomPhrase.text = m_CustomPhrase.text.Replace("{GAMES_PLAYED}", Core.SaveSettings.Instance.GAMES_PLAYED.ToString());
 					break;
 				case 1:
-					if (sets.HighScore.Wave == 0)
+					if (sets.HighScore == null || sets.HighScore.Wave == 0)
 					{
 						SetDefault();
 						break;

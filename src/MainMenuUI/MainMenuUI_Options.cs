@@ -181,6 +181,7 @@ namespace MainMenuUI
             }
 
             m_FullscreenToggle.isOn = settings.OPTIONS_FULLSCREEN_TOGGLE_VALUE;
+            m_PlotDamageToggle.isOn = settings.OPTIONS_SHOW_PLOT_DAMAGE_TOGGLE_VALUE;
 
 
             // Apparently, sliders are trigger (within unity's inspector) before the start routine, by that logic

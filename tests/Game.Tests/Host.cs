@@ -17,16 +17,17 @@ namespace Game.Tests
 
         /// <summary>
         /// Drops the registered assets, runs <paramref name="assets"/> (registrations the boot needs), then boots with
-        /// <paramref name="first"/> as the first scene and a new persistent folder unless one is given; returns it.
+        /// <paramref name="first"/> as the first scene, from <paramref name="data"/> or src/, and a new persistent folder
+        /// unless one is given; returns it.
         /// </summary>
-        public static string Boot(Action assets = null, string first = "MainMenu", string persistent = null)
+        public static string Boot(Action assets = null, string first = "MainMenu", string persistent = null, string data = null)
         {
             Player.Reset();
             Popups();
             assets?.Invoke();
             typeof(SaveSettings).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             persistent ??= Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Player.Boot(Player.FindDataPath(), persistent, Scenes.OrderBy(s => s != first).ToArray());
+            Player.Boot(data ?? Player.FindDataPath(), persistent, Scenes.OrderBy(s => s != first).ToArray());
             return persistent;
         }
 
