@@ -7,6 +7,7 @@ using Core.Itens;
 using Core.Kingdoms;
 using TMPro;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using ScriptableObject = UnityEngine.ScriptableObject;
 
 namespace Game.Tests
@@ -25,7 +26,7 @@ namespace Game.Tests
         public static void Boot()
         {
             Player.Reset();
-            Player.Boot(Player.FindDataPath(), Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), "KingSelection", "Gameplay");
+            Player.Boot(Player.FindDataPath(), Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), "KingSelection", "Gameplay", "MainMenu");
             SaveSettings.Instance.TUTORIAL_ALREADY_PLAYED = true;
 
             Kings = Asset<KingCollectionSo>("Levels/Kings");
@@ -88,6 +89,50 @@ namespace Game.Tests
             area.transform.position = new Vector3(-1, 0);
             area.SetActive(true);
             return area.AddComponent<KingdomArea>();
+        }
+
+        /// <summary>
+        /// The scene's castle plot at the origin, where CastleSpawner builds the player king's castle
+        /// (its card given a Castle prefab), with the spell cursor, the friendly attack area, the
+        /// main and left virtual cameras and the three lives; returns the castle.
+        /// </summary>
+        public static CastleBase Castle()
+        {
+            var stats = ScriptableObject.CreateInstance<EntitySo>();
+            stats.MaxHP = 1f;
+            stats.AttackDelay = 1f;
+            var prefab = Player.CreatePrefab("Buildings/Castle");
+            prefab.AddComponent<SpriteRenderer>();
+            GameplayHud.SetField(prefab.AddComponent<Core.Entities.Castle>(), "_config", stats);
+            CastleSo card = Wave.PlayerKing.Scriptable.Castle;
+            card.ObjectPrefab = prefab;
+            card.Configuration = stats;
+            card.BuildSprites = card.FrontBuildSprites = new Sprite[0];
+
+            new GameObject("Circle", typeof(SpriteRenderer)).transform.SetParent(new GameObject("MouseParticles", typeof(ParticleSystem)).transform);
+            GameplayHud.SetField(Object.FindObjectOfType<Card>(), "_friendlyAttackArea", new GameObject("FriendlyArea").AddComponent<Core.Components.RectCollider>());
+            var cameras = new GameObject("Cameras", typeof(Core.Cameras.CameraController));
+            foreach (string name in new[] { "Cine_Main", "Cine_Left" })
+                new GameObject(name, typeof(Cinemachine.CinemachineVirtualCamera)).transform.SetParent(cameras.transform);
+            var lives = new GameObject("PlayerLife");
+            lives.SetActive(false);
+            for (int i = 0; i < 3; i++)
+                new GameObject("Life", typeof(SpriteRenderer), typeof(Animator)).transform.SetParent(lives.transform);
+            lives.AddComponent<PlayerLife>();
+            lives.SetActive(true);
+
+            var area = new GameObject("CastleArea", typeof(SpriteRenderer));
+            area.SetActive(false);
+            var holder = new GameObject("Holder");
+            holder.transform.SetParent(area.transform);
+            new GameObject("DamageTxt", typeof(TMP_Text)).transform.SetParent(area.transform);
+            GameplayHud.SetField(area.AddComponent<KingdomArea>(), "_holder", holder);
+            area.SetActive(true);
+            var spawner = new GameObject("CastleSpawner");
+            spawner.SetActive(false);
+            GameplayHud.SetField(spawner.AddComponent<CastleSpawner>(), "m_CastleArea", area.GetComponent<KingdomArea>());
+            spawner.SetActive(true);
+            return CastleBase.Instance;
         }
 
         private static KingSo King(string name, CardOwnership owner, TroopSo troop)
