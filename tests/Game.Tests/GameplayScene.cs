@@ -59,6 +59,35 @@ namespace Game.Tests
             return condition();
         }
 
+        /// <summary>A box collider on a child of the target that forwards the mouse events to it through SectionCollider's field (_area or _pit).</summary>
+        public static void Section(Component target, string field)
+        {
+            var section = new GameObject("Section", typeof(BoxCollider));
+            section.transform.SetParent(target.transform, false);
+            GameplayHud.SetField(section.AddComponent<SectionCollider>(), field, target);
+        }
+
+        /// <summary>Moves the Input System's mouse over a world point (the camera at the origin shows 108 pixels a unit) with the left button held or not, then steps a frame.</summary>
+        public static void Mouse(Vector2 world, bool pressed)
+        {
+            UnityEngine.InputSystem.Mouse.current.position.Set(new Vector2(960 + world.x * 108, 540 + world.y * 108));
+            UnityEngine.InputSystem.Mouse.current.leftButton.Set(pressed ? 1 : 0);
+            Player.Step(1f / 30f);
+        }
+
+        /// <summary>Drags a hand card as a player does: the pointer enters its button, the button goes down, the mouse moves to the world point, the button is let go there and the mouse moves off.</summary>
+        public static void Drag(CardInterface card, Vector2 world)
+        {
+            card.Btn.SendEvent(new UnityEngine.UIElements.PointerEnterEvent());
+            Mouse(new Vector2(0, -4), true);
+            Mouse(new Vector2(0, -4), true);
+            card.Btn.SendEvent(new UnityEngine.UIElements.PointerLeaveEvent());
+            Mouse(world, true);
+            Mouse(world, false);
+            Mouse(world, false);
+            Mouse(new Vector2(0, -4), false);
+        }
+
         /// <summary>The loaded Gameplay scene's objects; returns its kingdom area.</summary>
         public static KingdomArea Build()
         {
