@@ -83,8 +83,9 @@ namespace Core
         }
 
         /// <summary>
-        /// Runs the clock forward only, wrapping past midnight, until it reaches the value. A new
-        /// call stops the running one, whose completed callback then never fires.
+        /// Runs the clock forward only, wrapping past midnight, until it reaches the value; from the
+        /// value itself it runs a whole day. A new call stops the running one, whose completed
+        /// callback then never fires.
         /// </summary>
         public void SetTime(float value, Action completed = null)
         {
@@ -97,7 +98,7 @@ namespace Core
 
             IEnumerator EnumeratorSetTime ()
             { 
-                while (_time != rVal)
+                do
                 {
                     // Only true just after a wrap, since the clock only moves forward.
                     if (_waitNextDay && _time <= _lerpSpeed)
@@ -118,7 +119,7 @@ namespace Core
                         completed?.Invoke();
                         break;
                     }
-                }
+                } while (_time != rVal);
             }
         }
 
