@@ -42,7 +42,7 @@ namespace Game.Tests
         {
             KingCollectionSo kings = BootWithKings();
             SaveSettings.Instance.KING_OF_BLOOD_UNLOCKED = true;
-            SaveSettings.Instance.DIFFICULTY_COUNT = 2;
+            (SaveSettings.Instance.DIFFICULTY_COUNT, SaveSettings.Instance.DIFFICULTY_SELECTED) = (2, 5);
             KingSelection selection = Enter(kings);
 
             Transform holder = Q<Transform>(selection, "CardHolder");
@@ -54,10 +54,10 @@ namespace Game.Tests
                 (open.GetComponent<Image>().color, open.GetComponent<Image>().sprite, Q<Transform>(open.transform, "Lock").gameObject.activeSelf, Q<TMP_Text>(open.transform, "KingName").text));
 
             Button left = Q<Button>(selection, "LeftBtn"), right = Q<Button>(selection, "RightBtn");
-            Assert.Equal((false, true, "Peace"), (left.gameObject.activeSelf, right.gameObject.activeSelf, Q<TMP_Text>(selection, "Level").text));
-            right.onClick.Invoke();
-            right.onClick.Invoke();
             Assert.Equal((true, false, "War", 1), (left.gameObject.activeSelf, right.gameObject.activeSelf, Q<TMP_Text>(selection, "Level").text, Save.LoadSettings().DIFFICULTY_SELECTED));
+            left.onClick.Invoke();
+            left.onClick.Invoke();
+            Assert.Equal((false, true, "Peace", 0), (left.gameObject.activeSelf, right.gameObject.activeSelf, Q<TMP_Text>(selection, "Level").text, Save.LoadSettings().DIFFICULTY_SELECTED));
 
             locked.GetComponent<Button>().onClick.Invoke();
             Keyboard.current["escape"].Set(1);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Core;
+using GameplayInterface;
 using MainMenuUI;
 using TMPro;
 using UnityEngine;
@@ -126,8 +127,8 @@ namespace Game.Tests
             Assert.Single(Player.OpenedUrls);
             Assert.True(Shows<MainMenuUI_Main>(menu) && !Shows<MainMenuUI_UpdateAvailable>(menu));
         }
-        [Fact]
-        public void OptionsApplyAtOnceAndApplySavesThem()
+        /// <summary>A copy of the game's data whose term table has a second language.</summary>
+        private static string TwoLanguages()
         {
             string data = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             foreach (string file in Directory.GetFiles(Path.Combine(Player.FindDataPath(), "Resources"), "*", SearchOption.AllDirectories))
@@ -138,19 +139,21 @@ namespace Game.Tests
             }
             string table = Path.Combine(data, "Resources", "I2Languages.tsv");
             File.WriteAllLines(table, Array.ConvertAll(File.ReadAllLines(table), row => row + "\t" + (row.StartsWith("Term\t") ? "es (Español)" : "ES")));
-            Menu menu = Open(data);
-            Click(menu.GetSubController<MainMenuUI_UpdateAvailable>(), "ReallyWantToExit_NoBtn");
-            Click(menu, "OptionsBtn");
-            var options = menu.GetSubController<MainMenuUI_Options>();
+            return data;
+        }
+
+        /// <summary>The volumes and language apply at once (the language is saved), the rest once Apply saves.</summary>
+        private static void ApplyAtOnceAndSave(Component options)
+        {
             Player.Step(1f / 60f);
             var mixer = Resources.Load<AudioMixer>("Audio/Mixer");
-            Assert.True(mixer.GetFloat("Music", out float music) && music == 0f);
-            Assert.True(Q<Image>(options, "PlotDamage").GetComponentInChildren<Toggle>().isOn);
+            Toggle plotDamage = Q<Image>(options, "PlotDamage").GetComponentInChildren<Toggle>();
+            Assert.True(mixer.GetFloat("Music", out float music) && music == 0f && plotDamage.isOn);
 
             Q<Image>(options, "MusicVolume").GetComponentInChildren<Slider>().value = 2.5f;
             Q<Image>(options, "SfxVolume").GetComponentInChildren<Slider>().value = 0f;
             Q<Image>(options, "Language").GetComponentInChildren<TMP_Dropdown>().value = 1;
-            Q<Image>(options, "PlotDamage").GetComponentInChildren<Toggle>().isOn = false;
+            plotDamage.isOn = false;
             mixer.GetFloat("Music", out music);
             mixer.GetFloat("Sfx", out float sfx);
             Assert.Equal((-40f, -80f, "es (Español)", "ES"), (music, sfx, I2.Loc.LocalizationManager.CurrentLanguage, Q<Button>(options, "ApplyBtn").GetComponentInChildren<TMP_Text>().text));
@@ -159,7 +162,24 @@ namespace Game.Tests
             Click(options, "ApplyBtn");
             SaveSettings saved = Save.LoadSettings();
             Assert.Equal((2.5f, 0f, false), (saved.OPTIONS_MUSIC_SLIDER_VALUE, saved.OPTIONS_SFX_SLIDER_VALUE, saved.OPTIONS_SHOW_PLOT_DAMAGE_TOGGLE_VALUE));
-            Assert.True(Shows<MainMenuUI_Main>(menu));
+        }
+
+        [Fact]
+        public void OptionsOfTheMainAndPauseMenusApplyAtOnceAndApplySavesThem()
+        {
+            Menu menu = Open(TwoLanguages());
+            Click(menu.GetSubController<MainMenuUI_UpdateAvailable>(), "ReallyWantToExit_NoBtn");
+            Click(menu, "OptionsBtn");
+            ApplyAtOnceAndSave(menu.GetSubController<MainMenuUI_Options>());
+            Assert.True(Shows<MainMenuUI_Main>(menu) && !Shows<MainMenuUI_Options>(menu));
+
+            Host.Boot(first: "Gameplay", data: TwoLanguages());
+            GameplayHud.Build(boot: false);
+            var pause = GameplayUI.Instance.GetSubController<GameplayUI_PauseMenu>();
+            pause.Show();
+            Click(pause, "OptionsBtn");
+            ApplyAtOnceAndSave(pause);
+            Assert.True(GameplayUI_PauseMenu.PauseMenuOnScreen && Q<Transform>(pause, "Main").gameObject.activeSelf && !Q<Transform>(pause, "Options").gameObject.activeSelf);
         }
     }
 }

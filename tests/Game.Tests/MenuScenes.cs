@@ -82,6 +82,20 @@ namespace Game.Tests
             Button(panel, "ApplyBtn");
         }
 
+        /// <summary>The pause menu of the gameplay HUD: its main and options panels in a holder.</summary>
+        public static GameplayUI_PauseMenu PauseMenu(GameObject ui)
+        {
+            var pause = Add<GameplayUI_PauseMenu>(ui, "PauseMenu");
+            Set(pause, "m_AudioMixer", Resources.Load<AudioMixer>("Audio/Mixer"));
+            Set(pause, "m_VolumeCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            var holder = Add<CanvasGroup>(pause.gameObject, "Holder").gameObject;
+            var main = Add<CanvasGroup>(holder, "Main").gameObject;
+            foreach (string name in new[] { "ResumeBtn", "OptionsBtn", "MenuBtn", "SteamBtn" })
+                Button(main, name);
+            OptionRows(Add<CanvasGroup>(holder, "Options").gameObject);
+            return pause;
+        }
+
         /// <summary>The main menu: the controller on the root, one child a panel, every panel active as saved.</summary>
         public static Menu MainMenu()
         {
