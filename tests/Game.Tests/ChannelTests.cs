@@ -37,6 +37,7 @@ namespace Game.Tests
             relay.SetActive(false);
             Channel.Get<float>("Health").Unlink(link);
             health.Invoke(4f);
+            Channel.Invoke("Health", 7);
             Assert.Equal((4f, 3f, 3f), (inspector, appended, linked));
 
             var hit = ScriptableObject.CreateInstance<FloatChannelSo>();

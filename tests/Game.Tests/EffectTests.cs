@@ -62,6 +62,12 @@ namespace Game.Tests
             Assert.Equal((false, CursorLockMode.Locked), (UnityEngine.Cursor.visible, UnityEngine.Cursor.lockState));
             Core.Cursor.Overhide = false;
             Assert.Equal((true, CursorLockMode.Confined, "KingSpell"), (UnityEngine.Cursor.visible, UnityEngine.Cursor.lockState, Core.Cursor.Texture.name));
+            Core.Cursor.Overshow = true;
+            Core.Cursor.Overhide = true;
+            Core.Cursor.Visibility = false;
+            Assert.Equal((true, false), (UnityEngine.Cursor.visible, Core.Cursor.Overhide));
+            Core.Cursor.Overshow = false;
+            Assert.False(UnityEngine.Cursor.visible);
         }
     }
 }
