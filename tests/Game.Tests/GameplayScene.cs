@@ -88,6 +88,36 @@ namespace Game.Tests
             Mouse(new Vector2(0, -4), false);
         }
 
+        /// <summary>Presses and lets go the left button over a world point.</summary>
+        public static void Click(Vector2 world)
+        {
+            Mouse(world, true);
+            Mouse(world, false);
+        }
+
+        /// <summary>The pit at a world point, with its price text and outline, under the mouse through a section; the game's entities hold a skeleton troop.</summary>
+        public static ThePit Pit(Vector2 position)
+        {
+            var skeleton = new GameEntity();
+            GameplayHud.SetField(skeleton, "m_Name", "Skeleton");
+            GameplayHud.SetField(skeleton, "m_Entity", Unit("Skeleton", 5f, 1f));
+            GameplayHud.SetField(Asset<GameEntitiesSO>("Entities/GameEntities"), "m_Entities", new[] { skeleton });
+
+            var pit = new GameObject("ThePit", typeof(SpriteRenderer), typeof(Animator));
+            pit.SetActive(false);
+            pit.transform.position = position;
+            var price = new GameObject("PriceText", typeof(CanvasGroup), typeof(TMP_Text));
+            price.transform.SetParent(pit.transform, false);
+            var outline = new GameObject("Outline");
+            outline.transform.SetParent(pit.transform, false);
+            ThePit component = pit.AddComponent<ThePit>();
+            GameplayHud.SetField(component, "m_PriceText", price.GetComponent<CanvasGroup>());
+            GameplayHud.SetField(component, "m_OutlineObject", outline);
+            pit.SetActive(true);
+            Section(component, "_pit");
+            return component;
+        }
+
         /// <summary>The loaded Gameplay scene's objects; returns its kingdom area.</summary>
         public static KingdomArea Build()
         {

@@ -1,4 +1,6 @@
+using System;
 using Core;
+using Core.Itens;
 using Core.Kingdoms;
 using Core.Levels;
 using UnityEngine;
@@ -7,13 +9,15 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J17: the king's starter cards in hand, dragged onto a kingdom area.</summary>
+    /// <summary>J17/J20: the king's starter cards in hand, dragged onto a kingdom area or thrown into the pit.</summary>
     public class HandTests
     {
-        private static KingdomArea StartRun(int turns = 1)
+        /// <summary>A run of the first king, with the given turns a wave and its deck as <paramref name="deck"/> leaves it, in the Gameplay scene with a kingdom area under the mouse.</summary>
+        private static KingdomArea StartRun(int turns = 1, Action<DeckSo> deck = null)
         {
             GameplayScene.Boot();
             Resources.Load<WaveOptionsSo>("Levels/WaveOptions").TurnsPerWave = turns;
+            deck?.Invoke(GameplayScene.Kings[0].Deck);
             Wave.StartNewGame(0, GameplayScene.Kings, "Gameplay");
             Assert.True(GameplayScene.RunUntil(() => SceneManager.GetActiveScene().name == "Gameplay", 10));
             KingdomArea area = GameplayScene.Build();
@@ -34,6 +38,53 @@ namespace Game.Tests
             GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
             Assert.Equal((2, 1, 1, 0), (area.Placed.CardLevel, area.InPlot.Count, CardUI.CardsOnHand, Wave.Data.TurnsLeft));
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.Running, 3));
+        }
+
+        [Fact]
+        public void ADropOffTheAreasOrOfAnotherCardOrPastTheLastLevelKeepsTheCardAndTheTurn()
+        {
+            CardSo soldier = null, imp = null;
+            KingdomArea area = StartRun(3, deck =>
+            {
+                soldier = deck.StartCards_Slot01[0];
+                imp = GameplayScene.Kings[1].Deck.GroupArray[0].Card;
+                // A card of power 3 places at the last level at once.
+                CardSo strong = UnityEngine.Object.Instantiate(soldier);
+                strong.CardPower = 3;
+                deck.StartCards_Slot01 = new[] { strong };
+                deck.StartCards_Slot02 = new[] { imp };
+            });
+
+            GameplayScene.Drag(CardUI._onHandCards[1], new Vector2(4, 3));
+            Assert.Equal((3, 3, UIState.Placing), (CardUI.CardsOnHand, Wave.Data.TurnsLeft, CardUI.State));
+
+            GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
+            Assert.Equal(3, area.Placed.CardLevel);
+            GameplayScene.Drag(CardUI._onHandCards[1], area.transform.position);
+            GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
+            Assert.True(area.Placed.Equals(soldier));
+            Assert.Equal((3, 1), (area.Placed.CardLevel, area.InPlot.Count));
+            Assert.Equal((2, 2), (CardUI.CardsOnHand, Wave.Data.TurnsLeft));
+        }
+
+        [Fact]
+        public void ACardThrownInThePitPaysAndLeavesTheHandAndDeleteModeClearsAPlacedArea()
+        {
+            KingdomArea area = StartRun(3);
+            ThePit pit = GameplayScene.Pit(new Vector2(2, 0));
+            int coins = Wave.Data.Currency;
+
+            GameplayScene.Drag(CardUI._onHandCards[0], pit.transform.position);
+            Assert.Equal((coins + Wave.Options.PitCurrency, 2, 2), (Wave.Data.Currency, CardUI.CardsOnHand, Wave.Data.TurnsLeft));
+
+            GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
+            Assert.Single(area.InPlot);
+            GameplayScene.Click(pit.transform.position);
+            Assert.Equal(UIState.Destroy, CardUI.State);
+            GameplayScene.Click(area.transform.position);
+            Assert.Equal((null, 0), (area.Placed, area.InPlot.Count));
+            GameplayScene.Click(pit.transform.position);
+            Assert.Equal(UIState.Placing, CardUI.State);
         }
     }
 }
