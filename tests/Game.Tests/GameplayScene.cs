@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Core;
 using Core.Collections;
 using Core.Entities;
@@ -25,8 +24,7 @@ namespace Game.Tests
         /// <summary>Boots the game and registers the run's assets; a run then starts with Wave.StartNewGame(0, Kings, "Gameplay").</summary>
         public static void Boot()
         {
-            Player.Reset();
-            Player.Boot(Player.FindDataPath(), Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), "KingSelection", "Gameplay", "MainMenu");
+            Host.Boot(first: "KingSelection");
             SaveSettings.Instance.TUTORIAL_ALREADY_PLAYED = true;
 
             Kings = Asset<KingCollectionSo>("Levels/Kings");
