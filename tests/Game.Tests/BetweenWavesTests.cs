@@ -7,7 +7,6 @@ using GameplayInterface;
 using Policies;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Rendering.Universal;
 using UnityEngine.SceneManagement;
 using UnityEngine.UIElements;
 using Xunit;
@@ -28,18 +27,13 @@ namespace Game.Tests
             Wave.StartNewGame(king, GameplayScene.Kings, "Gameplay");
             Assert.True(GameplayScene.RunUntil(() => SceneManager.GetActiveScene().name == "Gameplay", 10));
             GameplayScene.Build();
-
-            var day = new GameObject("DayCycle");
-            day.SetActive(false);
-            GameplayHud.SetField(day.AddComponent<DayCycle>(), "_globalLight", new GameObject("GlobalLight", typeof(Light2D)).GetComponent<Light2D>());
-            GameplayHud.SetField(day.GetComponent<DayCycle>(), "_lerpSpeed", 1f);
-            day.SetActive(true);
+            GameplayScene.DayCycle();
 
             Assert.True(GameplayScene.RunUntil(() => CardUI.State == UIState.Placing, 3));
             return Object.FindObjectOfType<CardUI>().GetComponent<UIDocument>().rootVisualElement;
         }
 
-        /// <summary>Ends the wave before the given day (wave index + 1) as won, into the shop, and buys its first card.</summary>
+        /// <summary>Ends the given day's wave (index day - 1) as won, into the shop, and buys its first card.</summary>
         private static void ShopAfterDay(int day)
         {
             Wave.Data.SetWave(day - 1);

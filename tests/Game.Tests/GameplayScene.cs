@@ -192,6 +192,17 @@ namespace Game.Tests
             return CastleBase.Instance;
         }
 
+        /// <summary>The scene's day cycle over its global light, an hour a step; its Start runs the first day.</summary>
+        public static DayCycle DayCycle()
+        {
+            var day = new GameObject("DayCycle");
+            day.SetActive(false);
+            GameplayHud.SetField(day.AddComponent<DayCycle>(), "_globalLight", new GameObject("GlobalLight", typeof(UnityEngine.Rendering.Universal.Light2D)).GetComponent<UnityEngine.Rendering.Universal.Light2D>());
+            GameplayHud.SetField(day.GetComponent<DayCycle>(), "_lerpSpeed", 1f);
+            day.SetActive(true);
+            return day.GetComponent<DayCycle>();
+        }
+
         private static KingSo King(string name, CardOwnership owner, TroopSo troop)
         {
             var castle = ScriptableObject.CreateInstance<CastleSo>();
