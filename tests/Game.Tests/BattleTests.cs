@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using Core;
 using Core.Kingdoms;
 using UnityEngine;
@@ -12,14 +10,6 @@ namespace Game.Tests
     /// <summary>J18: the battle wave, and the combat rules its fights rest on.</summary>
     public class BattleTests
     {
-        /// <summary>The first hand card dropped on the area, as CardUI raises Place on a drop.</summary>
-        private static void Place(KingdomArea area)
-        {
-            Card.Selected = CardUI._onHandCards[0];
-            area._goingToPlace = true;
-            ((Action)typeof(CardUI).GetField("Place", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))();
-        }
-
         [Fact]
         public void OnTheLastLifeTheFormationOutfightsTheGarrisonReachesTheCastleAndTheRunEndsSaved()
         {
@@ -29,10 +19,11 @@ namespace Game.Tests
             Wave.StartNewGame(0, GameplayScene.Kings, "Gameplay");
             Assert.True(GameplayScene.RunUntil(() => SceneManager.GetActiveScene().name == "Gameplay", 10));
             KingdomArea area = GameplayScene.Build();
+            GameplayScene.Section(area, "_area");
             GameplayScene.Castle();
             PlayerLife.Instance.SetLife(1);
             Assert.True(GameplayScene.RunUntil(() => CardUI.State == UIState.Placing, 3));
-            Place(area);
+            GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
 
             // Wave 4 buys 4 * 5 ^ 1.1 points of imps, each on its own spot of the formation.
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.Running, 5));
