@@ -217,8 +217,49 @@ namespace Game.Tests
             return king;
         }
 
+        /// <summary>
+        /// The scene's effect pools (thunder lines, explosions, projectiles) and the particles the card effects and
+        /// buildings load by id, under the loaded Gameplay scene.
+        /// </summary>
+        public static void Effects()
+        {
+            var effects = Resources.Load<GameEffectSO>("Effects/GameEffects");
+            var ids = new System.Collections.Generic.List<EffectIdentifier>((EffectIdentifier[])typeof(GameEffectSO)
+                .GetField("m_Ids", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(effects));
+            foreach (string name in new[] { "ExplosionEffect", "ConsumeTroopEffect", "GiveRandomStackEffect", "GiveSpeedBoostToRandomAdjacentEffect", "Dust_Particles", "Shaman_Particles" })
+            {
+                var id = new EffectIdentifier();
+                GameplayHud.SetField(id, "m_Identifier", name);
+                GameplayHud.SetField(id, "m_Effect", Player.CreatePrefab("Effects/" + name));
+                ids.Add(id);
+            }
+            GameplayHud.SetField(effects, "m_Ids", ids.ToArray());
+            GameEffectSO.GetEffect("ExplosionEffect").AddComponent<SpriteRenderer>();
+
+            var line = Player.CreatePrefab("Effects/Line");
+            line.AddComponent<LineRenderer>();
+            var projectile = Player.CreatePrefab("Effects/Projectile");
+            projectile.AddComponent<Projectile>();
+            new GameObject("Sprite", typeof(SpriteRenderer)).transform.SetParent(projectile.transform);
+
+            Pool<ThunderEffect>(("_linePrefab", line), ("m_BlueMaterial", Activator.CreateInstance(typeof(Material), true)),
+                ("m_RedMaterial", Activator.CreateInstance(typeof(Material), true)));
+            Pool<CombustionEffect>();
+            Pool<ProjectileEffect>(("_projectilePrefab", projectile));
+        }
+
+        private static void Pool<T>(params (string field, object value)[] fields) where T : Component
+        {
+            var pool = new GameObject(typeof(T).Name);
+            pool.SetActive(false);
+            var component = pool.AddComponent<T>();
+            foreach (var (field, value) in fields)
+                GameplayHud.SetField(component, field, value);
+            pool.SetActive(true);
+        }
+
         /// <summary>A melee battle troop card of cost 1 and one unit, and its unit prefab.</summary>
-        private static TroopSo Unit(string name, float hp, float strength)
+        internal static TroopSo Unit(string name, float hp, float strength)
         {
             var stats = ScriptableObject.CreateInstance<EntitySo>();
             stats.MaxHP = hp;

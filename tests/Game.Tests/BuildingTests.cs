@@ -1,0 +1,178 @@
+using System.Linq;
+using Core;
+using Core.Entities;
+using Core.Itens;
+using Core.Kingdoms;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>J24: each building kind placed on a kingdom area acts in the wave as its code says.</summary>
+    public class BuildingTests
+    {
+        [Fact]
+        public void AProjectileBuildingSplashesEveryEnemyAroundItsImpact()
+        {
+            KingdomArea area = Kinds.Run();
+            Kinds.Place(area, Kinds.Card<BuildSo, Building>("Tower", Kinds.Stats(strength: 10, delay: 10, splash: 3)));
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
+            int enemies = Wave.EnemiesAlive;
+
+            // One shot of 10 fells the four 5 HP imps around its impact and wins the wave.
+            Assert.True(GameplayScene.RunUntil(() => CardUI.State == UIState.Shop, 1));
+            Assert.Equal((4, $"{10 * enemies}"), (enemies, Kinds.Damage(area)));
+        }
+
+        [Fact]
+        public void AScoutTowerShootsOneArrowALevelEachAtItsOwnEnemy()
+        {
+            KingdomArea area = Kinds.Run();
+            var tower = Kinds.Card<BuildSo, ScoutTower>("ScoutTower", Kinds.Stats(strength: 10, delay: 10, splash: 3));
+            tower.CardPower = 2;
+            Kinds.Place(area, tower);
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
+
+            Player.Run(1f, 1f / 30f);
+            Assert.Equal((2, "20"), (Wave.EnemiesAlive, Kinds.Damage(area)));
+        }
+
+        [Fact]
+        public void AManglerFedANeighboursTroopAtTheWaveStartHitsTwoHarder()
+        {
+            KingdomArea area = Kinds.Run();
+            KingdomArea troops = Kinds.Area(new Vector3(-3, 0), area);
+            troops.SetCard(Kinds.Soldier);
+            var mangler = Kinds.Card<BuildSo, Mangler>("Mangler", Kinds.Stats(strength: 3, delay: 10, splash: 3));
+            mangler.ConsumeAdjacentTroops = 1;
+            Kinds.Place(area, mangler);
+
+            // The start effects run before the battle: the neighbour's only soldier is consumed and its plot cleared.
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.Running, 5));
+            Assert.Equal((null, 0), (troops.Placed, Wave.AlliesAlive));
+
+            // After its shake, one shot of 3 + 2 fells the 5 HP imps and leaves an explosion of the splash's size.
+            Assert.True(GameplayScene.RunUntil(() => CardUI.State == UIState.Shop, 2));
+            Assert.Equal("20", Kinds.Damage(area));
+            Player.Run(0.5f, 1f / 30f);
+            Transform explosion = Object.FindObjectOfType<CombustionEffect>().transform.GetChild(0);
+            Assert.Equal((false, 0.34f * 3), (explosion.gameObject.activeSelf, explosion.localScale.x));
+        }
+
+        [Fact]
+        public void ASpireHealsTheWoundedAlly()
+        {
+            KingdomArea area = Kinds.Run();
+            KingdomArea troops = Kinds.Area(new Vector3(-3, 0), area);
+            troops.SetCard(Kinds.Soldier);
+            Kinds.Place(area, Kinds.Card<BuildSo, Spire>("Spire", Kinds.Stats(strength: 30, delay: 1)));
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
+
+            Entity soldier = troops.InPlot[0];
+            soldier.Damage(20);
+            // Its three rays a level all reach the only ally: 3 x 30 HP a second, for three frames.
+            for (int i = 0; i < 3; i++)
+                Player.Step(1f / 30f);
+            Assert.InRange(soldier.CurrentHP, 18.9f, 19.1f);
+            Player.Run(0.5f, 1f / 30f);
+            Assert.Equal(30f, soldier.CurrentHP);
+        }
+
+        [Fact]
+        public void ADemonsAltarSummonsADemonALevelAndAnAllysDeathStrengthensTheDemons()
+        {
+            KingdomArea area = Kinds.Run();
+            KingdomArea troops = Kinds.Area(new Vector3(-3, 0), area);
+            troops.SetCard(Kinds.Soldier);
+            TroopSo demon = GameplayScene.Unit("Demon", 10f, 1f);
+            demon.Configuration = demon.ObjectPrefab.GetComponent<Entity>().Scriptable;
+            var altar = Kinds.Card<BuildSo, DemonsAltar>("DemonsAltar", Kinds.Stats(projectile: false), a =>
+            {
+                GameplayHud.SetField(a, "m_Demon", demon);
+                GameplayHud.SetField(a, "m_BoostPerAlly", 2f);
+            });
+            altar.CardPower = 2;
+            Kinds.Place(area, altar);
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
+            Player.Step(1f / 30f);
+
+            Entity soldier = troops.InPlot[0];
+            Assert.Equal((3, 2), (Wave.AlliesAlive, area.Skeletons.Count));
+            Assert.All(area.Skeletons, d => Assert.Equal(2, ((Troop)d).CardScriptable.CardLevel));
+
+            soldier.Damage(100);
+            Assert.Equal(20f, area.GetComponentInChildren<DemonsAltar>().GetMaxHP());
+        }
+
+
+        // The imps stand at x = 4 +- 1/6 (colliders of radius 0.5): aimed at (4, -1.5), a reach of 1 takes the two lower ones, 1.2 all four.
+        private static readonly Vector2 Below = new Vector2(4f, -1.5f);
+
+        [Fact]
+        public void TheFireBombCastleBlastsWhereAimedAfterItsFlightWiderALevelAndACastleCardRecoversLives()
+        {
+            Kinds.Run();
+            var castle = Kinds.Castle<Castle>(Kinds.Stats(strength: 10, delay: 10, splash: 1), CardOwnership.KingOfNothing);
+            PlayerLife.Instance.SetLife(1);
+            Kinds.Place(castle.Area, Wave.PlayerKing.Scriptable.Castle);
+            Assert.Equal((2, 3), (castle.Area.Placed.CardLevel, PlayerLife.Instance.HealthPoints));
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
+
+            Kinds.Mouse(Below, true);
+            Player.Run(0.5f, 1f / 30f);
+            Assert.Equal(4, Wave.EnemiesAlive);
+            Assert.True(GameplayScene.RunUntil(() => Wave.EnemiesAlive == 0, 0.5f));
+            Kinds.Mouse(Below, false);
+        }
+
+        [Fact]
+        public void TheLightningCastleStrikesAtOnceWithinItsReach()
+        {
+            Kinds.Run();
+            var castle = Kinds.Castle<Citadel>(Kinds.Stats(strength: 3, delay: 10, splash: 1), CardOwnership.KingOfSpells);
+            Kinds.Place(Kinds.Area(new Vector3(-3, 0)), Kinds.Soldier);
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
+
+            Kinds.Mouse(Below, true);
+            Player.Step(1f / 30f);
+            Player.Step(1f / 30f);
+            Kinds.Mouse(Below, false);
+            Assert.Equal(new[] { 2f, 2f, 5f, 5f }, Wave.Enemies.Select(e => e.CurrentHP).OrderBy(hp => hp));
+            Assert.Equal(11, Object.FindObjectOfType<ThunderEffect>().transform.childCount);
+        }
+
+        [Fact]
+        public void TheGoldCastleKillsWhatItStrikesForItsGoldAndNotWithoutIt()
+        {
+            Kinds.Run();
+            var castle = Kinds.Castle<Wat>(Kinds.Stats(delay: 0.1f, splash: 1), CardOwnership.KingOfCoins);
+            Wave.Data.ModifyCurrencyBy(15 - Wave.Data.Currency);
+            Kinds.Place(Kinds.Area(new Vector3(-3, 0)), Kinds.Soldier);
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
+
+            Kinds.Mouse(Below, true);
+            Player.Run(0.5f, 1f / 30f);
+            Kinds.Mouse(Below, false);
+            Assert.Equal((5, 2), (Wave.Data.Currency, Wave.EnemiesAlive));
+        }
+
+        [Fact]
+        public void TheSummoningCastleRaisesASkeletonWhereAimedUpToItsCap()
+        {
+            Kinds.Run();
+            var castle = Kinds.Castle<Ziggurat>(Kinds.Stats(delay: 0.1f), CardOwnership.KingOfBlood, z =>
+            {
+                GameplayHud.SetField(z, "m_SkeletonSO", Core.Game.GetTroop("Skeleton"));
+                GameplayHud.SetField(z, "m_InitialSkeletons", 1);
+            });
+            Kinds.Place(Kinds.Area(new Vector3(-3, 0)), Kinds.Soldier);
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
+
+            // (1 initial + wave 0) skeletons a wave.
+            Kinds.Mouse(new Vector2(2, 0), true);
+            Player.Run(0.5f, 1f / 30f);
+            Kinds.Mouse(new Vector2(2, 0), false);
+            Assert.Equal((1, 2), (castle.SkeletonsSpawned, Wave.AlliesAlive));
+        }
+    }
+}
