@@ -118,11 +118,11 @@ namespace Game.Tests
             Assert.Equal((2, 3), (castle.Area.Placed.CardLevel, PlayerLife.Instance.HealthPoints));
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
 
-            Kinds.Mouse(Below, true);
+            GameplayScene.Mouse(Below, true);
             Player.Run(0.5f, 1f / 30f);
             Assert.Equal(4, Wave.EnemiesAlive);
             Assert.True(GameplayScene.RunUntil(() => Wave.EnemiesAlive == 0, 0.5f));
-            Kinds.Mouse(Below, false);
+            GameplayScene.Mouse(Below, false);
         }
 
         [Fact]
@@ -133,10 +133,10 @@ namespace Game.Tests
             Kinds.Place(Kinds.Area(new Vector3(-3, 0)), Kinds.Soldier);
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
 
-            Kinds.Mouse(Below, true);
+            GameplayScene.Mouse(Below, true);
             Player.Step(1f / 30f);
             Player.Step(1f / 30f);
-            Kinds.Mouse(Below, false);
+            GameplayScene.Mouse(Below, false);
             Assert.Equal(new[] { 2f, 2f, 5f, 5f }, Wave.Enemies.Select(e => e.CurrentHP).OrderBy(hp => hp));
             Assert.Equal(11, Object.FindObjectOfType<ThunderEffect>().transform.childCount);
         }
@@ -150,9 +150,9 @@ namespace Game.Tests
             Kinds.Place(Kinds.Area(new Vector3(-3, 0)), Kinds.Soldier);
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
 
-            Kinds.Mouse(Below, true);
+            GameplayScene.Mouse(Below, true);
             Player.Run(0.5f, 1f / 30f);
-            Kinds.Mouse(Below, false);
+            GameplayScene.Mouse(Below, false);
             Assert.Equal((5, 2), (Wave.Data.Currency, Wave.EnemiesAlive));
         }
 
@@ -169,9 +169,9 @@ namespace Game.Tests
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
 
             // (1 initial + wave 0) skeletons a wave.
-            Kinds.Mouse(new Vector2(2, 0), true);
+            GameplayScene.Mouse(new Vector2(2, 0), true);
             Player.Run(0.5f, 1f / 30f);
-            Kinds.Mouse(new Vector2(2, 0), false);
+            GameplayScene.Mouse(new Vector2(2, 0), false);
             Assert.Equal((1, 2), (castle.SkeletonsSpawned, Wave.AlliesAlive));
         }
     }

@@ -153,22 +153,26 @@ namespace Game.Tests
         /// (its card given a Castle prefab), with the spell cursor, the friendly attack area, the
         /// main and left virtual cameras and the three lives; returns the castle.
         /// </summary>
-        public static CastleBase Castle()
+        public static CastleBase Castle(GameObject prefab = null)
         {
-            var stats = ScriptableObject.CreateInstance<EntitySo>();
-            stats.MaxHP = 1f;
-            stats.AttackDelay = 1f;
-            var prefab = Player.CreatePrefab("Buildings/Castle");
-            prefab.AddComponent<SpriteRenderer>();
-            GameplayHud.SetField(prefab.AddComponent<Core.Entities.Castle>(), "_config", stats);
+            if (prefab == null)
+            {
+                var stats = ScriptableObject.CreateInstance<EntitySo>();
+                stats.MaxHP = 1f;
+                stats.AttackDelay = 1f;
+                prefab = Player.CreatePrefab("Buildings/Castle");
+                prefab.AddComponent<SpriteRenderer>();
+                GameplayHud.SetField(prefab.AddComponent<Core.Entities.Castle>(), "_config", stats);
+            }
             CastleSo card = Wave.PlayerKing.Scriptable.Castle;
             card.ObjectPrefab = prefab;
-            card.Configuration = stats;
+            card.Configuration = prefab.GetComponent<CastleBase>().Scriptable;
             card.BuildSprites = card.FrontBuildSprites = new Sprite[0];
 
             new GameObject("Circle", typeof(SpriteRenderer)).transform.SetParent(new GameObject("MouseParticles", typeof(ParticleSystem)).transform);
             GameplayHud.SetField(Object.FindObjectOfType<Card>(), "_friendlyAttackArea", new GameObject("FriendlyArea").AddComponent<Core.Components.RectCollider>());
-            var cameras = new GameObject("Cameras", typeof(Core.Cameras.CameraController));
+            var cameras = new GameObject("Cameras", typeof(Core.Cameras.CameraController), typeof(Cinemachine.CinemachineImpulseSource));
+            GameplayHud.SetField(cameras.GetComponent<Core.Cameras.CameraController>(), "_impSource", cameras.GetComponent<Cinemachine.CinemachineImpulseSource>());
             foreach (string name in new[] { "Cine_Main", "Cine_Left" })
                 new GameObject(name, typeof(Cinemachine.CinemachineVirtualCamera)).transform.SetParent(cameras.transform);
             var lives = new GameObject("PlayerLife");

@@ -2,15 +2,12 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Core;
-using Cinemachine;
-using Core.Cameras;
 using Core.Components;
 using Core.Entities;
 using Core.Itens;
 using Core.Kingdoms;
 using TMPro;
 using UnityEngine;
-using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -98,39 +95,17 @@ namespace Game.Tests
             return card;
         }
 
-        /// <summary>The player's castle of kind <typeparamref name="T"/> on its area at the origin, as CastleSpawner gives it.</summary>
+        /// <summary>
+        /// The player's castle of kind <typeparamref name="T"/> on the fixture's castle plot (its friendly attack area
+        /// over the whole field), as CastleSpawner gives it.
+        /// </summary>
         public static T Castle<T>(EntitySo stats, CardOwnership owner, Action<T> setup = null) where T : CastleBase
         {
-            var particles = new GameObject("MouseParticles", typeof(ParticleSystem));
-            new GameObject("RangeCircle", typeof(SpriteRenderer)).transform.SetParent(particles.transform);
             Player.CreatePrefab("Effects/KingOfNothingAttack");
-
-            CastleSo castle = Wave.PlayerKing.Scriptable.Castle;
-            CastleSo card = Card<CastleSo, T>(typeof(T).Name, stats, setup);
-            castle.Owner = owner;
-            castle.ObjectPrefab = card.ObjectPrefab;
-            castle.Configuration = stats;
-
-            GameplayHud.SetField(Object.FindObjectOfType<Core.Card>(), "_friendlyAttackArea", new GameObject("FriendlyArea").AddComponent<RectCollider>());
+            Wave.PlayerKing.Scriptable.Castle.Owner = owner;
+            var castle = (T)GameplayScene.Castle(Card<CastleSo, T>(typeof(T).Name, stats, setup).ObjectPrefab);
             GameplayHud.SetField(Object.FindObjectOfType<RectCollider>(), "_size", new Vector2(20, 20));
-            var cameras = new GameObject("Cameras");
-            cameras.SetActive(false);
-            GameplayHud.SetField(cameras.AddComponent<CameraController>(), "_impSource", cameras.AddComponent<CinemachineImpulseSource>());
-            foreach (string name in new[] { "Cine_Main", "Cine_Left" })
-                new GameObject(name, typeof(CinemachineVirtualCamera)).transform.SetParent(cameras.transform);
-            cameras.SetActive(true);
-            var lives = new GameObject("PlayerLife");
-            lives.SetActive(false);
-            for (int i = 0; i < 3; i++)
-                new GameObject("Life", typeof(SpriteRenderer), typeof(Animator)).transform.SetParent(lives.transform);
-            lives.AddComponent<PlayerLife>();
-            lives.SetActive(true);
-
-            var spawner = new GameObject("CastleSpawner");
-            spawner.SetActive(false);
-            GameplayHud.SetField(spawner.AddComponent<CastleSpawner>(), "m_CastleArea", Area(Vector3.zero));
-            spawner.SetActive(true);
-            return (T)CastleBase.Instance;
+            return castle;
         }
 
         /// <summary>Drops the card on the area as CardUI raises Place on a drop; it uses the turn.</summary>
@@ -140,16 +115,6 @@ namespace Game.Tests
             area._goingToPlace = true;
             ((Action)typeof(CardUI).GetField("Place", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))();
             Core.Card.Selected = null;
-        }
-
-        /// <summary>Points the mouse at the world position and holds or releases the left button.</summary>
-        public static void Mouse(Vector2 world, bool pressed)
-        {
-            Camera camera = Camera.main;
-            Vector3 low = camera.ViewportToWorldPoint(Vector3.zero), high = camera.ViewportToWorldPoint(Vector3.one);
-            UnityEngine.InputSystem.Mouse.current.position.Set(new Vector2(
-                (world.x - low.x) / (high.x - low.x) * Screen.width, (world.y - low.y) / (high.y - low.y) * Screen.height));
-            UnityEngine.InputSystem.Mouse.current.leftButton.Set(pressed ? 1 : 0);
         }
 
         /// <summary>The plot damage the area's counter shows.</summary>
