@@ -68,10 +68,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACardThrownInThePitPaysAndLeavesTheHandAndDeleteModeClearsAPlacedArea()
+        public void ACardThrownInThePitPaysAndLeavesTheHandAndDeleteModeClearsAPlacedAreaButNotTheCastle()
         {
             KingdomArea area = StartRun(3);
             ThePit pit = GameplayScene.Pit(new Vector2(2, 0));
+            KingdomArea castle = GameplayScene.Castle().Area;
+            GameplayScene.Section(castle, "_area");
             int coins = Wave.Data.Currency;
 
             GameplayScene.Drag(CardUI._onHandCards[0], pit.transform.position);
@@ -83,6 +85,8 @@ namespace Game.Tests
             Assert.Equal(UIState.Destroy, CardUI.State);
             GameplayScene.Click(area.transform.position);
             Assert.Equal((null, 0), (area.Placed, area.InPlot.Count));
+            GameplayScene.Click(castle.transform.position);
+            Assert.True(castle.IsCastle);
             GameplayScene.Click(pit.transform.position);
             Assert.Equal(UIState.Placing, CardUI.State);
         }
