@@ -1,10 +1,7 @@
 using Core;
-using Cinemachine;
-using Core.Cameras;
 using Core.Kingdoms;
 using GameplayInterface;
 using UnityEngine;
-using UnityEngine.Rendering.Universal;
 using UnityEngine.SceneManagement;
 using UnityEngine.UIElements;
 using Xunit;
@@ -25,14 +22,9 @@ namespace Game.Tests
             GameplayScene.Section(area, "_area");
             ThePit pit = GameplayScene.Pit(new Vector2(2, 0));
             GameplayScene.Castle();
+            GameplayScene.Effects();
             Player.CreatePrefab("Effects/KingOfNothingAttack");
-            var cameras = Object.FindObjectOfType<CameraController>();
-            GameplayHud.SetField(cameras, "_impSource", cameras.gameObject.AddComponent<CinemachineImpulseSource>());
-            var day = new GameObject("DayCycle");
-            day.SetActive(false);
-            GameplayHud.SetField(day.AddComponent<DayCycle>(), "_globalLight", new GameObject("GlobalLight", typeof(Light2D)).GetComponent<Light2D>());
-            GameplayHud.SetField(day.GetComponent<DayCycle>(), "_lerpSpeed", 1f);
-            day.SetActive(true);
+            GameplayScene.DayCycle();
             var tutorial = GameplayUI.Instance.GetSubController<GameplayUI_Tutorial>();
 
             // Stage 0: place a card; the pit is closed.
