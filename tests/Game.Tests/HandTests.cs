@@ -41,7 +41,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ADropOffTheAreasOrOfAnotherCardOrPastTheLastLevelKeepsTheCardAndTheTurn()
+        public void ADropOffTheAreasOrOfAnotherCardOrPastTheLastLevelKeepsTheCardAndTheTurnAsACardOfNoMoveKeepsTheTurn()
         {
             CardSo soldier = null, imp = null;
             KingdomArea area = StartRun(3, deck =>
@@ -51,6 +51,7 @@ namespace Game.Tests
                 // A card of power 3 places at the last level at once.
                 CardSo strong = UnityEngine.Object.Instantiate(soldier);
                 strong.CardPower = 3;
+                strong.CountAsMove = false;
                 deck.StartCards_Slot01 = new[] { strong };
                 deck.StartCards_Slot02 = new[] { imp };
             });
@@ -64,7 +65,8 @@ namespace Game.Tests
             GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
             Assert.True(area.Placed.Equals(soldier));
             Assert.Equal((3, 1), (area.Placed.CardLevel, area.InPlot.Count));
-            Assert.Equal((2, 2), (CardUI.CardsOnHand, Wave.Data.TurnsLeft));
+            // The card that counts no move used no turn either.
+            Assert.Equal((2, 3), (CardUI.CardsOnHand, Wave.Data.TurnsLeft));
         }
 
         [Fact]

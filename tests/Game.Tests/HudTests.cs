@@ -41,6 +41,8 @@ namespace Game.Tests
             int max = Wave.EnemiesAlive;
             Assert.Equal(Wave.WaveKing.Name, root.Q<UILabel>("AttackingKing").text);
             Assert.Equal((Wave.WaveKing.Name, "KingOfNothing"), (enemies.GetComponentInChildren<TMP_Text>().text, allies.GetComponentInChildren<TMP_Text>().text));
+            // The kings share a colour, so the enemy's bar turns grey.
+            Assert.Equal(new Color(0.6f, 0.6f, 0.6f, 1f), enemies.transform.Find("FillRect").GetComponent<Image>().color);
 
             Assert.True(GameplayScene.RunUntil(() => Wave.EnemiesAlive < max, 10));
             Assert.True(GameplayScene.RunUntil(() => enemies.value == (float)Wave.EnemiesAlive / max && allies.value == 1f, 1.2f));
