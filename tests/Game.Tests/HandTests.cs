@@ -3,7 +3,9 @@ using Core;
 using Core.Itens;
 using Core.Kingdoms;
 using Core.Levels;
+using GameplayInterface;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -89,8 +91,10 @@ namespace Game.Tests
             Assert.Equal((null, 0), (area.Placed, area.InPlot.Count));
             GameplayScene.Click(castle.transform.position);
             Assert.True(castle.IsCastle);
-            GameplayScene.Click(pit.transform.position);
-            Assert.Equal(UIState.Placing, CardUI.State);
+            // The delete view's exit button leaves the mode.
+            var view = GameplayUI.Instance.GetSubController<GameplayUI_DeleteView>();
+            view.Q<Button>("DestroyExitBtn").onClick.Invoke();
+            Assert.Equal((false, UIState.Placing), (view.DeleteModeEnabled, CardUI.State));
         }
     }
 }
