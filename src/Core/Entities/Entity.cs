@@ -303,7 +303,7 @@ namespace Core.Entities
                 return;
 
             // Combustion deals a quarter of the killing blow per stack: a 40 damage hit with 2
-            // stacks gives 20 to each enemy in range.
+            // stacks gives 20 to each of the dead unit's allies in range.
             var damage = totalDamage * 0.25f * stacks;
             // Radius starts at 1 and grows 0.1 per extra stack, so 3 stacks reach 1.2.
             var radius = stacks == 0 ? 0f : 1f + (stacks - 1) * .1f;
@@ -321,11 +321,11 @@ namespace Core.Entities
             
             CombustionEffect.Create(transform.position, radius);
 
-            for(int i = 0; i < m_Enemies.Count; i++)
+            for(int i = 0; i < m_Allies.Count; i++)
             {
-                if (CanDamage(m_Enemies[i]))
+                if (CanDamage(m_Allies[i]))
                 {
-                    m_Enemies[i].Damage(damage);
+                    m_Allies[i].Damage(damage);
                     Area?.AddDamage(damage);
                 }
             }
