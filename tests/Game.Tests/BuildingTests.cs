@@ -128,9 +128,9 @@ namespace Game.Tests
         [Fact]
         public void TheLightningCastleStrikesAtOnceWithinItsReach()
         {
-            Kinds.Run();
-            var castle = Kinds.Castle<Citadel>(Kinds.Stats(strength: 3, delay: 10, splash: 1), CardOwnership.KingOfSpells);
-            Kinds.Place(Kinds.Area(new Vector3(-3, 0)), Kinds.Soldier);
+            KingdomArea area = Kinds.Run();
+            Kinds.Castle<Citadel>(Kinds.Stats(strength: 3, delay: 10, splash: 1), CardOwnership.KingOfSpells);
+            Kinds.Place(area, Kinds.Vault);
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
 
             GameplayScene.Mouse(Below, true);
@@ -145,11 +145,15 @@ namespace Game.Tests
         public void TheGoldCastleKillsWhatItStrikesForItsGoldAndNotWithoutIt()
         {
             Kinds.Run();
-            var castle = Kinds.Castle<Wat>(Kinds.Stats(delay: 0.1f, splash: 1), CardOwnership.KingOfCoins);
+            Kinds.Castle<Wat>(Kinds.Stats(delay: 0.1f, splash: 1), CardOwnership.KingOfCoins);
             Wave.Data.ModifyCurrencyBy(15 - Wave.Data.Currency);
             Kinds.Place(Kinds.Area(new Vector3(-3, 0)), Kinds.Soldier);
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
 
+            // While allies live, a strike aimed off the friendly attack area is refused.
+            GameplayScene.Mouse(new Vector2(4, 12), true);
+            Player.Step(1f / 30f);
+            Assert.Equal(15, Wave.Data.Currency);
             GameplayScene.Mouse(Below, true);
             Player.Run(0.5f, 1f / 30f);
             GameplayScene.Mouse(Below, false);
@@ -159,20 +163,22 @@ namespace Game.Tests
         [Fact]
         public void TheSummoningCastleRaisesASkeletonWhereAimedUpToItsCap()
         {
-            Kinds.Run();
+            KingdomArea area = Kinds.Run();
             var castle = Kinds.Castle<Ziggurat>(Kinds.Stats(delay: 0.1f), CardOwnership.KingOfBlood, z =>
             {
                 GameplayHud.SetField(z, "m_SkeletonSO", Core.Game.GetTroop("Skeleton"));
                 GameplayHud.SetField(z, "m_InitialSkeletons", 1);
             });
-            Kinds.Place(Kinds.Area(new Vector3(-3, 0)), Kinds.Soldier);
+            Kinds.Place(area, Kinds.Vault);
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
 
             // (1 initial + wave 0) skeletons a wave.
             GameplayScene.Mouse(new Vector2(2, 0), true);
+            Player.Step(1f / 30f);
+            Assert.InRange((castle.Area.Skeletons[0].transform.position - new Vector3(2, 0)).magnitude, 0f, 0.2f);
             Player.Run(0.5f, 1f / 30f);
             GameplayScene.Mouse(new Vector2(2, 0), false);
-            Assert.Equal((1, 2), (castle.SkeletonsSpawned, Wave.AlliesAlive));
+            Assert.Equal((1, 1), (castle.SkeletonsSpawned, Wave.AlliesAlive));
         }
     }
 }

@@ -45,6 +45,9 @@ namespace Game.Tests
         /// <summary>The player's soldier card (30 HP, 10 strength).</summary>
         public static TroopSo Soldier => (TroopSo)GameplayScene.Kings[0].Deck.GroupArray[0].Card;
 
+        /// <summary>A vault card: a building that does nothing in the wave.</summary>
+        public static BuildSo Vault => Card<BuildSo, Vault>("Vault", Stats(projectile: false));
+
         /// <summary>Another kingdom area at the position, next to the given ones (both ways).</summary>
         public static KingdomArea Area(Vector3 position, params KingdomArea[] adjacents)
         {

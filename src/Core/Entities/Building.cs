@@ -60,7 +60,7 @@ namespace Core.Entities
 
 		public override float GetAttackSpeed()
 		{
-			return base.GetAttackSpeed() * PolicyVariables.Instance.TOWERS_ATTACK_SPEED_BOOST;
+			return base.GetAttackSpeed() / PolicyVariables.Instance.TOWERS_ATTACK_SPEED_BOOST;
 		}
 		
 		public override bool ShowHP() => false;
