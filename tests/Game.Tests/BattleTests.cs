@@ -79,9 +79,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AKillWithCombustionBurnsTheDeadsAlliesAndADeathWithExplosionPowerBlastsTheFoes()
+        public void AKillWithCombustionBurnsTheDeadsAlliesSteelCoatTakesAHitAndADeathWithExplosionPowerBlastsTheFoes()
         {
-            Fight(s => s.ExplosionPower = 2, 4);
+            Fight(s => (s.ExplosionPower, s.SteelCoatPower) = (2, 1), 4);
             Entity soldier = Wave.Allies[0];
             Entity[] imps = Wave.Enemies.ToArray();
             soldier.transform.position = new Vector3(3, 0.5f);
@@ -93,7 +93,10 @@ namespace Game.Tests
             imps[0].Damage(10f, 0f, 2, soldier);
             Assert.Equal((30f, false, true), (soldier.CurrentHP, imps[1].IsAlive, imps[2].IsAlive));
 
-            // Explosion power 2 on 30 health: 6 to each foe in the blast, and the body goes.
+            // The steel coat's stack cancels the first hit; explosion power 2 on 30 health: 6 to each foe in the blast,
+            // and the body goes.
+            soldier.Damage(100f);
+            Assert.Equal(30f, soldier.CurrentHP);
             soldier.Damage(100f);
             Player.Step(1f / 30f);
             Assert.Equal((false, true, 0, 1, true), (imps[2].IsAlive, imps[3].IsAlive, Wave.AlliesAlive, Wave.EnemiesAlive, soldier == null));
