@@ -105,6 +105,27 @@ namespace Game.Tests
         }
 
 
+        [Fact]
+        public void ABuildingsAreaBoostReachesItsNeighboursTroopsAndACryptRaisesASkeletonForEachOneThatDies()
+        {
+            KingdomArea area = Kinds.Run();
+            KingdomArea troops = Kinds.Area(new Vector3(-3, 0), area);
+            troops.SetCard(Kinds.Soldier);
+            BuildSo crypt = Kinds.Vault;
+            crypt.FAEnabled = true;
+            crypt.FAHPBoost = 2f;
+            crypt.SkeletonOnDeath = true;
+            Kinds.Place(area, crypt);
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
+            Entity soldier = troops.InPlot[0];
+            Assert.Equal(60f, soldier.CurrentHP);
+
+            soldier.Damage(60f);
+            Entity skeleton = Assert.Single(troops.Skeletons);
+            Assert.Equal((1, 1), (Wave.AlliesAlive, ((Troop)skeleton).CardScriptable.CardLevel));
+            Assert.InRange((skeleton.transform.position - soldier.transform.position).magnitude, 0f, 0.6f);
+        }
+
         // The imps stand at x = 4 +- 1/6 (colliders of radius 0.5): aimed at (4, -1.5), a reach of 1 takes the two lower ones, 1.2 all four.
         private static readonly Vector2 Below = new Vector2(4f, -1.5f);
 
