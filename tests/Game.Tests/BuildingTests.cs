@@ -126,6 +126,17 @@ namespace Game.Tests
             Assert.InRange((skeleton.transform.position - soldier.transform.position).magnitude, 0f, 0.6f);
         }
 
+        [Fact]
+        public void ALevelBoostCarriesTheCardsExplosionAndSteelCoatStacks()
+        {
+            var card = UnityEngine.ScriptableObject.CreateInstance<TroopSo>();
+            card.MExplosionBoost = 1;
+            card.MSteelCoatBoost = 2;
+            card.CardLevel = 3;
+            Boost boost = card.GetLevelBoost();
+            Assert.Equal((2, 4), (boost.ExplosionBoost, boost.SteelCoatBoost));
+        }
+
         // The imps stand at x = 4 +- 1/6 (colliders of radius 0.5): aimed at (4, -1.5), a reach of 1 takes the two lower ones, 1.2 all four.
         private static readonly Vector2 Below = new Vector2(4f, -1.5f);
 

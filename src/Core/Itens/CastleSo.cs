@@ -72,21 +72,19 @@ namespace Core.Itens
                     FrontBuildSprites[FrontBuildSprites.Length - 1];
             }
 
-            // Here explosion is passed eleventh, followed by 1f, 0, 0, and the steel coat values
-            // are not passed.
             area.AddLocalBoost(this, new[]
             {
                 new Boost(MHPBoost, MAttackStrengthBoost, MAttackDelayBoost, MWalkSpeedBoost, MLifeStealBoost,
-                    MCritMultiplierBoost, MCritChanceBoost, MFreezeBoost, MThunderBoost, MCombustionBoost, MExplosionBoost,
-                    1f, 0, 0)
+                    MCritMultiplierBoost, MCritChanceBoost, MFreezeBoost, MThunderBoost, MCombustionBoost,
+                    explosionBoost: MExplosionBoost, steelCoat: MSteelCoatBoost)
             });
 
             if (MAEnabled)
                 area.AddAreaBoost(this, new[]
                 {
                     new Boost(MAHPBoost, MAAttackStrengthBoost, MAAttackDelayBoost, MAWalkSpeedBoost, MALifeStealBoost,
-                        MACritMultiplierBoost, MACritChanceBoost, MAFreezeBoost, MAThunderBoost, MACombustionBoost, MAExplosionBoost,
-                        1f, 0, 0)
+                        MACritMultiplierBoost, MACritChanceBoost, MAFreezeBoost, MAThunderBoost, MACombustionBoost,
+                        explosionBoost: MAExplosionBoost, steelCoat: MASteelCoatBoost)
                 });
         }
     }

@@ -203,12 +203,12 @@ namespace Core.Itens
             }
 
             Boost boost = new(MHPBoost, MAttackStrengthBoost, MAttackDelayBoost, MWalkSpeedBoost, MLifeStealBoost,
-                              MCritMultiplierBoost, MCritChanceBoost, MFreezeBoost, MThunderBoost, MCombustionBoost, MExplosionBoost, 1f, 0, 0);
+                              MCritMultiplierBoost, MCritChanceBoost, MFreezeBoost, MThunderBoost, MCombustionBoost, explosionBoost: MExplosionBoost, steelCoat: MSteelCoatBoost);
 
             for (int i = 2; i < CardLevel; i++)
             {
                 boost = new Boost(boost, new Boost(MHPBoost, MAttackStrengthBoost, MAttackDelayBoost, MWalkSpeedBoost, MLifeStealBoost,
-                              MCritMultiplierBoost, MCritChanceBoost, MFreezeBoost, MThunderBoost, MCombustionBoost, MExplosionBoost, 1f, 0, 0));
+                              MCritMultiplierBoost, MCritChanceBoost, MFreezeBoost, MThunderBoost, MCombustionBoost, explosionBoost: MExplosionBoost, steelCoat: MSteelCoatBoost));
             }
             
             return boost;
