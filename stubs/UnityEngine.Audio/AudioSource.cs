@@ -6,8 +6,6 @@ namespace UnityEngine
     public enum AudioRolloffMode
     {
         Logarithmic,
-        Linear,
-        Custom,
     }
 
     public class AudioSource : Behaviour

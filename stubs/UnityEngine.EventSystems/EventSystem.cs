@@ -55,19 +55,10 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem)
-        {
-            this.eventSystem = eventSystem;
-        }
-
-        public EventSystem eventSystem { get; }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
     }
 
     public enum EventTriggerType
@@ -78,7 +69,7 @@ namespace UnityEngine.EventSystems
 
     /// <summary>
     /// Calls the callbacks of its entries for the pointer events it receives: a host or a test
-    /// calls OnPointerEnter / OnPointerExit.
+    /// calls OnPointerEnter.
     /// </summary>
     public class EventTrigger : MonoBehaviour
     {
@@ -103,8 +94,6 @@ namespace UnityEngine.EventSystems
         }
 
         public virtual void OnPointerEnter(PointerEventData eventData) => Execute(EventTriggerType.PointerEnter, eventData);
-
-        public virtual void OnPointerExit(PointerEventData eventData) => Execute(EventTriggerType.PointerExit, eventData);
 
         private void Execute(EventTriggerType id, BaseEventData eventData)
         {

@@ -10,7 +10,6 @@ namespace UnityEngine.InputSystem
     {
         Value,
         Button,
-        PassThrough,
     }
 
     public class InputAction
@@ -20,7 +19,6 @@ namespace UnityEngine.InputSystem
         public string name { get; }
         public InputActionType type { get; }
         public bool enabled { get; private set; }
-        public IReadOnlyList<string> bindings => m_Bindings;
 
         public InputAction(string name = null, InputActionType type = default, string binding = null,
             string interactions = null, string processors = null, string expectedControlType = null)
@@ -38,8 +36,6 @@ namespace UnityEngine.InputSystem
         }
 
         public void Enable() => enabled = true;
-
-        public void Disable() => enabled = false;
 
         /// <summary>
         /// The controls that the bindings name on the devices now connected.
@@ -110,37 +106,10 @@ namespace UnityEngine.InputSystem
             return false;
         }
 
-        /// <summary>
-        /// True in the frame where a bound control became pressed.
-        /// </summary>
-        public bool triggered
-        {
-            get
-            {
-                if (!enabled)
-                    return false;
-
-                foreach (var control in controls)
-                {
-                    if (control.WasPressedThisFrame())
-                        return true;
-                }
-                return false;
-            }
-        }
-
         public override string ToString() => name;
 
         public struct CallbackContext
         {
-            public InputAction action { get; }
-
-            public CallbackContext(InputAction action)
-            {
-                this.action = action;
-            }
-
-            public TValue ReadValue<TValue>() where TValue : struct => action.ReadValue<TValue>();
         }
     }
 }

@@ -15,11 +15,6 @@ namespace UnityEngine.InputSystem
         public string path => parent == null ? "/" + name : parent.path + "/" + name;
         public IReadOnlyList<InputControl> children => m_Children;
 
-        /// <summary>
-        /// The child control at a path relative to this one ("dpad/up"); throws when none has it.
-        /// </summary>
-        public InputControl this[string path] => TryGetChildControl(path) ?? throw new KeyNotFoundException($"Cannot find control '{path}' as child of '{this.path}'");
-
         public virtual InputControl TryGetChildControl(string path)
         {
             var slash = path.IndexOf('/');
@@ -53,19 +48,10 @@ namespace UnityEngine.InputSystem
         /// </summary>
         public abstract float EvaluateMagnitude();
 
-        public abstract object ReadValueAsObject();
-
         public virtual bool IsPressed(float buttonPressPoint = 0)
         {
             return EvaluateMagnitude() >= (buttonPressPoint > 0 ? buttonPressPoint : 0.5f);
         }
-
-        /// <summary>
-        /// Frame (Time.frameCount) in which Set last turned the control pressed.
-        /// </summary>
-        internal int m_PressedFrame = -1;
-
-        internal bool WasPressedThisFrame() => m_PressedFrame == Time.frameCount && IsPressed();
 
         public override string ToString() => $"{GetType().Name}:{path}";
     }
@@ -76,17 +62,12 @@ namespace UnityEngine.InputSystem
 
         public virtual TValue ReadValue() => m_Value;
 
-        public override object ReadValueAsObject() => ReadValue();
-
         /// <summary>
         /// Gives the control a new state, as the device would when the player acts.
         /// </summary>
         public void Set(TValue value)
         {
-            var wasPressed = IsPressed();
             m_Value = value;
-            if (!wasPressed && IsPressed())
-                m_PressedFrame = Time.frameCount;
         }
     }
 
@@ -100,8 +81,6 @@ namespace UnityEngine.InputSystem
         public class ButtonControl : AxisControl
         {
             public bool isPressed => IsPressed();
-
-            public bool wasPressedThisFrame => WasPressedThisFrame();
         }
 
         public class KeyControl : ButtonControl

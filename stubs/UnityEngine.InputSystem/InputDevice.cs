@@ -36,8 +36,6 @@ namespace UnityEngine.InputSystem
 
         public override float EvaluateMagnitude() => 0;
 
-        public override object ReadValueAsObject() => null;
-
         /// <summary>
         /// A device counts as pressed while any of its buttons is.
         /// </summary>
@@ -71,7 +69,7 @@ namespace UnityEngine.InputSystem
         /// <summary>
         /// The key of that control name ("escape", "space", "w", "upArrow"...), made on first use.
         /// </summary>
-        public new ButtonControl this[string key] => (ButtonControl)TryGetChildControl(key);
+        public ButtonControl this[string key] => (ButtonControl)TryGetChildControl(key);
 
         public override InputControl TryGetChildControl(string path)
         {
@@ -90,13 +88,11 @@ namespace UnityEngine.InputSystem
     {
         public Vector2Control position { get; }
         public Vector2Control delta { get; }
-        public ButtonControl press { get; }
 
         public Pointer()
         {
             position = Add("position", new Vector2Control());
             delta = Add("delta", new Vector2Control());
-            press = Add("press", new ButtonControl());
         }
     }
 
@@ -106,16 +102,12 @@ namespace UnityEngine.InputSystem
         public static Mouse current => s_Current;
 
         public ButtonControl leftButton { get; }
-        public ButtonControl rightButton { get; }
-        public ButtonControl middleButton { get; }
-        public Vector2Control scroll { get; }
 
         public Mouse()
         {
             leftButton = Add("leftButton", new ButtonControl());
-            rightButton = Add("rightButton", new ButtonControl());
-            middleButton = Add("middleButton", new ButtonControl());
-            scroll = Add("scroll", new Vector2Control());
+            Add("rightButton", new ButtonControl());
+            Add("middleButton", new ButtonControl());
         }
 
         public override void MakeCurrent() => s_Current = this;
@@ -131,38 +123,24 @@ namespace UnityEngine.InputSystem
         public static Gamepad current { get; private set; }
 
         public StickControl leftStick { get; }
-        public StickControl rightStick { get; }
-        public DpadControl dpad { get; }
-        public ButtonControl buttonSouth { get; }
         public ButtonControl buttonEast { get; }
-        public ButtonControl buttonWest { get; }
-        public ButtonControl buttonNorth { get; }
-        public ButtonControl leftShoulder { get; }
-        public ButtonControl rightShoulder { get; }
-        public ButtonControl leftTrigger { get; }
-        public ButtonControl rightTrigger { get; }
-        public ButtonControl leftStickButton { get; }
-        public ButtonControl rightStickButton { get; }
-        public ButtonControl startButton { get; }
-        public ButtonControl selectButton { get; }
 
+        /// <summary>
+        /// The controls that GameInput's bindings name.
+        /// </summary>
         public Gamepad()
         {
             leftStick = Add("leftStick", new StickControl());
-            rightStick = Add("rightStick", new StickControl());
-            dpad = Add("dpad", new DpadControl());
-            buttonSouth = Add("buttonSouth", new ButtonControl());
+            Add("rightStick", new StickControl());
+            Add("dpad", new DpadControl());
+            Add("buttonSouth", new ButtonControl());
             buttonEast = Add("buttonEast", new ButtonControl());
-            buttonWest = Add("buttonWest", new ButtonControl());
-            buttonNorth = Add("buttonNorth", new ButtonControl());
-            leftShoulder = Add("leftShoulder", new ButtonControl());
-            rightShoulder = Add("rightShoulder", new ButtonControl());
-            leftTrigger = Add("leftTrigger", new ButtonControl());
-            rightTrigger = Add("rightTrigger", new ButtonControl());
-            leftStickButton = Add("leftStickPress", new ButtonControl());
-            rightStickButton = Add("rightStickPress", new ButtonControl());
-            startButton = Add("start", new ButtonControl());
-            selectButton = Add("select", new ButtonControl());
+            Add("buttonWest", new ButtonControl());
+            Add("leftTrigger", new ButtonControl());
+            Add("rightTrigger", new ButtonControl());
+            Add("leftStickPress", new ButtonControl());
+            Add("start", new ButtonControl());
+            Add("select", new ButtonControl());
         }
 
         public override void MakeCurrent() => current = this;

@@ -10,12 +10,6 @@ namespace UnityEngine.Localization
     {
         [SerializeField] string m_TableEntryReference;
 
-        public string TableEntryReference
-        {
-            get => m_TableEntryReference;
-            set => m_TableEntryReference = value;
-        }
-
         public string GetLocalizedString()
         {
             return I2.Loc.LocalizationManager.GetTermTranslation(m_TableEntryReference);

@@ -15,7 +15,6 @@ namespace UnityEngine.Networking
             Success,
             ConnectionError,
             ProtocolError,
-            DataProcessingError,
         }
 
         static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };

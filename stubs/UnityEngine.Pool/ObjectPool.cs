@@ -28,8 +28,6 @@ namespace UnityEngine.Pool
 
         public int CountAll { get; private set; }
 
-        public int CountInactive => m_Idle.Count;
-
         public T Get()
         {
             T element;

@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
         public string name;
         public string path;
         public int buildIndex = -1;
-        public bool isLoaded = true;
         public readonly List<GameObject> roots = new List<GameObject>();
     }
 
@@ -36,14 +35,7 @@ namespace UnityEngine.SceneManagement
 
         public int handle => m_Data?.handle ?? 0;
         public string name => m_Data?.name;
-        public string path => m_Data?.path;
-        public int buildIndex => m_Data?.buildIndex ?? -1;
-        public bool isLoaded => m_Data != null && m_Data.isLoaded;
         public int rootCount => m_Data?.roots.Count ?? 0;
-
-        public bool IsValid() => m_Data != null;
-
-        public GameObject[] GetRootGameObjects() => m_Data?.roots.ToArray() ?? new GameObject[0];
 
         public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
         public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
@@ -127,14 +119,10 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Request(sceneName, mode);
 
-        public static void LoadScene(int sceneBuildIndex) => Request(SceneUtility.NameOf(sceneBuildIndex), LoadSceneMode.Single);
-
         /// <summary>Loads over the next frames: progress stops at 0.9 while allowSceneActivation is false.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Request(sceneName, mode);
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Request(SceneUtility.NameOf(sceneBuildIndex), LoadSceneMode.Single);
 
         private static AsyncOperation Request(string sceneName, LoadSceneMode mode)
         {
@@ -266,7 +254,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (GameObject go in scene.roots.ToArray())
                 Object.DestroyImmediate(go);
-            scene.isLoaded = false;
             s_Loaded.Remove(scene);
             if (s_Active == scene)
                 s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : null;

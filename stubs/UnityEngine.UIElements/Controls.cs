@@ -20,8 +20,6 @@ namespace UnityEngine.UIElements
 
     public class Label : TextElement
     {
-        public class UxmlFactory : UxmlFactory<Label, UxmlTraits> { }
-
         public new class UxmlTraits : TextElement.UxmlTraits { }
     }
 
@@ -44,8 +42,6 @@ namespace UnityEngine.UIElements
                 clicked?.Invoke();
         }
 
-        public class UxmlFactory : UxmlFactory<Button, UxmlTraits> { }
-
         public new class UxmlTraits : TextElement.UxmlTraits { }
     }
 
@@ -54,10 +50,6 @@ namespace UnityEngine.UIElements
     /// </summary>
     public class TemplateContainer : VisualElement
     {
-        public TemplateContainer()
-        {
-        }
-
         public TemplateContainer(string templateId)
         {
             this.templateId = templateId;

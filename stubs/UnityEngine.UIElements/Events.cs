@@ -5,12 +5,7 @@ namespace UnityEngine.UIElements
 
     public abstract class EventBase
     {
-        public VisualElement target { get; set; }
-        public VisualElement currentTarget { get; internal set; }
         public virtual bool bubbles => true;
-        public bool isPropagationStopped { get; private set; }
-
-        public void StopPropagation() => isPropagationStopped = true;
     }
 
     public abstract class EventBase<T> : EventBase where T : EventBase<T>, new()
@@ -40,7 +35,6 @@ namespace UnityEngine.UIElements
 
     public abstract class FocusEventBase<T> : EventBase<T> where T : FocusEventBase<T>, new()
     {
-        public VisualElement relatedTarget { get; set; }
     }
 
     public class FocusInEvent : FocusEventBase<FocusInEvent>

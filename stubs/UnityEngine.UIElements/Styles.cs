@@ -31,8 +31,7 @@ namespace UnityEngine.UIElements
 
     public enum TimeUnit
     {
-        Second,
-        Millisecond
+        Second
     }
 
     public interface IStyle
@@ -124,7 +123,6 @@ namespace UnityEngine.UIElements
         public bool Equals(StyleEnum<T> other) => EqualityComparer<T>.Default.Equals(value, other.value);
         public override bool Equals(object obj) => obj is StyleEnum<T> other && Equals(other);
         public override int GetHashCode() => value.GetHashCode();
-        public override string ToString() => value.ToString();
     }
 
     public struct StyleFloat
@@ -137,7 +135,6 @@ namespace UnityEngine.UIElements
         }
 
         public static implicit operator StyleFloat(float v) => new StyleFloat(v);
-        public override string ToString() => value.ToString();
     }
 
     public struct Length
@@ -156,9 +153,7 @@ namespace UnityEngine.UIElements
 
         public static Length Auto() => new Length { m_Auto = true };
         public static Length Percent(float value) => new Length(value, LengthUnit.Percent);
-        public bool IsAuto() => m_Auto;
         public static implicit operator Length(float value) => new Length(value);
-        public override string ToString() => m_Auto ? "auto" : unit == LengthUnit.Percent ? $"{value}%" : $"{value}px";
     }
 
     public struct StyleLength
@@ -172,7 +167,6 @@ namespace UnityEngine.UIElements
 
         public static implicit operator StyleLength(float v) => new StyleLength(v);
         public static implicit operator StyleLength(Length v) => new StyleLength(v);
-        public override string ToString() => value.ToString();
     }
 
     public struct StyleColor
@@ -260,7 +254,6 @@ namespace UnityEngine.UIElements
         }
 
         public static implicit operator StylePropertyName(string name) => new StylePropertyName(name);
-        public override string ToString() => m_Name;
     }
 
     public struct StyleList<T>

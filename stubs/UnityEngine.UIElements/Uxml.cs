@@ -27,21 +27,13 @@ namespace UnityEngine.UIElements
         }
     }
 
-    public interface IUxmlFactory
-    {
-        VisualElement Create(IUxmlAttributes bag, CreationContext cc);
-    }
-
-    public class UxmlFactory<TCreatedType, TTraits> : IUxmlFactory
+    /// <summary>
+    /// Names the traits that set up a UXML tag's element of its type.
+    /// </summary>
+    public class UxmlFactory<TCreatedType, TTraits>
         where TCreatedType : VisualElement, new()
         where TTraits : UxmlTraits, new()
     {
-        public virtual VisualElement Create(IUxmlAttributes bag, CreationContext cc)
-        {
-            TCreatedType element = new TCreatedType();
-            new TTraits().Init(element, bag, cc);
-            return element;
-        }
     }
 
     /// <summary>
@@ -68,8 +60,6 @@ namespace UnityEngine.UIElements
             asset.m_Root = XElement.Parse(uxml);
             return asset;
         }
-
-        public TemplateContainer Instantiate() => CloneTree();
 
         public TemplateContainer CloneTree()
         {

@@ -15,7 +15,6 @@ namespace UnityEngine.UIElements
     public interface ITransform
     {
         Vector3 position { get; set; }
-        Quaternion rotation { get; set; }
         Vector3 scale { get; set; }
     }
 
@@ -32,11 +31,8 @@ namespace UnityEngine.UIElements
         public PickingMode pickingMode { get; set; } = PickingMode.Position;
         public bool focusable { get; set; }
         public VisualElement parent { get; private set; }
-        public Hierarchy hierarchy => new Hierarchy(this);
         public int childCount => m_Children.Count;
         public VisualElement this[int index] => m_Children[index];
-
-        public IEnumerable<VisualElement> Children() => m_Children.ToArray();
 
         public void Add(VisualElement child) => Insert(m_Children.Count, child);
 
@@ -76,8 +72,6 @@ namespace UnityEngine.UIElements
                 RemoveAt(m_Children.Count - 1);
         }
 
-        public int IndexOf(VisualElement child) => m_Children.IndexOf(child);
-
         /// <summary>
         /// True when the element is this one's descendant at any depth.
         /// </summary>
@@ -99,8 +93,6 @@ namespace UnityEngine.UIElements
 
         public bool ClassListContains(string className) => m_Classes.Contains(className);
 
-        public IEnumerable<string> GetClasses() => m_Classes.ToArray();
-
         public void RegisterCallback<TEventType>(EventCallback<TEventType> callback) where TEventType : EventBase
         {
             if (!m_Callbacks.TryGetValue(typeof(TEventType), out var list))
@@ -109,24 +101,14 @@ namespace UnityEngine.UIElements
                 list.Add((callback, evt => callback((TEventType)evt)));
         }
 
-        public void UnregisterCallback<TEventType>(EventCallback<TEventType> callback) where TEventType : EventBase
-        {
-            if (m_Callbacks.TryGetValue(typeof(TEventType), out var list))
-                list.RemoveAll(c => c.key == (Delegate)callback);
-        }
-
         /// <summary>
-        /// Dispatches the event to this element, then up its parents if the event bubbles, until
-        /// a callback stops it. A host or a test raises pointer, click and focus events this way.
+        /// Dispatches the event to this element, then up its parents if the event bubbles. A host
+        /// or a test raises pointer, click and focus events this way.
         /// </summary>
         public void SendEvent(EventBase evt)
         {
-            evt.target ??= this;
-            for (VisualElement e = this; e != null && !evt.isPropagationStopped; e = evt.bubbles ? e.parent : null)
-            {
-                evt.currentTarget = e;
+            for (VisualElement e = this; e != null; e = evt.bubbles ? e.parent : null)
                 e.HandleEvent(evt);
-            }
         }
 
         protected virtual void HandleEvent(EventBase evt)
@@ -198,28 +180,9 @@ namespace UnityEngine.UIElements
             }
         }
 
-        public readonly struct Hierarchy
-        {
-            private readonly VisualElement m_Owner;
-
-            internal Hierarchy(VisualElement owner)
-            {
-                m_Owner = owner;
-            }
-
-            public VisualElement parent => m_Owner.parent;
-            public int childCount => m_Owner.childCount;
-            public VisualElement this[int index] => m_Owner[index];
-            public void Add(VisualElement child) => m_Owner.Add(child);
-            public void Insert(int index, VisualElement child) => m_Owner.Insert(index, child);
-            public void Remove(VisualElement child) => m_Owner.Remove(child);
-            public void Clear() => m_Owner.Clear();
-        }
-
         private class ElementTransform : ITransform
         {
             public Vector3 position { get; set; } = Vector3.zero;
-            public Quaternion rotation { get; set; } = Quaternion.identity;
             public Vector3 scale { get; set; } = Vector3.one;
         }
     }
@@ -239,9 +202,9 @@ namespace UnityEngine.UIElements
                 return;
             focusedElement = element;
             if (old != null)
-                old.SendEvent(new FocusOutEvent { relatedTarget = element });
+                old.SendEvent(new FocusOutEvent());
             if (element != null)
-                element.SendEvent(new FocusInEvent { relatedTarget = old });
+                element.SendEvent(new FocusInEvent());
         }
     }
 

@@ -52,8 +52,6 @@ namespace UnityEngine
         public int width { get; set; }
         public int height { get; set; }
         public int refreshRate { get; set; }
-
-        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
     }
 
     public static class Screen
@@ -69,7 +67,6 @@ namespace UnityEngine
         public static int height { get; private set; }
         public static bool fullScreen { get; set; }
         public static Resolution[] resolutions => (Resolution[])s_Resolutions.Clone();
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -98,7 +95,6 @@ namespace UnityEngine
     public enum CursorMode
     {
         Auto = 0,
-        ForceSoftware = 1,
     }
 
     public static class Cursor
@@ -114,11 +110,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => Write("Error: ", message);
         public static void LogException(Exception exception) => Write("Exception: ", exception);
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)

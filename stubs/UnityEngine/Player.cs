@@ -81,8 +81,6 @@ namespace UnityEngine
             SceneManager.Reset(sceneNames);
             var initializers = s_Initializers ??= Initializers();
             RunInitializers(initializers, RuntimeInitializeLoadType.SubsystemRegistration);
-            RunInitializers(initializers, RuntimeInitializeLoadType.AfterAssembliesLoaded);
-            RunInitializers(initializers, RuntimeInitializeLoadType.BeforeSplashScreen);
             SceneData first = sceneNames.Length > 0 ? SceneManager.Open(sceneNames[0], LoadSceneMode.Single) : null;
             RunInitializers(initializers, RuntimeInitializeLoadType.BeforeSceneLoad);
             if (first != null)
