@@ -26,13 +26,10 @@ namespace UnityEngine
         public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
 
         internal override void DestroyNow()
         {
@@ -73,9 +70,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine);
 
-        public void StopCoroutine(Coroutine routine) => Player.StopCoroutine(this, routine, null);
-
-        public void StopCoroutine(IEnumerator routine) => Player.StopCoroutine(this, null, routine);
+        public void StopCoroutine(Coroutine routine) => Player.StopCoroutine(this, routine);
 
         public void StopAllCoroutines() => Player.StopCoroutines(this);
     }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): coroutines and the instructions they yield.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -12,7 +11,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
         internal readonly System.Collections.Generic.Stack<IEnumerator> m_Stack = new System.Collections.Generic.Stack<IEnumerator>();
         internal object m_Waiting;
         internal int m_WaitFrame;
@@ -68,24 +66,6 @@ namespace UnityEngine
                 return false;
             }
         }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate) => m_Predicate = predicate;
-
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate) => m_Predicate = predicate;
-
-        public override bool keepWaiting => m_Predicate();
     }
 
     /// <summary>A background operation (a scene load); yielding it waits until it is done.</summary>

@@ -7,7 +7,6 @@ namespace UnityEngine
     public enum ScaleMode
     {
         StretchToFill = 0,
-        ScaleAndCrop = 1,
         ScaleToFit = 2,
     }
 
@@ -31,10 +30,6 @@ namespace UnityEngine
         public static void Label(Rect position, string text, GUIStyle style) => s_Labels.Add(text);
 
         public static void DrawTexture(Rect position, Texture image)
-        {
-        }
-
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
         {
         }
     }

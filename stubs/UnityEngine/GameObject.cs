@@ -13,8 +13,6 @@ namespace UnityEngine
         internal bool m_IsPrefab;
         private Transform m_Transform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
 
         /// <summary>A copy in the making (Instantiate): not yet placed in a scene unless under a parent.</summary>
@@ -138,15 +136,6 @@ namespace UnityEngine
                     return found;
             }
             return default;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                    list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
         }
 
         /// <summary>The first active object with this name, or a path "a/b" below a root.</summary>

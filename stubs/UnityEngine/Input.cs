@@ -14,28 +14,18 @@ namespace UnityEngine
     public enum DeviceOrientation
     {
         Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        FaceUp = 5,
-        FaceDown = 6,
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
     }
 
     public class Compass
     {
-        public bool enabled { get; set; }
     }
 
     public class Gyroscope
     {
-        public bool enabled { get; set; }
     }
 
     public static class Input

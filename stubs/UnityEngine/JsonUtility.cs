@@ -18,8 +18,6 @@ namespace UnityEngine
             CommentHandling = JsonCommentHandling.Skip,
         };
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null)

@@ -21,8 +21,6 @@ namespace UnityEngine
         internal virtual string GetName() => m_Name;
         internal virtual void SetName(string value) => m_Name = value ?? "";
 
-        public int GetInstanceID() => m_InstanceID;
-
         public override string ToString() => $"{name} ({GetType().FullName})";
 
         private static bool IsAlive(Object o) => !ReferenceEquals(o, null) && !o.m_Destroyed;

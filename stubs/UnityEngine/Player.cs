@@ -421,17 +421,17 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var c = new Coroutine { m_Owner = owner, m_Routine = routine };
+            var c = new Coroutine { m_Owner = owner };
             c.m_Stack.Push(routine);
             s_Coroutines.Add(c);
             Advance(c);
             return c;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine, IEnumerator enumerator)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine)
         {
             foreach (Coroutine c in s_Coroutines.ToArray())
-                if (c.m_Owner == owner && ((routine != null && c == routine) || (enumerator != null && c.m_Routine == enumerator)))
+                if (c.m_Owner == owner && routine != null && c == routine)
                     Finish(c);
         }
 

@@ -7,19 +7,11 @@ namespace UnityEngine
 {
     public class Texture : Object
     {
-        public virtual int width { get; set; } = 1;
-        public virtual int height { get; set; } = 1;
     }
 
     /// <summary>A blank texture; art the game loads by path is a placeholder of this kind.</summary>
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
         internal Texture2D()
         {
         }
@@ -27,8 +19,6 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; internal set; }
-
         internal Sprite()
         {
         }
@@ -51,12 +41,6 @@ namespace UnityEngine
             m_Colors = new Dictionary<string, Color>(source.m_Colors);
         }
 
-        public Color color
-        {
-            get => GetColor("_Color");
-            set => SetColor("_Color", value);
-        }
-
         public float GetFloat(string name) => m_Floats.TryGetValue(name, out float v) ? v : 0f;
         public void SetFloat(string name, float value) => m_Floats[name] = value;
         public Color GetColor(string name) => m_Colors.TryGetValue(name, out Color c) ? c : Color.white;
@@ -68,7 +52,6 @@ namespace UnityEngine
         private Material m_SharedMaterial;
         [NonSerialized] private bool m_Instanced;
 
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
 
@@ -89,12 +72,6 @@ namespace UnityEngine
                 m_SharedMaterial = value;
                 m_Instanced = true;
             }
-        }
-
-        public Material sharedMaterial
-        {
-            get => m_SharedMaterial;
-            set => m_SharedMaterial = value;
         }
     }
 
@@ -122,8 +99,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
-
-        public Vector3 GetPosition(int index) => m_Positions[index];
     }
 
     public enum ParticleSystemStopAction
@@ -131,7 +106,6 @@ namespace UnityEngine
         None = 0,
         Disable = 1,
         Destroy = 2,
-        Callback = 3,
     }
 
     /// <summary>Plays and stops; nothing is emitted. A stop with stopAction Destroy destroys the object.</summary>
@@ -200,10 +174,8 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => m_Parameters[name] = value;
         public bool GetBool(string name) => m_Parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetFloat(string name, float value) => m_Parameters[name] = value;
-        public float GetFloat(string name) => m_Parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public void SetTrigger(string name) => m_Parameters[name] = true;
         public void Play(string stateName) => CurrentState = stateName;
-        public void Play(string stateName, int layer, float normalizedTime) => CurrentState = stateName;
     }
 
     public class Animation : Behaviour
