@@ -11,10 +11,7 @@ namespace Core
         ITransitionConfiguration SetStyle(string styleNickname);
         ITransitionConfiguration SetColor(Color color);
         ITransitionConfiguration SetDuration(float duration);
-        ITransitionConfiguration SetCompleteEvent(System.Action onComplete);
-        ITransitionConfiguration SetProgressEvent(System.Action<float> onProgressUpdate);
         ITransitionConfiguration SetAnimationCurve(AnimationCurve curve);
-        ITransition Play();
         ITransition PlayNow();
     }
 
@@ -23,7 +20,5 @@ namespace Core
     /// </summary>
     public interface ITransition
     {
-        float GetProgress();
-        void Cancel();
     }
 }

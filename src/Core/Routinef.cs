@@ -19,15 +19,11 @@ namespace Core
         }
 
         /// <summary>
-        /// Runs the method after the delay on the owner, so it stops with the owner. A named call
-        /// replaces the owner's routine of the same name.
+        /// Runs the method after the delay on the owner, so it stops with the owner.
         /// </summary>
         public static void Invoke(Action method, float delay, UnityEngine.MonoBehaviour owner, string name = null)
         {
-            if (name == null)
-                owner.StartCoroutine(Invoke(method, delay));
-            else
-                Routine.Play(name, Invoke(method, delay), owner);
+            owner.StartCoroutine(Invoke(method, delay));
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ namespace Core
     /// </summary>
     public enum TransitionStyle
     {
-        Fade,
-        Slide
+        Fade
     }
 }

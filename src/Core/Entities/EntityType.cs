@@ -18,8 +18,5 @@ namespace Core.Entities
 
     public enum DificultyLevel
     {
-        Easy,
-        Normal,
-        Hard
     }
 }
