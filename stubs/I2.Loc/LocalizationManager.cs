@@ -35,7 +35,7 @@ namespace I2.Loc
             }
         }
 
-        public static List<string> GetAllLanguages(bool SkipDisabled = true)
+        public static List<string> GetAllLanguages()
         {
             LoadTable();
             return new List<string>(s_Languages);

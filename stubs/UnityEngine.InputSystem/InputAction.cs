@@ -20,16 +20,13 @@ namespace UnityEngine.InputSystem
         public InputActionType type { get; }
         public bool enabled { get; private set; }
 
-        public InputAction(string name = null, InputActionType type = default, string binding = null,
-            string interactions = null, string processors = null, string expectedControlType = null)
+        public InputAction(string name, InputActionType type)
         {
             this.name = name;
             this.type = type;
-            if (!string.IsNullOrEmpty(binding))
-                m_Bindings.Add(binding);
         }
 
-        public InputAction AddBinding(string path, string interactions = null, string processors = null, string groups = null)
+        public InputAction AddBinding(string path)
         {
             m_Bindings.Add(path);
             return this;

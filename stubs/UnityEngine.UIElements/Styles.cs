@@ -29,11 +29,6 @@ namespace UnityEngine.UIElements
         Percent
     }
 
-    public enum TimeUnit
-    {
-        Second
-    }
-
     public interface IStyle
     {
         StyleEnum<DisplayStyle> display { get; set; }
@@ -233,12 +228,10 @@ namespace UnityEngine.UIElements
     public struct TimeValue
     {
         public float value { get; set; }
-        public TimeUnit unit { get; set; }
 
-        public TimeValue(float value, TimeUnit unit = TimeUnit.Second)
+        public TimeValue(float value)
         {
             this.value = value;
-            this.unit = unit;
         }
 
         public static implicit operator TimeValue(float value) => new TimeValue(value);

@@ -227,7 +227,7 @@ namespace UnityEngine.UIElements
             return null;
         }
 
-        public static VisualElement Q(this VisualElement e, string name = null, string className = null)
-            => e.Q<VisualElement>(name, className);
+        public static VisualElement Q(this VisualElement e, string name = null)
+            => e.Q<VisualElement>(name);
     }
 }

@@ -122,8 +122,8 @@ namespace UnityEngine
             return default;
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-            new List<T>(transform.Walk<T>(includeInactive)).ToArray();
+        public T[] GetComponentsInChildren<T>() =>
+            new List<T>(transform.Walk<T>(false)).ToArray();
 
         public T GetComponentInParent<T>()
         {

@@ -65,11 +65,11 @@ namespace UnityEngine
         // ---- destruction ----
 
         /// <summary>Destroys the object at the end of the frame, or once <paramref name="t"/> seconds have passed.</summary>
-        public static void Destroy(Object obj, float t = 0f)
+        public static void Destroy(Object obj)
         {
             if (!IsAlive(obj))
                 return;
-            Player.ScheduleDestroy(obj, t);
+            Player.ScheduleDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)

@@ -17,7 +17,7 @@ namespace UnityEngine
 
         private static readonly List<MonoBehaviour> s_PendingStart = new List<MonoBehaviour>();
         private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        private static readonly List<(Object obj, float time)> s_PendingDestroy = new List<(Object, float)>();
+        private static readonly List<Object> s_PendingDestroy = new List<Object>();
         private static readonly List<Object> s_Assets = new List<Object>();
         private static readonly List<string> s_OpenedUrls = new List<string>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
@@ -341,16 +341,14 @@ namespace UnityEngine
                 Disable(mb);
         }
 
-        internal static void ScheduleDestroy(Object obj, float delay) => s_PendingDestroy.Add((obj, Time.time + delay));
+        internal static void ScheduleDestroy(Object obj) => s_PendingDestroy.Add(obj);
 
         private static void ProcessDestroys()
         {
-            for (int i = 0; i < s_PendingDestroy.Count; i++)
+            while (s_PendingDestroy.Count > 0)
             {
-                var (obj, time) = s_PendingDestroy[i];
-                if (time > Time.time)
-                    continue;
-                s_PendingDestroy.RemoveAt(i--);
+                Object obj = s_PendingDestroy[0];
+                s_PendingDestroy.RemoveAt(0);
                 Object.DestroyImmediate(obj);
             }
         }
