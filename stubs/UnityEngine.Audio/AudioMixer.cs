@@ -25,7 +25,7 @@ namespace UnityEngine.Audio
             {
                 _groups = new AudioMixerGroup[m_Groups.Length];
                 for (int i = 0; i < m_Groups.Length; i++)
-                    _groups[i] = new AudioMixerGroup(this, m_Groups[i]);
+                    _groups[i] = new AudioMixerGroup(m_Groups[i]);
             }
 
             var found = new List<AudioMixerGroup>();
@@ -72,11 +72,8 @@ namespace UnityEngine.Audio
     {
         internal readonly string path;
 
-        public AudioMixer audioMixer { get; }
-
-        internal AudioMixerGroup(AudioMixer mixer, string path)
+        internal AudioMixerGroup(string path)
         {
-            audioMixer = mixer;
             this.path = path;
             name = path.Substring(path.LastIndexOf('/') + 1);
         }
