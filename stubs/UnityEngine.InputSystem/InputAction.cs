@@ -103,8 +103,6 @@ namespace UnityEngine.InputSystem
             return false;
         }
 
-        public override string ToString() => name;
-
         public struct CallbackContext
         {
         }

@@ -52,8 +52,6 @@ namespace UnityEngine.InputSystem
         {
             return EvaluateMagnitude() >= (buttonPressPoint > 0 ? buttonPressPoint : 0.5f);
         }
-
-        public override string ToString() => $"{GetType().Name}:{path}";
     }
 
     public abstract class InputControl<TValue> : InputControl where TValue : struct
