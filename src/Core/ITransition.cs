@@ -11,7 +11,10 @@ namespace Core
         ITransitionConfiguration SetStyle(string styleNickname);
         ITransitionConfiguration SetColor(Color color);
         ITransitionConfiguration SetDuration(float duration);
+        ITransitionConfiguration SetCompleteEvent(System.Action onComplete);
+        ITransitionConfiguration SetProgressEvent(System.Action<float> onProgressUpdate);
         ITransitionConfiguration SetAnimationCurve(AnimationCurve curve);
+        ITransition Play();
         ITransition PlayNow();
     }
 
@@ -20,5 +23,7 @@ namespace Core
     /// </summary>
     public interface ITransition
     {
+        float GetProgress();
+        void Cancel();
     }
 }

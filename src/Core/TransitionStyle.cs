@@ -5,6 +5,7 @@ namespace Core
     /// </summary>
     public enum TransitionStyle
     {
-        Fade
+        Fade,
+        Slide
     }
 }
