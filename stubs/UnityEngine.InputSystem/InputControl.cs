@@ -1,5 +1,6 @@
 // Stand-in for the Input System package (UnityEngine.InputSystem): controls of a device. A control
-// keeps the state that the host or a test gives it with Set (a button: 1 pressed, 0 released).
+// keeps the state that the host or a test gives it with Set (a button: 1 pressed, 0 released); a
+// button set between frames counts as pressed or released in the next frame.
 using System;
 using System.Collections.Generic;
 
@@ -57,6 +58,7 @@ namespace UnityEngine.InputSystem
     public abstract class InputControl<TValue> : InputControl where TValue : struct
     {
         protected TValue m_Value;
+        internal int m_ChangedFrame = -1;
 
         public virtual TValue ReadValue() => m_Value;
 
@@ -65,7 +67,10 @@ namespace UnityEngine.InputSystem
         /// </summary>
         public void Set(TValue value)
         {
+            bool wasPressed = IsPressed();
             m_Value = value;
+            if (IsPressed() != wasPressed)
+                m_ChangedFrame = Time.frameCount + 1;
         }
     }
 
@@ -79,6 +84,8 @@ namespace UnityEngine.InputSystem
         public class ButtonControl : AxisControl
         {
             public bool isPressed => IsPressed();
+            public bool wasPressedThisFrame => isPressed && m_ChangedFrame == Time.frameCount;
+            public bool wasReleasedThisFrame => !isPressed && m_ChangedFrame == Time.frameCount;
         }
 
         public class KeyControl : ButtonControl

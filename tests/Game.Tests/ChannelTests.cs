@@ -52,6 +52,22 @@ namespace Game.Tests
             Player.Step(0.1f);
             hit.Invoke(5f);
             Assert.Equal((2f, 5f, true), (shots, hit.Baked, once == null));
+
+            var sent = new System.Collections.Generic.List<Transform>();
+            var tester = new GameObject("Tester");
+            tester.SetActive(false);
+            var transformChannel = ScriptableObject.CreateInstance<ScriptableChannelTransform>();
+            GameplayHud.SetField(transformChannel, "m_ChannelName", "Tester");
+            transformChannel.Link(sent.Add);
+            tester.AddComponent<Core.ChannelTester>().m_Channel = transformChannel;
+            tester.SetActive(true);
+            Player.Step(0.1f);
+            Assert.Empty(sent);
+            UnityEngine.InputSystem.Keyboard.current["space"].Set(1);
+            Player.Step(0.1f);
+            Player.Step(0.1f);
+            Assert.Equal(new[] { tester.transform }, sent);
+            UnityEngine.InputSystem.Keyboard.current["space"].Set(0);
         }
     }
 }
