@@ -358,9 +358,9 @@ namespace Core
         }
 
         /// <summary>
-        /// Stops the fight, runs the placed cards' end effects, then raises End. A completed wave
-        /// pays CurrencyPerWave (when it was running) and moves to the next day; after the last
-        /// one the run ends.
+        /// Stops the fight, runs the placed cards' end effects, then raises End and clears the
+        /// wave's enemies left on the field. A completed wave pays CurrencyPerWave (when it was
+        /// running) and moves to the next day; after the last one the run ends.
         /// </summary>
         public static void EndWave(UIState nextState, bool completed)
         {
@@ -373,6 +373,8 @@ namespace Core
             m_Instance.m_EffectProcessor.ProcessEndEffects(() =>
             {
                 End?.Invoke();
+                foreach (Entity enemy in Enemies.Where(enemy => enemy != null))
+                    Object.Destroy(enemy.gameObject);
                 GameplayUI.Instance.GetSubController<GameplayUI_BattleBar>().Hide();
                 LastWaveKing = WaveKing;
 

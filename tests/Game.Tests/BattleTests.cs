@@ -64,6 +64,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALostWavesEnemiesLeaveTheFieldAndTheNextWaveHoldsOnlyItsOwn()
+        {
+            GameplayScene.Boot();
+            Stats("Soldier").MaxHP = 1f;
+            Wave.StartNewGame(0, GameplayScene.Kings, "Gameplay");
+            Assert.True(GameplayScene.RunUntil(() => SceneManager.GetActiveScene().name == "Gameplay", 10));
+            KingdomArea area = GameplayScene.Build();
+            GameplayScene.Section(area, "_area");
+            GameplayScene.Castle();
+            GameplayScene.DayCycle();
+            Assert.True(GameplayScene.RunUntil(() => CardUI.State == UIState.Placing, 3));
+            GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
+            Assert.True(GameplayScene.RunUntil(() => PlayerLife.Instance.HealthPoints == 2 && CardUI.State == UIState.Shop, 20));
+            Assert.InRange(Wave.EnemiesAlive, 1, 4);
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Troop>(), troop => troop.IsEnemy);
+
+            (Stats("Soldier").MaxHP, Stats("Soldier").AttackStrength) = (400f, 10f);
+            CardUI.CardsInStore[0].Btn.SendEvent(new UnityEngine.UIElements.ClickEvent());
+            Assert.True(GameplayScene.RunUntil(() => CardUI.State == UIState.Placing, 5));
+            GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.Running, 5));
+            Assert.Equal(Wave.EnemiesAlive, UnityEngine.Object.FindObjectsOfType<Troop>().Count(troop => troop.IsEnemy && troop.IsAlive));
+            Assert.True(GameplayScene.RunUntil(() => CardUI.State == UIState.Shop, 30));
+            Assert.Equal((0, 2, 2), (Wave.EnemiesAlive, PlayerLife.Instance.HealthPoints, Wave.Data.Wave));
+        }
+
+        [Fact]
         public void AMeleeStrikeCritsStealsLifeFreezesAroundAndChainsThunder()
         {
             KingdomArea area = Fight(s => (s.CriticalChance, s.CriticalMultiplier, s.LifeSteal, s.FreezePower, s.ThunderPower) = (1f, 3f, 0.5f, 1, 2), 2);
