@@ -5,7 +5,6 @@ using Core.Itens;
 using Core.Kingdoms;
 using UnityEngine;
 using Xunit;
-using ScriptableObject = UnityEngine.ScriptableObject;
 
 namespace Game.Tests
 {
@@ -15,24 +14,13 @@ namespace Game.Tests
     /// </summary>
     public class CardEffectTests
     {
-        /// <summary>A frost spell: a freeze stack for the troops of its plot, shown on the plot.</summary>
-        private class Frost : SpellSo
-        {
-            protected override void Apply(KingdomArea area) => area.AddLocalBoost(this, new Boost(freeze: 1));
-            public override void ApplyOnPit() { }
-            public override string DevsDescription() => "";
-            public override bool CanPlace(KingdomArea area) => area.IsTroop;
-        }
-
         [Fact]
         public void BeforeTheBattleABuildingsStartEffectsAddHasteAndStackTheTroopsOfItsNeighbour()
         {
             KingdomArea area = Kinds.Run();
             KingdomArea troops = Kinds.Area(new Vector3(-3, 0), area);
             troops.SetCard(Kinds.Soldier);
-            var frost = ScriptableObject.CreateInstance<Frost>();
-            frost.name = "Frost";
-            frost.ShowTerrainPopup = true;
+            var frost = HandTests.Spell("Frost", new Boost(freeze: 1));
             troops.SetCard(frost);
             var building = Kinds.Card<BuildSo, Building>("Farm", Kinds.Stats(projectile: false));
             building.AdjacentTroopsPerTurn = 1;

@@ -42,6 +42,31 @@ namespace Game.Tests
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.Running, 3));
         }
 
+        /// <summary>A spell card as its asset sets it: the stack it gives, shown on the plot.</summary>
+        internal static StackSpellSo Spell(string name, Boost stack)
+        {
+            var spell = UnityEngine.ScriptableObject.CreateInstance<StackSpellSo>();
+            (spell.name, spell.Stack, spell.ShowTerrainPopup) = (name, stack, true);
+            return spell;
+        }
+
+        [Fact]
+        public void ASpellDraggedOnATroopPlotStacksItsEffectOnTheTroopsAndABuildingPlotRefusesIt()
+        {
+            KingdomArea area = StartRun(2, deck => deck.StartCards_Slot02 = new CardSo[] { Spell("Static", new Boost(thunder: 1)) });
+            KingdomArea building = Kinds.Area(new Vector3(2, 0));
+            GameplayScene.Section(building, "_area");
+            building.SetCard(Kinds.Vault);
+            GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
+
+            GameplayScene.Drag(CardUI._onHandCards[0], building.transform.position);
+            Assert.Equal((2, 1, 0), (CardUI.CardsOnHand, Wave.Data.TurnsLeft, building.LocalBoost().ThunderBoost));
+            GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
+            Assert.Equal((1, 0, 1), (CardUI.CardsOnHand, Wave.Data.TurnsLeft, area.CardEffects.UsedCount(area.CardEffects.GetCard("Static"))));
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.Running, 3));
+            Assert.Equal(1, area.InPlot[0].EntityData.ThunderPower);
+        }
+
         [Fact]
         public void ADropOffTheAreasOrOfAnotherCardOrPastTheLastLevelKeepsTheCardAndTheTurnAsACardOfNoMoveKeepsTheTurn()
         {
