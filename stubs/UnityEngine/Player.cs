@@ -23,7 +23,6 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static List<(MethodInfo method, RuntimeInitializeLoadType type)> s_Initializers;
         private static GameObject s_MouseOver;
-        private static bool s_MousePressed;
         private static float s_FixedAccumulator;
         private static int s_FixedSteps;
         private static int s_EndOfFrames;
@@ -115,7 +114,6 @@ namespace UnityEngine
             s_OpenedUrls.Clear();
             s_FixedAccumulator = 0f;
             s_MouseOver = null;
-            s_MousePressed = false;
             s_FixedSteps = s_EndOfFrames = 0;
             HasQuit = false;
             Time.Reset();
@@ -251,7 +249,6 @@ namespace UnityEngine
             Camera cam = Camera.main;
             if (mouse == null)
                 return;
-            bool pressed = mouse.leftButton.isPressed;
             GameObject hit = cam == null ? null : MouseHit(cam, mouse.position.ReadValue());
             if (s_MouseOver != hit && s_MouseOver)
                 SendToBehaviours(s_MouseOver, "OnMouseExit");
@@ -259,10 +256,9 @@ namespace UnityEngine
             if (hit)
             {
                 SendToBehaviours(hit, "OnMouseOver");
-                if (pressed && !s_MousePressed)
+                if (mouse.leftButton.wasPressedThisFrame)
                     SendToBehaviours(hit, "OnMouseDown");
             }
-            s_MousePressed = pressed;
         }
 
         private static GameObject MouseHit(Camera cam, Vector2 screenPosition)
