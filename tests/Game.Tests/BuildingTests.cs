@@ -60,17 +60,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASpireHealsTheWoundedAlly()
+        public void ASpireHealsTheWoundedAllyPastADeadOne()
         {
             KingdomArea area = Kinds.Run();
             KingdomArea troops = Kinds.Area(new Vector3(-3, 0), area);
+            Kinds.Soldier.FTroopCount = 2;
             troops.SetCard(Kinds.Soldier);
             Kinds.Place(area, Kinds.Card<BuildSo, Spire>("Spire", Kinds.Stats(strength: 30, delay: 1)));
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
 
-            Entity soldier = troops.InPlot[0];
+            Entity soldier = troops.InPlot[1];
+            troops.InPlot[0].Damage(30);
             soldier.Damage(20);
-            // Its three rays a level all reach the only ally: 3 x 30 HP a second, for three frames.
+            // Its three rays a level all reach the only living wounded ally, past the dead one first among the allies:
+            // 3 x 30 HP a second, for three frames.
             for (int i = 0; i < 3; i++)
                 Player.Step(1f / 30f);
             Assert.InRange(soldier.CurrentHP, 18.9f, 19.1f);

@@ -177,8 +177,8 @@ namespace Core.Entities
 
             // Picks the ally with the lowest HP ratio, preferring troops no other slot is healing;
             // a troop already being healed is only a fallback.
-            Entity target = m_Allies[0];
-            Entity desperateTarget = m_Allies[0];
+            Entity target = null;
+            Entity desperateTarget = null;
             
             foreach (var entity in m_Allies)
             {
@@ -207,10 +207,10 @@ namespace Core.Entities
             }
 
             // A fully healed pick means nobody needs healing, so the slot is cleared.
-            if (target.CurrentHP == target.EntityData.MaxHP)
+            if (target != null && target.CurrentHP == target.EntityData.MaxHP)
                 target = null;
 
-            if (desperateTarget.CurrentHP == desperateTarget.EntityData.MaxHP)
+            if (desperateTarget != null && desperateTarget.CurrentHP == desperateTarget.EntityData.MaxHP)
                 desperateTarget = null;
             
             if (target == null)
