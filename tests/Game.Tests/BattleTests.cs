@@ -130,6 +130,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASplashHitsTheStruckOnesAlliesWithinTheShotsRangeAndNotItselfAgain()
+        {
+            Fight(s => { }, 3);
+            Entity[] imps = Wave.Enemies.ToArray();
+            Vector3[] spots = { new(3, 0), new(4.2f, 0), new(3, 2.5f) };
+            for (int i = 0; i < imps.Length; i++)
+                (imps[i].transform.position, imps[i].EntityData.AttackStrength) = (spots[i], 2f);
+
+            // A hit of 2 with a reach of 1 (colliders of radius 0.5): the imp 1.2 away takes the splash of 2, the struck
+            // one only the hit.
+            imps[0].Damage(2f, 1f);
+            Assert.Equal(new[] { 3f, 3f, 5f }, imps.Select(imp => imp.CurrentHP));
+        }
+
+        [Fact]
         public void AProjectileHitsWhenItLandsAndARangedStrikeHitsEveryFoeInReach()
         {
             Fight(s => (s.ProjectileBased, s.ProjDuration, s.AltitudeCurve, s.StopWalkDistance) = (true, 0.5f, AnimationCurve.Linear(0, 0, 1, 0), 2f), 1);

@@ -366,7 +366,7 @@ namespace Core.Entities
                             // flight, the whole effect is skipped.
                             if (targetEntity == null || !targetEntity.IsAlive) return;
 
-                            Thunder_Freeze(m_AttackEntity);
+                            Thunder_Freeze(targetEntity);
                             Freeze();
 
                             CurrentHP = Mathf.Clamp(CurrentHP + (PlayData.AttackStrength * PlayData.LifeSteal), 0, PlayData.MaxHP);
@@ -595,11 +595,11 @@ namespace Core.Entities
 
             base.Damage(damage, projectRange, combustionStacks, author, critical);
 
-            // Splash hits troops on this unit's own side around it, using this unit's own attack
-            // strength; the overlap buffer is returned to the pool afterwards.
+            // Splash hits the other troops on this unit's own side within the passed range, using
+            // this unit's own attack strength; the overlap buffer is returned to the pool afterwards.
             if (projectRange > 0)
             {
-                var entityCollider = Game.OvelapCircle(transform.position, Scriptable.ProjectileRange);
+                var entityCollider = Game.OvelapCircle(transform.position, projectRange);
 
                 for (int i = 0; i < entityCollider.Item2; i++)
                 {
@@ -612,7 +612,7 @@ namespace Core.Entities
                     if (troop.IsAlive == false)
                         continue;
 
-                    if (troop.IsEnemy == IsEnemy)
+                    if (troop.IsEnemy == IsEnemy && troop != this)
                         troop.Damage(PlayData.AttackStrength);
                 }
 
