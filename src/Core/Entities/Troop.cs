@@ -778,10 +778,10 @@ namespace Core.Entities
         }
 
         public override float GetMaxHP()
-            => base.GetMaxHP() * PolicyVariables.Instance.TROOPS_MAX_HP_BOOST;
+            => base.GetMaxHP() * (IsEnemy ? 1f : PolicyVariables.Instance.TROOPS_MAX_HP_BOOST);
 
         public override float GetAttackStrength()
-            => base.GetAttackStrength() * PolicyVariables.Instance.TROOPS_STRENGTH_BOOST;
+            => base.GetAttackStrength() * (IsEnemy ? 1f : PolicyVariables.Instance.TROOPS_STRENGTH_BOOST);
 
         public override bool ShowCardDescription() => false;
 

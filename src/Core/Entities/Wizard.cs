@@ -43,7 +43,7 @@ namespace Core.Entities
         /// </summary>
         public override float GetMaxHP()
         {
-            if (PolicyVariables.Instance.POWERFUL_WEAK_MAGES)
+            if (!IsEnemy && PolicyVariables.Instance.POWERFUL_WEAK_MAGES)
                 return 1f;
 
             return base.GetMaxHP();
@@ -51,7 +51,7 @@ namespace Core.Entities
 
         public override float GetAttackStrength()
         {
-            if (PolicyVariables.Instance.POWERFUL_WEAK_MAGES)
+            if (!IsEnemy && PolicyVariables.Instance.POWERFUL_WEAK_MAGES)
                 return 100;
 
             return base.GetAttackStrength();

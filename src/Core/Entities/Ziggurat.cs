@@ -83,14 +83,16 @@ namespace Core.Entities
 
         /// <summary>
         /// Stats shown for this castle are the skeleton's at the current card level; each call
-        /// copies the scriptable.
+        /// copies the scriptable and destroys the copy.
         /// </summary>
         public override float GetMaxHP()
         {
             var scriptable = Instantiate(m_SkeletonSO);
             scriptable.CardLevel = Area.Placed.CardLevel; 
             
-            return scriptable.Configuration.MaxHP * scriptable.GetLevelBoost().HPBoost;
+            var maxHP = scriptable.Configuration.MaxHP * scriptable.GetLevelBoost().HPBoost;
+            Destroy(scriptable);
+            return maxHP;
         }
 
         public override float GetAttackSpeed()
@@ -98,7 +100,9 @@ namespace Core.Entities
             var scriptable = Instantiate(m_SkeletonSO);
             scriptable.CardLevel = Area.Placed.CardLevel; 
             
-            return 1f / (scriptable.Configuration.AttackDelay * scriptable.GetLevelBoost().AttackDelayBoost);
+            var attackSpeed = 1f / (scriptable.Configuration.AttackDelay * scriptable.GetLevelBoost().AttackDelayBoost);
+            Destroy(scriptable);
+            return attackSpeed;
         }
 
         public override float GetAttackStrength()
@@ -106,7 +110,9 @@ namespace Core.Entities
             var scriptable = Instantiate(m_SkeletonSO);
             scriptable.CardLevel = Area.Placed.CardLevel; 
             
-            return scriptable.Configuration.AttackStrength * scriptable.GetLevelBoost().AttackStrengthBoost;
+            var attackStrength = scriptable.Configuration.AttackStrength * scriptable.GetLevelBoost().AttackStrengthBoost;
+            Destroy(scriptable);
+            return attackStrength;
         }
 
         public override bool ShowHP()
