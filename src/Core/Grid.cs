@@ -72,8 +72,7 @@ namespace Core
 
         /// <summary>
         /// Counts living entities in the cell holding the position; more than four means crowded. A
-        /// position outside every cell leaves gridPiece null, and GetEntityCount is then called on
-        /// null.
+        /// position outside every cell is never crowded.
         /// </summary>
         public static bool HasLotOfEnemies(Vector3 position)
         {
@@ -87,7 +86,7 @@ namespace Core
                 }
             }
 
-            return gridPiece.GetEntityCount() > 4;
+            return gridPiece != null && gridPiece.GetEntityCount() > 4;
         }
 
         /// <summary>

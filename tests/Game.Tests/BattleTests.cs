@@ -64,6 +64,13 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APointOffTheBattleGridIsNotCrowded()
+        {
+            Fight(soldier => { }, 5);
+            Assert.False(Core.Grid.HasLotOfEnemies(new Vector3(10, 0)));
+        }
+
+        [Fact]
         public void ALostWavesEnemiesLeaveTheFieldAndTheNextWaveHoldsOnlyItsOwn()
         {
             GameplayScene.Boot();
