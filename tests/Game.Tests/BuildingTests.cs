@@ -25,12 +25,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AScoutTowerShootsOneArrowALevelEachAtItsOwnEnemy()
+        public void AScoutTowerPlacedAtLevelTwoShowsItsSecondSpritesAndShootsOneArrowALevelEachAtItsOwnEnemy()
         {
             KingdomArea area = Kinds.Run();
-            var tower = Kinds.Card<BuildSo, ScoutTower>("ScoutTower", Kinds.Stats(strength: 10, delay: 10, splash: 3));
+            var tower = Kinds.Card<BuildSo, ScoutTower>("ScoutTower", Kinds.Stats(strength: 10, delay: 10, splash: 3),
+                t => new GameObject("Front", typeof(SpriteRenderer)).transform.SetParent(t.transform));
             tower.CardPower = 2;
+            Sprite[] Art(string side) => new[] { Resources.Load<Sprite>(side + "1"), Resources.Load<Sprite>(side + "2") };
+            (tower.BuildSprites, tower.FrontBuildSprites) = (Art("Test/Back"), Art("Test/Front"));
             Kinds.Place(area, tower);
+            Assert.Equal(new[] { tower.BuildSprites[1], tower.FrontBuildSprites[1] }, area.Holder.GetComponentsInChildren<SpriteRenderer>().Select(r => r.sprite));
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
 
             Player.Run(1f, 1f / 30f);

@@ -70,10 +70,6 @@ namespace Core.Itens
                 inst.transform.SetParent(null);
             }
 
-            // base.First sets CardLevel to 1 and calls Repeated CardPower - 1 times, each adding
-            // boosts, before the entity is spawned below.
-            base.First(area, spawnArea);
-
             Instantiate(spawnArea, area, area.Holder.transform);
             // Renderer 0 gets the back sprite and renderer 1 the front one, so FrontBuildSprites
             // must be at least as long as BuildSprites.
@@ -85,6 +81,10 @@ namespace Core.Itens
                 area.Holder.transform.GetChild(0).GetComponentsInChildren<SpriteRenderer>()[1].sprite =
                     FrontBuildSprites[0];
             }
+
+            // base.First sets CardLevel to 1 and calls Repeated CardPower - 1 times, each adding
+            // boosts and setting its level's sprites on the entity spawned above.
+            base.First(area, spawnArea);
 
             // The FA area boost is added once, on first placement; the MA area boost is added on
             // every repeat.
