@@ -131,6 +131,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnAreaLevelEvolvesEachPlacedNeighbourInItsOwnPlotAndAnAreaBoostRemovedLeavesTheNeighbours()
+        {
+            KingdomArea area = Kinds.Run();
+            KingdomArea troops = Kinds.Area(new Vector3(-3, 0), area);
+            Kinds.Area(new Vector3(1, 0), area);
+            Kinds.Soldier.MTroopCount = 1;
+            troops.SetCard(Kinds.Soldier);
+
+            area.AddAreaLevel(1);
+            Assert.Equal((2, 2, 0), (troops.Placed.CardLevel, troops.InPlot.Count, area.InPlot.Count));
+            Assert.All(troops.InPlot, soldier => Assert.Same(troops, soldier.Area));
+
+            var boost = new Boost(hp: 2f);
+            area.AddAreaBoost(Kinds.Soldier, boost, boost);
+            area.RemoveAreaBoost(boost);
+            area.RemoveAreaBoost(b => b.HPBoost == 2f);
+            Assert.Equal(1f, troops.RemoteBoost().HPBoost);
+        }
+
+        [Fact]
         public void ALevelBoostCarriesTheCardsExplosionAndSteelCoatStacks()
         {
             var card = UnityEngine.ScriptableObject.CreateInstance<TroopSo>();

@@ -133,8 +133,7 @@ namespace Core.Kingdoms
             _localBoost.Remove(boost);
         }
         /// <summary>
-        /// First throws when no boost matches, so the predicate must match a boost on this plot and
-        /// on every adjacent plot.
+        /// First throws when no boost matches, so the predicate must match a boost on this plot.
         /// </summary>
         public void RemoveBoost(Func<Boost, bool> predicate)
         {
@@ -144,12 +143,12 @@ namespace Core.Kingdoms
         public void RemoveAreaBoost(Boost boost)
         {
             foreach (var area in _adjacents)
-                area.RemoveBoost(boost);
+                area._remoteBoost.Remove(boost);
         }
 
         /// <summary>
-        /// Remote boosts are added only to neighbours that hold troops, while RemoveAreaBoost
-        /// removes from every neighbour's local list.
+        /// Remote boosts are added only to neighbours that hold troops, and RemoveAreaBoost removes
+        /// them from every neighbour's remote list.
         /// </summary>
         public void AddAreaBoost(CardSo card, params Boost[] boosts)
         {
@@ -166,20 +165,20 @@ namespace Core.Kingdoms
         }
 
         /// <summary>
-        /// This calls Repeated on every neighbour's card once per level, and it needs every
-        /// adjacent plot to have a placed card.
+        /// This calls Repeated on every placed neighbour's card once per level, in that
+        /// neighbour's own plot.
         /// </summary>
         public void AddAreaLevel(uint levels)
         {
             foreach (var area in _adjacents)
                 for (uint i = 0; i < levels; i++)
-                    area.Placed.Repeated(this, new(Vector2.zero, MinCoord, MaxCoord));
+                    area.Placed?.Repeated(area, new(Vector2.zero, area.MinCoord, area.MaxCoord));
         }
 
         public void RemoveAreaBoost(Func<Boost, bool> predicate)
         {
             foreach (var area in _adjacents)
-                area.RemoveBoost(predicate);
+                area._remoteBoost.Remove(area._remoteBoost.FirstOrDefault(predicate));
         }
 
 
