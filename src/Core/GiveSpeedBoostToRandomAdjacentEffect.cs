@@ -8,8 +8,7 @@ using UnityEngine;
 namespace Core
 {
     /// <summary>
-    /// Despite the name, every non-castle occupied neighbour gets the boost on each of the m_Count
-    /// steps, with no random pick.
+    /// On each of the m_Count steps, one random non-castle occupied neighbour gets the boost.
     /// </summary>
     public class GiveSpeedBoostToRandomAdjacentEffect : CardEffect
     {
@@ -37,17 +36,19 @@ namespace Core
 
                 foreach (var area in m_Adjacents)
                     if (area.Placed != null && !area.IsCastle)
-                    {
-                        area.AddAttackSpeed(m_SpeedBoost);
-                        // Spawned at the area's origin, then unparented so it stays in place while
-                        // the area changes.
-                        var eff = Object.Instantiate(GameEffectSO.GetEffect("GiveSpeedBoostToRandomAdjacentEffect"), area.transform);
-                        eff.transform.localPosition = Vector3.zero;
-                        eff.transform.SetParent(null);
-
                         validAdjacents.Add(area);
-                    }
                     else continue;
+
+                if (validAdjacents.Count > 0)
+                {
+                    var area = validAdjacents[Random.Range(0, validAdjacents.Count)];
+                    area.AddAttackSpeed(m_SpeedBoost);
+                    // Spawned at the area's origin, then unparented so it stays in place while
+                    // the area changes.
+                    var eff = Object.Instantiate(GameEffectSO.GetEffect("GiveSpeedBoostToRandomAdjacentEffect"), area.transform);
+                    eff.transform.localPosition = Vector3.zero;
+                    eff.transform.SetParent(null);
+                }
 
                 // Plays and blinks even if no neighbour was boosted.
                 Audio.Sfx("Forest_Effect").SetPriority(AudioPriority.BUILDING_EFFECT_OR_ATTACK).ForcePlay();

@@ -38,5 +38,20 @@ namespace Game.Tests
             Assert.Equal(2, stacks + dust);
             Assert.Equal(1 + stacks, troops.CardEffects.UsedCount(troops.CardEffects.GetCard("Frost")));
         }
+
+        [Fact]
+        public void TheHasteEffectSpeedsOneRandomNeighbourAStep()
+        {
+            KingdomArea area = Kinds.Run();
+            KingdomArea[] plots = { Kinds.Area(new Vector3(-3, 0), area), Kinds.Area(new Vector3(1, 0), area) };
+            foreach (KingdomArea plot in plots)
+                plot.SetCard(Kinds.Soldier);
+            var forest = Kinds.Card<BuildSo, Building>("Forest", Kinds.Stats(projectile: false));
+            forest.RandomAdjacentASpeedBoost = 1.5f;
+            Kinds.Place(area, forest);
+
+            Assert.True(GameplayScene.RunUntil(() => Wave.Data.Running, 10));
+            Assert.Single(plots, plot => plot.LocalBoost().AttackDelayBoost < 1f);
+        }
     }
 }
