@@ -58,6 +58,9 @@ namespace Core
         protected override void OnReleaseElement(LineRenderer element)
         {
             element.gameObject.SetActive(false);
+            // Every Create, CreateRed and CreateConstant gives the line a fresh material copy, so
+            // the copy goes when the line returns to the pool.
+            Destroy(element.material);
         }
 
         /// <summary>

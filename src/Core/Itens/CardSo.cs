@@ -225,6 +225,7 @@ namespace Core.Itens
             if (MThunderBoost != other.MThunderBoost) return false;
             if (MCombustionBoost != other.MCombustionBoost) return false;
             if (MExplosionBoost != other.MExplosionBoost) return false;
+            if (MSteelCoatBoost != other.MSteelCoatBoost) return false;
             if (FAHPBoost != other.FAHPBoost) return false;
             if (FAWalkSpeedBoost != other.FAWalkSpeedBoost) return false;
             if (FAAttackStrengthBoost != other.FAAttackStrengthBoost) return false;
@@ -236,6 +237,7 @@ namespace Core.Itens
             if (FAThunderBoost != other.FAThunderBoost) return false;
             if (FACombustionBoost != other.FACombustionBoost) return false;
             if (FAExplosionBoost != other.FAExplosionBoost) return false;
+            if (FASteelCoatBoost != other.FASteelCoatBoost) return false;
             if (MAHPBoost != other.MAHPBoost) return false;
             if (MAWalkSpeedBoost != other.MAWalkSpeedBoost) return false;
             if (MAAttackStrengthBoost != other.MAAttackStrengthBoost) return false;
@@ -247,6 +249,7 @@ namespace Core.Itens
             if (MAThunderBoost != other.MAThunderBoost) return false;
             if (MACombustionBoost != other.MACombustionBoost) return false;
             if (MAExplosionBoost != other.MAExplosionBoost) return false;
+            if (MASteelCoatBoost != other.MASteelCoatBoost) return false;
             return true;
         }
 
