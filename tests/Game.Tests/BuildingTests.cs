@@ -25,12 +25,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AScoutTowerShootsOneArrowALevelEachAtItsOwnEnemy()
+        public void AScoutTowerPlacedAtLevelTwoShowsItsSecondSpritesAndShootsOneArrowALevelEachAtItsOwnEnemy()
         {
             KingdomArea area = Kinds.Run();
-            var tower = Kinds.Card<BuildSo, ScoutTower>("ScoutTower", Kinds.Stats(strength: 10, delay: 10, splash: 3));
+            var tower = Kinds.Card<BuildSo, ScoutTower>("ScoutTower", Kinds.Stats(strength: 10, delay: 10, splash: 3),
+                t => new GameObject("Front", typeof(SpriteRenderer)).transform.SetParent(t.transform));
             tower.CardPower = 2;
+            Sprite[] Art(string side) => new[] { Resources.Load<Sprite>(side + "1"), Resources.Load<Sprite>(side + "2") };
+            (tower.BuildSprites, tower.FrontBuildSprites) = (Art("Test/Back"), Art("Test/Front"));
             Kinds.Place(area, tower);
+            Assert.Equal(new[] { tower.BuildSprites[1], tower.FrontBuildSprites[1] }, area.Holder.GetComponentsInChildren<SpriteRenderer>().Select(r => r.sprite));
             Assert.True(GameplayScene.RunUntil(() => Wave.Data.CombatOn, 5));
 
             Player.Run(1f, 1f / 30f);
@@ -127,6 +131,26 @@ namespace Game.Tests
             Entity skeleton = Assert.Single(troops.Skeletons);
             Assert.Equal((1, 1), (Wave.AlliesAlive, ((Troop)skeleton).CardScriptable.CardLevel));
             Assert.InRange((skeleton.transform.position - soldier.transform.position).magnitude, 0f, 0.6f);
+        }
+
+        [Fact]
+        public void AnAreaLevelEvolvesEachPlacedNeighbourInItsOwnPlotAndAnAreaBoostRemovedLeavesTheNeighbours()
+        {
+            KingdomArea area = Kinds.Run();
+            KingdomArea troops = Kinds.Area(new Vector3(-3, 0), area);
+            Kinds.Area(new Vector3(1, 0), area);
+            Kinds.Soldier.MTroopCount = 1;
+            troops.SetCard(Kinds.Soldier);
+
+            area.AddAreaLevel(1);
+            Assert.Equal((2, 2, 0), (troops.Placed.CardLevel, troops.InPlot.Count, area.InPlot.Count));
+            Assert.All(troops.InPlot, soldier => Assert.Same(troops, soldier.Area));
+
+            var boost = new Boost(hp: 2f);
+            area.AddAreaBoost(Kinds.Soldier, boost, boost);
+            area.RemoveAreaBoost(boost);
+            area.RemoveAreaBoost(b => b.HPBoost == 2f);
+            Assert.Equal(1f, troops.RemoteBoost().HPBoost);
         }
 
         [Fact]
