@@ -295,9 +295,8 @@ namespace Core
             {
                 Debug.LogWarning($"Already playing audio with name: '{nickname}'");
                 _pool.Release(source);
-                // Returns the source that was just released and stopped, not the one already
-                // playing under that nickname.
-                return source;
+                // Returns the source already playing under that nickname.
+                return _pool.NicknameActives.Forward[nickname];
             }
             else if (force)
             {

@@ -53,11 +53,13 @@ namespace Core
         public AudioClip Last() => Clips[^1];
         public AudioClip Random() => Clips[UnityEngine.Random.Range(0, Clips.Length)];
         /// <summary>
-        /// Loops forever if every clip in the pack is excluded.
+        /// Gives an excluded clip only when every clip in the pack is excluded.
         /// </summary>
         public AudioClip Random(params AudioClip[] exclude)
         {
             AudioClip clip = Random();
+            if (System.Array.TrueForAll(Clips, c => System.Array.Exists(exclude, x => x == c)))
+                return clip;
             while (System.Array.Exists(exclude, x => x == clip))
             {
                 clip = Random();

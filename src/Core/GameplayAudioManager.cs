@@ -50,6 +50,10 @@ namespace Core
 
         private void OnDestroy()
         {
+            Wave.Begin -= WaveStart;
+            Wave.End -= WaveEnd;
+            Routine.Stop("FadeBattleMusic");
+
             // Stopped first so the fade-in does not keep raising the volume during the fade-out.
             Routine.Stop("FadeInCalmMusic");
             Routine.Play("FadeCalmMusic", EnumFadeOutCalmMusic());
@@ -88,9 +92,11 @@ namespace Core
 
         IEnumerator EnumFadeOutBattleMusic()
         {
+            // Fades from where the music is, which is silence when combat never started.
+            float volume = m_BattleMusic.volume;
             foreach (float progress in new Progress(m_BattleFadeDuration))
             {
-                m_BattleMusic.volume = Mathf.Lerp(m_BattleMusicTargetVolume, 0, progress);
+                m_BattleMusic.volume = Mathf.Lerp(volume, 0, progress);
                 yield return null;
             }
 

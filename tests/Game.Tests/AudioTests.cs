@@ -1,9 +1,15 @@
+using System;
+using System.Reflection;
+using System.Threading.Tasks;
 using Core;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using AudioType = Core.AudioType;
+using Object = UnityEngine.Object;
+using ScriptableObject = UnityEngine.ScriptableObject;
 
 namespace Game.Tests
 {
@@ -38,7 +44,7 @@ namespace Game.Tests
         {
             Host.Boot();
             AudioSource first = Audio.Music("CalmMusic").SetLoopMode(AudioLoop.Enabled).Play();
-            Assert.False(Audio.Music("CalmMusic").Play().isPlaying);
+            Assert.Same(first, Audio.Music("CalmMusic").Play());
             AudioSource forced = Audio.Music("CalmMusic").SetLoopMode(AudioLoop.Enabled).ForcePlay();
             Audio.Sfx("Pit_Enter").Play();
 
@@ -49,6 +55,34 @@ namespace Game.Tests
                 Player.Step(1f);
             Assert.Null(Audio.Get("Pit_Enter"));
             Assert.Same(first, Audio.Get("CalmMusic"));
+
+            var pack = ScriptableObject.CreateInstance<AudioPack>();
+            pack.Clips = new[] { first.clip };
+            Task<AudioClip> pick = Task.Run(() => pack.Random(pack.First()));
+            Assert.True(pick.Wait(5000) && pick.Result == first.clip);
+        }
+
+        [Fact]
+        public void BattleMusicStaysSilentForAWaveEndedBeforeCombatAndAGoneManagerLeavesTheWaves()
+        {
+            GameplayScene.Boot();
+            Wave.StartNewGame(0, GameplayScene.Kings, "Gameplay");
+            Assert.True(GameplayScene.RunUntil(() => SceneManager.GetActiveScene().name == "Gameplay", 10));
+            GameplayScene.Build();
+            (Wave.PlayerKing.Scriptable.CalmMusicID, Wave.PlayerKing.Scriptable.BattleMusicID) = ("CalmMusic", "BattleMusic");
+            var manager = new GameObject("GameplayAudioManager").AddComponent<GameplayAudioManager>();
+            GameplayHud.SetField(manager, "m_BattleFadeDuration", 1f);
+            Assert.True(GameplayScene.RunUntil(() => CardUI.State == UIState.Placing, 3));
+            AudioSource battle = Audio.Get("BattleMusic");
+
+            // As a paid diplomat does, the wave ends before any combat.
+            Wave.EndWave(UIState.Shop, true);
+            Assert.False(GameplayScene.RunUntil(() => battle.volume > 0f, 0.5f));
+
+            Object.Destroy(manager.gameObject);
+            Player.Step(0.1f);
+            var end = (Delegate)typeof(Wave).GetField("End", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.DoesNotContain(end?.GetInvocationList() ?? new Delegate[0], call => ReferenceEquals(call.Target, manager));
         }
     }
 }
