@@ -23,6 +23,11 @@ namespace Core.Channels
         /// name, so the same name with different parameter types gives separate channels.
         /// </summary>
         private static System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, ChannelInfoBase>> m_TypedChannels = default;
+        /// <summary>
+        /// The listener each lifebar slider was linked with, keyed by slider and channel name, so
+        /// its unlink removes that same listener.
+        /// </summary>
+        private static System.Collections.Generic.Dictionary<(Slider, string), Action<float>> m_Lifebars = new();
         #endregion
 
         #region Private Methods
@@ -36,6 +41,7 @@ namespace Core.Channels
             // before any scene loads, even when domain reload is disabled.
             m_NonTypedChannels = new System.Collections.Generic.Dictionary<string, ChannelInfo>();
             m_TypedChannels = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, ChannelInfoBase>>();
+            m_Lifebars = new System.Collections.Generic.Dictionary<(Slider, string), Action<float>>();
             
             // This runs before the first scene loads, so only objects that already exist at that
             // point are found here.
@@ -154,8 +160,7 @@ namespace Core.Channels
         /// <returns>The one instance of a channel</returns>
         public static ChannelInfoBase Get(string name, params string[] type)
         {
-            // The null check never fires because GetType always returns an array; an unknown name
-            // leaves a null element in it, which then fails when the key is built.
+            // GetType returns null when any name is not found.
             var types = GetType(type) ?? throw new Exception("Type not found");
             return Get(name, types);
         }
@@ -198,7 +203,7 @@ namespace Core.Channels
                 }
             }
             
-            return type;
+            return type.Contains(null) ? null : type;
         }
 
         /// <summary>
@@ -309,9 +314,8 @@ namespace Core.Channels
         /// <param name="floatChannel">The name of the channel</param>
         public static void LinkLifebar(Slider slider, string floatChannel)
         {
-            // A new lambda is created on each call. The unlink method below builds a separate
-            // lambda, which does not compare equal to this one, so the slider keeps its link.
-            Get<float>(floatChannel).Link(x => slider.value = x);
+            // The lambda is kept, so the unlink method below can remove this same listener.
+            Get<float>(floatChannel).Link(m_Lifebars[(slider, floatChannel)] = x => slider.value = x);
         }
 
         /// <summary>
@@ -333,9 +337,9 @@ namespace Core.Channels
         /// <param name="floatChannel">The name of the channel</param>
         public static void UnlinkLifebar(Slider slider, string floatChannel)
         {
-            // This lambda is a fresh delegate, so it is not equal to the one added when the slider
-            // was linked.
-            Get<float>(floatChannel).Unlink(x => slider.value = x);
+            // Removes the listener kept when the slider was linked.
+            if (m_Lifebars.Remove((slider, floatChannel), out var lifebar))
+                Get<float>(floatChannel).Unlink(lifebar);
         }
         
         /// <summary>

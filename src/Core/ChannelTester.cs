@@ -10,9 +10,12 @@ namespace Core {
         public ScriptableChannelTransform m_Channel;
 
         private void OnEnable() {
-            // Linking happens in OnEnable and nothing here unlinks it, so each enable adds another
-            // link.
+            // Linked while enabled; OnDisable unlinks it.
             m_Channel.Link(Worked);
+        }
+
+        private void OnDisable() {
+            m_Channel.Unlink(Worked);
         }
 
         private void Update() {

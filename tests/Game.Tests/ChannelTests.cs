@@ -31,14 +31,18 @@ namespace Game.Tests
             relay.SetActive(true);
             System.Action<float> link = x => linked = x;
             Channel.Get<float>("Health").Link(link);
+            var lifebar = new GameObject("Lifebar", typeof(UnityEngine.UI.Slider)).GetComponent<UnityEngine.UI.Slider>();
+            lifebar.maxValue = 10f;
+            Channel.LinkLifebar(lifebar, "Health");
 
             Channel.Invoke("Health", 3f);
-            Assert.Equal((3f, 3f, 3f), (inspector, appended, linked));
+            Assert.Equal((3f, 3f, 3f, 3f), (inspector, appended, linked, lifebar.value));
             relay.SetActive(false);
             Channel.Get<float>("Health").Unlink(link);
+            Channel.UnlinkLifebar(lifebar, "Health");
             health.Invoke(4f);
             Channel.Invoke("Health", 7);
-            Assert.Equal((4f, 3f, 3f), (inspector, appended, linked));
+            Assert.Equal((4f, 3f, 3f, 3f), (inspector, appended, linked, lifebar.value));
 
             var hit = ScriptableObject.CreateInstance<FloatChannelSo>();
             var once = new GameObject("Once");

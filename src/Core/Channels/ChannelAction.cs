@@ -33,11 +33,11 @@ namespace Core.Channels
         {
             // A null callback is still added as a listener but cannot be removed by Remove, only
             // by RemoveListeners.
-            UnityAction call = () => evt?.Invoke();
+            UnityAction call = evt != null && m_Appended.TryGetValue(evt, out var appended) ? appended : () => evt?.Invoke();
             if (evt != null)
             {
-                // Appending the same delegate twice keeps only the last wrapper, so Remove removes
-                // one of the two listeners.
+                // Appending the same delegate twice adds its one wrapper twice, so Remove removes
+                // both listeners.
                 m_Appended[evt] = call;
             }
             m_OnCall.AddListener(call);
@@ -92,7 +92,7 @@ namespace Core.Channels
         /// </summary>
         public void Append(Action<T> evt)
         {
-            UnityAction<T> call = (T x) => evt?.Invoke(x);
+            UnityAction<T> call = evt != null && m_Appended.TryGetValue(evt, out var appended) ? appended : (T x) => evt?.Invoke(x);
             if (evt != null)
             {
                 m_Appended[evt] = call;
@@ -144,7 +144,7 @@ namespace Core.Channels
 
         public void Append(Action<T, T2> evt)
         {
-            UnityAction<T, T2> call = (T x, T2 y) => evt?.Invoke(x, y);
+            UnityAction<T, T2> call = evt != null && m_Appended.TryGetValue(evt, out var appended) ? appended : (T x, T2 y) => evt?.Invoke(x, y);
             if (evt != null)
             {
                 m_Appended[evt] = call;
@@ -196,7 +196,7 @@ namespace Core.Channels
 
         public void Append(Action<T, T2, T3> evt)
         {
-            UnityAction<T, T2, T3> call = (T x, T2 y, T3 z) => evt?.Invoke(x, y, z);
+            UnityAction<T, T2, T3> call = evt != null && m_Appended.TryGetValue(evt, out var appended) ? appended : (T x, T2 y, T3 z) => evt?.Invoke(x, y, z);
             if (evt != null)
             {
                 m_Appended[evt] = call;
