@@ -39,13 +39,14 @@ namespace Core
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]
         static void Init()
         {
+            // Reset before the Game component is added, so its Awake is what sets it true.
+            OnScreen = false;
             // The Game component is added here, so its Awake runs before the language is set in
             // the next line.
             GameObject go = new GameObject("Game", typeof(Game), typeof(InputSystemUIInputModule));
 
             SetGameLanguage();
             _isQuitting = false;
-            OnScreen = false;
         }
         
 
@@ -228,11 +229,14 @@ namespace Core
 
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
             {
-                // GetTypes can throw ReflectionTypeLoadException for assemblies that fail to load;
-                // this scans every loaded assembly.
-                foreach (var t in asm.GetTypes())
+                // GetTypes throws ReflectionTypeLoadException for an assembly with types that fail
+                // to load; the types that did load are scanned from it.
+                Type[] types;
+                try { types = asm.GetTypes(); }
+                catch (System.Reflection.ReflectionTypeLoadException ex) { types = ex.Types; }
+                foreach (var t in types)
                 {
-                    if (t.IsSubclassOf(type)) subclasses.Add(t);
+                    if (t != null && t.IsSubclassOf(type)) subclasses.Add(t);
                 }
                 
             }
@@ -499,13 +503,14 @@ namespace Core
     public static class PlayerInfo
     {
         /// <summary>
-        /// Takes the text between the first "(" and last ")" of the culture's native name;
-        /// Substring throws when there are no brackets.
+        /// Takes the text between the first "(" and last ")" of the culture's native name; empty
+        /// when there are no brackets.
         /// </summary>
         public static string GetUserLocation()
         {
             var text2 = CultureInfo.CurrentCulture.NativeName;
             var start = text2.IndexOf("(");
+            if (start == -1) return string.Empty;
             var location = text2.Substring(start + 1, text2.LastIndexOf(")") - start - 1);
 
             return location;

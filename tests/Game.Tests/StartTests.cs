@@ -33,6 +33,7 @@ namespace Game.Tests
             foreach (string name in new[] { "Game", "Audio", "Transition" })
                 Assert.Equal("DontDestroyOnLoad", GameObject.Find(name).scene.name);
             Assert.NotNull(Core.Input.Menu);
+            Assert.True(Core.Game.OnScreen);
             Assert.Equal((10, 2, 10, 1f), (updates, slowUpdates, lateUpdates, Time.timeScale));
             SaveSettings saved = Save.LoadSettings();
             Assert.Equal(("pt", false, 0), (saved.LOCALIZATION_LANGUAGE, saved.GODLIKE_CHEAT_ENABLED, saved.START_WAVE));
