@@ -91,9 +91,8 @@ namespace Core
             }
             else
             {
-                // If the new time is lower than the stored one, the negative difference cast to
-                // uint wraps to a very large value.
-                TOTAL_TIME_IN_GAME += (uint)(gameContainer.TimeInGame - GAME_STATISTICS[index].TimeInGame);
+                // A lower new time takes its difference off the total.
+                TOTAL_TIME_IN_GAME = (ulong)((long)TOTAL_TIME_IN_GAME + gameContainer.TimeInGame - GAME_STATISTICS[index].TimeInGame);
                 GAME_STATISTICS[index] = gameContainer; 
             }
             

@@ -39,8 +39,10 @@ namespace Game.Tests
             settings.SaveGameStatistics(new GameContainer { ID = "b", Wave = 3, TimeInGame = 5 });
             Assert.Equal((2, 25, 30UL, 25, "a"), (settings.GAME_STATISTICS.Count, settings.GAME_STATISTICS[0].TimeInGame, settings.TOTAL_TIME_IN_GAME, settings.MAX_TIME_IN_GAME, settings.HighScore.ID));
 
+            // A resumed earlier save of run a, at a lower time.
+            settings.SaveGameStatistics(new GameContainer { ID = "a", Wave = 3, TimeInGame = 20 });
             settings.SaveGameStatistics(new GameContainer { ID = "c", Wave = 4 });
-            Assert.Equal("c", settings.HighScore.ID);
+            Assert.Equal(("c", 25UL), (settings.HighScore.ID, settings.TOTAL_TIME_IN_GAME));
         }
     }
 }

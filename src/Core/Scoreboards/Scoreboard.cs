@@ -42,7 +42,7 @@ namespace Core.Scoreboards
                 if (stats.Count > i)
                     stat = $"{stats[i].Wave};{stats[i].PlayerKing.Name}";
 
-                string[] split = stat.Split(';');
+                string[] split = stat.Split(';', 2);
 
                 int value = int.Parse(split[0]);
                 
