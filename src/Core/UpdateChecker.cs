@@ -13,8 +13,8 @@ namespace Core
         public static bool HasUpdates { get; private set; }
         
         /// <summary>
-        /// Online and local info are refreshed together; the callback runs on every path, but
-        /// HasUpdates is set after it on the failure paths.
+        /// Online and local info are refreshed together; the callback runs on every path, after
+        /// HasUpdates is set.
         /// </summary>
         public static void UpdateInfo(Action onUpdateComplete)
         {
@@ -33,8 +33,8 @@ namespace Core
                 if (LocalInfoCache == null || OnlineInfoCache == null)
                 {
                     Debug.LogWarning($"Version information could not be retrieved.");
-                    onUpdateComplete?.Invoke();
                     HasUpdates = false;
+                    onUpdateComplete?.Invoke();
                     return;
                 }
 
@@ -42,14 +42,15 @@ namespace Core
                 if (LocalInfoCache.Version == "Unknown")
                 {
                     Debug.LogWarning($"Version information is unknown.");
-                    onUpdateComplete?.Invoke();
                     HasUpdates = false;
+                    onUpdateComplete?.Invoke();
                     return;
                 }
 
                 // CreatedAt strings are yyyy-MM-dd, so ordinal order matches date order, e.g.
-                // 2024-03-05 sorts after 2024-02-28.
-                HasUpdates = string.Compare(OnlineInfoCache.CreatedAt, LocalInfoCache.CreatedAt) > 0;
+                // 2024-03-05 sorts after 2024-02-28; an online page that failed to parse gives
+                // an ERROR string, which is no update.
+                HasUpdates = !OnlineInfoCache.CreatedAt.StartsWith("ERROR") && string.Compare(OnlineInfoCache.CreatedAt, LocalInfoCache.CreatedAt) > 0;
                 
                 onUpdateComplete?.Invoke();
             });

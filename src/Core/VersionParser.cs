@@ -19,15 +19,15 @@ namespace Core
                 return "ERROR: COULD NOT FIND DIV";
             }
 
-            // These lookups are chained, and a -1 from any of them is only caught if the abbr
-            // search fails.
+            // These lookups are chained, and a -1 from any of them is passed on, so it is caught
+            // as the abbr search failing.
             int tableIndex = pageContent.IndexOf("<table", gameInfoDivIndex);
-            int tbodyIndex = pageContent.IndexOf("<tbody", tableIndex);
-            int firstRowIndex = pageContent.IndexOf("<tr", tbodyIndex);
+            int tbodyIndex = tableIndex == -1 ? -1 : pageContent.IndexOf("<tbody", tableIndex);
+            int firstRowIndex = tbodyIndex == -1 ? -1 : pageContent.IndexOf("<tr", tbodyIndex);
             // Starts one character past the row so the search for the first cell begins inside
             // that row.
-            int firstCellIndex = pageContent.IndexOf("<td", firstRowIndex + 1);
-            int abbrIndex = pageContent.IndexOf("<abbr title=\"", firstCellIndex);
+            int firstCellIndex = firstRowIndex == -1 ? -1 : pageContent.IndexOf("<td", firstRowIndex + 1);
+            int abbrIndex = firstCellIndex == -1 ? -1 : pageContent.IndexOf("<abbr title=\"", firstCellIndex);
             if (abbrIndex == -1)
             {
                 return "ERROR: COULD NOT FIND ABBR";
@@ -50,12 +50,12 @@ namespace Core
 
         public VersionInfo GetCurrentVersionInfo()
         {
-            // Reads from the Assets/Resources folder on disk under Application.dataPath.
-            string filePath = Path.Combine(Application.dataPath, "Resources", "Version.txt");
+            // Version.txt is a text asset in Resources, which a built player packs in its data.
+            TextAsset file = Resources.Load<TextAsset>("Version");
 
-            if (!File.Exists(filePath))
+            if (file == null)
             {
-                Debug.LogWarning("Version file not found: " + filePath);
+                Debug.LogWarning("Version file not found: Resources/Version.txt");
                 // Marked Unknown so that UpdateInfo skips the comparison.
                 return new VersionInfo
                 {
@@ -64,8 +64,7 @@ namespace Core
                 };
             }
 
-            string jsonContent = File.ReadAllText(filePath);
-            return JsonUtility.FromJson<VersionInfo>(jsonContent);
+            return JsonUtility.FromJson<VersionInfo>(file.text);
         }
     }
 }

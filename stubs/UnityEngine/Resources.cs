@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): Resources. An asset is <Application.dataPath>/Resources/<path>.json
 // in JsonUtility's form, loaded into a new instance of the asked type (or of the type its "$type" names, the full
 // name of a subclass); its UnityEngine.Object fields hold resource paths. Art without a file (sprites, textures,
-// materials, sounds) is a blank placeholder named by its path. Prefabs are not written: the host registers them
+// materials, sounds) is a blank placeholder named by its path. A TextAsset is the text of a .txt (or .json, .csv,
+// .xml, .bytes) file at the path. Prefabs are not written: the host registers them
 // (Player.Register) and Load returns those too.
 using System;
 using System.Collections.Generic;
@@ -25,6 +26,8 @@ namespace UnityEngine
                 return Match(registered, systemTypeInstance);
             if (s_Loaded.TryGetValue(path, out Object loaded) && loaded)
                 return Match(loaded, systemTypeInstance);
+            if (systemTypeInstance == typeof(TextAsset))
+                return LoadText(path);
             string file = FileOf(path);
             if (File.Exists(file))
                 return Match(LoadFile(path, file, systemTypeInstance), systemTypeInstance);
@@ -135,6 +138,14 @@ namespace UnityEngine
             return asset;
         }
 
+        private static Object LoadText(string path)
+        {
+            foreach (string extension in new[] { ".txt", ".json", ".csv", ".xml", ".bytes" })
+                if (File.Exists(Path.Combine(Root, path + extension)))
+                    return Remember(path, new TextAsset(File.ReadAllText(Path.Combine(Root, path + extension))));
+            return null;
+        }
+
         private static Object LoadFile(string path, string file, Type asked)
         {
             var json = JsonUtility.Parse(File.ReadAllText(file)) as JsonObject;
@@ -162,5 +173,12 @@ namespace UnityEngine
                     return t;
             return null;
         }
+    }
+
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) => this.text = text;
+
+        public string text { get; }
     }
 }

@@ -30,8 +30,6 @@ namespace Game.Tests
         public void PanelsOpenAndReturnAndStartLoadsTheKingSelectionOnce()
         {
             Menu menu = Open();
-            if (Shows<MainMenuUI_UpdateAvailable>(menu))
-                Click(menu.GetSubController<MainMenuUI_UpdateAvailable>(), "ReallyWantToExit_NoBtn");
             Assert.True(Shows<MainMenuUI_Main>(menu));
 
             Click(menu, "OptionsBtn");
@@ -66,7 +64,6 @@ namespace Game.Tests
         public void EachCheatCodeChangesTheSavedSettingsAndReloadsTheMenuAndOthersAreIgnored()
         {
             Menu menu = Open();
-            Click(menu.GetSubController<MainMenuUI_UpdateAvailable>(), "ReallyWantToExit_NoBtn");
             var cheat = Q<TMP_InputField>(menu, "CheatInput");
             int loads = 0;
             SceneManager.sceneLoaded += (scene, mode) => loads++;
@@ -122,6 +119,9 @@ namespace Game.Tests
         public void TheUpdatePanelOpensTheUpdatePageOnYesAndGoesOnToTheMainPanel()
         {
             Menu menu = Open();
+            // The check finds no update with no network; the loading panel shows an update so.
+            menu.EnableUI<MainMenuUI_Main>(false);
+            menu.EnableUI<MainMenuUI_UpdateAvailable>(true);
             Assert.True(Shows<MainMenuUI_UpdateAvailable>(menu) && !Shows<MainMenuUI_Main>(menu));
             Click(menu.GetSubController<MainMenuUI_UpdateAvailable>(), "ReallyWantToExit_YesBtn");
             Assert.Single(Player.OpenedUrls);
@@ -168,7 +168,6 @@ namespace Game.Tests
         public void OptionsOfTheMainAndPauseMenusApplyAtOnceAndApplySavesThem()
         {
             Menu menu = Open(TwoLanguages());
-            Click(menu.GetSubController<MainMenuUI_UpdateAvailable>(), "ReallyWantToExit_NoBtn");
             Click(menu, "OptionsBtn");
             ApplyAtOnceAndSave(menu.GetSubController<MainMenuUI_Options>());
             Assert.True(Shows<MainMenuUI_Main>(menu) && !Shows<MainMenuUI_Options>(menu));

@@ -24,6 +24,7 @@ namespace Game.Tests
 
         [Theory]
         [InlineData("<html>no panel</html>", "ERROR: COULD NOT FIND DIV")]
+        [InlineData("<div id=\"game_info_panel_x\">no table</div>", "ERROR: COULD NOT FIND ABBR")]
         [InlineData("<div id=\"game_info_panel_x\"><table><tbody><tr><td>Updated</td></tr></tbody></table>", "ERROR: COULD NOT FIND ABBR")]
         [InlineData("<div id=\"game_info_panel_x\"><table><tbody><tr><td><abbr title=\"March 5th\">", "ERROR: COULD NOT PARSE DATE")]
         public void ReportsEachPageFault(string page, string expected)
@@ -55,6 +56,7 @@ namespace Game.Tests
                 Player.Step(1f / 60f);
             Assert.True(done);
             Assert.StartsWith("ERROR", UpdateChecker.OnlineInfoCache.CreatedAt);
+            Assert.False(UpdateChecker.HasUpdates);
             Assert.NotEqual("Unknown", UpdateChecker.LocalInfoCache.Version);
         }
     }
