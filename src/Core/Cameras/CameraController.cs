@@ -23,13 +23,14 @@ namespace Core.Cameras
         [SerializeField] private CinemachineImpulseSource _impSource;
 
         /// <summary>
-        /// Clears the static current camera at play start, so no camera from an earlier play
-        /// session is kept.
+        /// Clears the static current camera and last impulse time at play start, so nothing from
+        /// an earlier play session is kept.
         /// </summary>
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
         private static void Init()
         {
             Current = null;
+            m_LastImpulse = 0;
         }
 
         private void Awake()
