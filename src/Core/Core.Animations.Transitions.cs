@@ -165,9 +165,9 @@ namespace Core {
                 _isTransitioning = false;
             }
 
-            // The routine is started under the name "Transition"; Cancel checks
-            // _currentTransition, which is not assigned here.
-            Routine.Play("Transition", TransitionImpl(), Instance);
+            // The routine is started under the name "Transition" and kept in _currentTransition
+            // for Cancel.
+            _currentTransition = Routine.Play("Transition", TransitionImpl(), Instance);
         }
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace Core {
             if(!_isTransitioning || _currentTransition is null)
                 return;
 
-            Instance.StopCoroutine(_currentTransition);
+            Routine.Instance.StopCoroutine(_currentTransition);
             _currentTransition = null;
             _isTransitioning = false;
         }

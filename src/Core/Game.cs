@@ -304,7 +304,7 @@ namespace Core
         /// <param name="name"></param>
         /// <param name="coroutine"></param>
         /// <param name="owner"></param>
-        public static void Play(string name, System.Collections.IEnumerator coroutine, object owner)
+        public static Coroutine Play(string name, System.Collections.IEnumerator coroutine, object owner)
         {
             Initialize();
 
@@ -322,7 +322,7 @@ namespace Core
 
             // Coroutines run on the Routine host, so disabling the owner does not stop them; use
             // StopAllFrom.
-            coroutines.Add(name, Instance.StartCoroutine(coroutine));
+            return coroutines[name] = Instance.StartCoroutine(coroutine);
         }
         #endregion
 

@@ -28,6 +28,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnOverrideDuringAFadeStopsItAndKeepsTheOverlayAsSet()
+        {
+            Host.Boot();
+            Transition.Begin(TransitionType.In).SetStyle(TransitionStyle.Fade).SetDuration(1f).PlayNow();
+            Player.Step(0.05f);
+            Transition.Override(new Rect(0, 0, 10, 10), Color.clear);
+            Player.Run(1.5f, 0.05f);
+
+            Assert.Equal(0f, Cover);
+        }
+
+        [Fact]
         public void RefusesAnUnknownSceneAndASecondLoadMeanwhile()
         {
             Host.Boot();
