@@ -42,6 +42,7 @@ namespace Core {
                     #region BUTTONS
 
                         private static UIButton _cloneBtn;
+                        private static System.Action _clonePause;
                         private static UIButton _cardPreview;
                         private static UIButton _dpBackBtn;
                         private static UIButton _enemiesBackBtn;
@@ -350,6 +351,7 @@ namespace Core {
                         CardInterface card = new(Instance._destroyCard, Wave.PlayerKing.Scriptable);
                         VisualElement prefab = CardInterfacePrefab.CloneTree();
                         UIButton btn = prefab.Q<UIButton>();
+                        System.Action onPause = () => SetProperties(btn, card.Card);
 
                         card.DeleteBtn = () => {
                             // Placed cards keep their button. Delete is ignored once Placed is
@@ -371,13 +373,13 @@ namespace Core {
                             
                             Selected = null;
 
-                            GameplayUI_PauseMenu.OnPause -= () => SetProperties(btn, card.Card);
+                            GameplayUI_PauseMenu.OnPause -= onPause;
                         };
                 
                         btn.name = card.GetName();
                         btn.style.marginRight = 20;
                         SetProperties(btn, card.Card);
-                        GameplayUI_PauseMenu.OnPause += () => SetProperties(btn, card.Card);
+                        GameplayUI_PauseMenu.OnPause += onPause;
 
                         _onHandCards.Add(card);
                         card.Btn = btn;
@@ -431,6 +433,7 @@ namespace Core {
                     public static UIButton CreateCard(CardInterface card, Color customColor, System.Action<CardInterface> link, bool select = false) {
                         VisualElement prefab = CardInterfacePrefab.CloneTree();
                         UIButton btn = prefab.Q<UIButton>();
+                        System.Action onPause = () => SetProperties(btn, card.Card);
 
                         card.DeleteBtn = () => {
                             if(card.Placed) return;
@@ -446,7 +449,7 @@ namespace Core {
                             
                             Selected = null;
 
-                            GameplayUI_PauseMenu.OnPause -= () => SetProperties(btn, card.Card);
+                            GameplayUI_PauseMenu.OnPause -= onPause;
                         };
                 
                         btn.name = card.GetName();
@@ -456,17 +459,18 @@ namespace Core {
                         btn.style.borderBottomColor = customColor;
 
                         // Spacing is kept between cards but not after the last one. The previous
-                        // last card gets a 90 right margin and the new last card gets 0. For
-                        // example, with three cards the margins are 90, 90, 0.
-                        if(_onHandCards.Count > 0) {
-                            var lastCard = _onHandCards[^1];
+                        // last card in this row (not a wave card nor the destroy card) gets a 90
+                        // right margin and the new last card gets 0. For example, with three cards
+                        // the margins are 90, 90, 0.
+                        var lastCard = _onHandCards.FindLast(x => x.Btn.parent == _cardsRoot && x.Card != Instance._destroyCard);
+                        if(lastCard != null) {
                             lastCard.Btn.style.marginRight = 90;
                         }
 
                         btn.style.marginRight = 0;
                 
                         SetProperties(btn, card.Card);
-                        GameplayUI_PauseMenu.OnPause += () => SetProperties(btn, card.Card);
+                        GameplayUI_PauseMenu.OnPause += onPause;
 
                         _onHandCards.Add(card);
                         card.Btn = btn;
@@ -515,6 +519,7 @@ namespace Core {
                     public static UIButton CreateWaveCard(CardInterface card, Color customColor, System.Action<CardInterface> link) {
                         VisualElement prefab = CardInterfacePrefab.CloneTree();
                         UIButton btn = prefab.Q<UIButton>();
+                        System.Action onPause = () => SetProperties(btn, card.Card);
 
                         card.DeleteBtn = () => {
                             if(card.Placed) return;
@@ -530,7 +535,7 @@ namespace Core {
                             
                             Selected = null;
 
-                            GameplayUI_PauseMenu.OnPause -= () => SetProperties(btn, card.Card);
+                            GameplayUI_PauseMenu.OnPause -= onPause;
                         };
                 
                         btn.name = card.GetName();
@@ -541,7 +546,7 @@ namespace Core {
                         btn.style.marginRight = 20;
 
                         SetProperties(btn, card.Card);
-                        GameplayUI_PauseMenu.OnPause += () => SetProperties(btn, card.Card);
+                        GameplayUI_PauseMenu.OnPause += onPause;
 
                         _onHandCards.Add(card);
                         card.Btn = btn;
@@ -575,6 +580,7 @@ namespace Core {
                     public static UIButton CreateStoreCard(CardInterface card, System.Action<CardInterface> link) {
                         VisualElement prefab = CardInterfacePrefab.CloneTree();
                         UIButton btn = prefab.Q<UIButton>();
+                        System.Action onPause = () => SetProperties(btn, card.Card);
 
                         // Store and policy deletes do not remove the card from _storeCards.
                         // DeleteStoreCards relies on this to iterate the list safely before
@@ -591,12 +597,12 @@ namespace Core {
                                 _cardPicker.Remove(btn);
                             }
 
-                            GameplayUI_PauseMenu.OnPause -= () => SetProperties(btn, card.Card);
+                            GameplayUI_PauseMenu.OnPause -= onPause;
                         };
                 
                         btn.name = card.GetName();
                         SetProperties(btn, card.Card);
-                        GameplayUI_PauseMenu.OnPause += () => SetProperties(btn, card.Card);
+                        GameplayUI_PauseMenu.OnPause += onPause;
                         btn.style.marginRight = 90;
 
                         card.Btn = btn;
@@ -642,6 +648,7 @@ namespace Core {
                     public static UIButton CreatePolicyCard(CardInterface card, System.Action<CardInterface> link) {
                         VisualElement prefab = CardInterfacePrefab.CloneTree();
                         UIButton btn = prefab.Q<UIButton>();
+                        System.Action onPause = () => SetPolicyProperties(btn, card.Policy);
 
                         card.DeleteBtn = () => {
                             if(card.Placed) return;
@@ -653,12 +660,12 @@ namespace Core {
                                 _cardPicker.Remove(btn);
                             }
 
-                            GameplayUI_PauseMenu.OnPause -= () => SetPolicyProperties(btn, card.Policy);
+                            GameplayUI_PauseMenu.OnPause -= onPause;
                         };
                 
                         btn.name = card.GetName();
                         SetPolicyProperties(btn, card.Policy);
-                        GameplayUI_PauseMenu.OnPause += () => SetPolicyProperties(btn, card.Policy);
+                        GameplayUI_PauseMenu.OnPause += onPause;
                         btn.style.marginTop = 20;
                         btn.style.marginRight = 90;
 
@@ -703,6 +710,7 @@ namespace Core {
                     public static UIButton CreateMerchantCard(CardInterface card, System.Action<CardInterface> link) {
                         VisualElement prefab = MerchantCardPrefab.CloneTree();
                         UIButton btn = prefab.Q<UIButton>();
+                        System.Action onPause = () => SetProperties(btn, card.Card);
                         // Merchant cards swap the standard "card" style class for "merchant-card".
                         btn.RemoveFromClassList("card");
                         btn.AddToClassList("merchant-card");
@@ -710,7 +718,7 @@ namespace Core {
                         btn.name = card.GetName();
 
                         SetProperties(btn, card.Card);
-                        GameplayUI_PauseMenu.OnPause += () => SetProperties(btn, card.Card);
+                        GameplayUI_PauseMenu.OnPause += onPause;
 
                         btn.style.marginRight = 60;
                         btn.style.marginBottom = 60;
@@ -725,7 +733,7 @@ namespace Core {
                                 _merchantPicker.Remove(btn);
                             }
 
-                            GameplayUI_PauseMenu.OnPause -= () => SetProperties(btn, card.Card);
+                            GameplayUI_PauseMenu.OnPause -= onPause;
                         };
 
                         _merchantPicker.Add(btn);
@@ -793,6 +801,7 @@ namespace Core {
                     public static UIButton CreatePreviewCard(CardInterface card, System.Action<CardInterface> link) {
                         VisualElement prefab = CardInterfacePrefab.CloneTree();
                         UIButton btn = prefab.Q<UIButton>();
+                        System.Action onPause = () => SetProperties(btn, card.Card);
 
                         // Preview deletes clean up only _previewCards. They are never registered
                         // in QueryItens or _onHandCards.
@@ -801,12 +810,12 @@ namespace Core {
 
                             _previewCards.Remove(card);
                             
-                            if (btn != null && _cardPicker != null && _cardPicker.Contains(btn))
+                            if (btn != null && _cardPreview != null && _cardPreview.Contains(btn))
                             {
-                                _cardPicker.Remove(btn);
+                                _cardPreview.Remove(btn);
                             }
 
-                            GameplayUI_PauseMenu.OnPause -= () => SetProperties(btn, card.Card);
+                            GameplayUI_PauseMenu.OnPause -= onPause;
                         };
                 
                         btn.name = card.GetName();
@@ -815,7 +824,7 @@ namespace Core {
                         btn.pickingMode = PickingMode.Ignore;
                         SetProperties(btn, card.Card);
 
-                        GameplayUI_PauseMenu.OnPause += () => SetProperties(btn, card.Card);
+                        GameplayUI_PauseMenu.OnPause += onPause;
 
                         btn.style.width = 45;
                         btn.style.height = 62.5f;
@@ -854,25 +863,26 @@ namespace Core {
                     public static UIButton CreateFullScreenPreviewCard(CardInterface card, System.Action<CardInterface> link) {
                         VisualElement prefab = CardInterfacePrefab.CloneTree();
                         UIButton btn = prefab.Q<UIButton>();
+                        System.Action onPause = () => SetProperties(btn, card.Card);
 
                         card.DeleteBtn = () => {
                             if(card.Placed) return;
 
                             _previewCards.Remove(card);
                             
-                            if (btn != null && _cardPicker != null && _cardPicker.Contains(btn))
+                            if (btn != null && _deckPreviewHolder != null && _deckPreviewHolder.Contains(btn))
                             {
-                                _cardPicker.Remove(btn);
+                                _deckPreviewHolder.Remove(btn);
                             }
 
-                            GameplayUI_PauseMenu.OnPause -= () => SetProperties(btn, card.Card);
+                            GameplayUI_PauseMenu.OnPause -= onPause;
                         };
                 
                         btn.name = card.GetName();
                         btn.pickingMode = PickingMode.Ignore;
                         SetProperties(btn, card.Card);
 
-                        GameplayUI_PauseMenu.OnPause += () => SetProperties(btn, card.Card);
+                        GameplayUI_PauseMenu.OnPause += onPause;
 
                         btn.style.width = 216;
                         btn.style.height = 300;
@@ -982,6 +992,8 @@ namespace Core {
                         // returns to Battle while a wave is running, and to Placing otherwise.
                         if(IsDragging && !pressing) {
                             _root.Remove(_cloneBtn);
+                            _cloneBtn = null;
+                            GameplayUI_PauseMenu.OnPause -= _clonePause;
                             IsDragging = false;
                             Selected = null;
                             Dragging?.Invoke(false);
@@ -1119,6 +1131,7 @@ namespace Core {
                                 Instance._root.Remove(_cloneBtn);
                     
                             _cloneBtn = null;
+                            GameplayUI_PauseMenu.OnPause -= _clonePause;
                         }
 
                         SetState(UIState.Placing);
@@ -1697,6 +1710,7 @@ namespace Core {
                     private UIButton CreateHoverCard(CardInterface card, Color customColor) {
                         VisualElement prefab = _cardInterface.CloneTree();
                         UIButton btn = prefab.Q<UIButton>();
+                        System.Action onPause = () => SetProperties(btn, card.Card);
 
                         card.DeleteBtn = () => {
                             QueryItens.Remove(QueryItens.Find(x => x.elementName == card.GetName()));
@@ -1705,7 +1719,7 @@ namespace Core {
                             
                             Selected = null;
                             
-                            GameplayUI_PauseMenu.OnPause -= () => SetProperties(btn, card.Card);
+                            GameplayUI_PauseMenu.OnPause -= onPause;
                         };
                 
                         btn.name = card.GetName();
@@ -1715,7 +1729,8 @@ namespace Core {
                         btn.style.borderBottomColor = customColor;
                 
                         SetProperties(btn, card.Card);
-                        GameplayUI_PauseMenu.OnPause += () => SetProperties(btn, card.Card);
+                        // Kept so the drop that removes the clone also unsubscribes it.
+                        GameplayUI_PauseMenu.OnPause += _clonePause = onPause;
 
                         card.Btn = btn;
 

@@ -33,9 +33,12 @@ namespace Game.Tests
         {
             KingdomArea area = StartRun(2);
             Assert.Equal(3, CardUI.CardsOnHand);
+            int pauseListeners = GameplayUI_PauseMenu.OnPause.GetInvocationList().Length;
 
+            // The placed card and the drag's clone leave the pause event.
             GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
-            Assert.Equal((1, 1, 2, 1), (area.Placed.CardLevel, area.InPlot.Count, CardUI.CardsOnHand, Wave.Data.TurnsLeft));
+            Assert.Equal((1, 1, 2, 1, pauseListeners - 1), (area.Placed.CardLevel, area.InPlot.Count, CardUI.CardsOnHand, Wave.Data.TurnsLeft,
+                GameplayUI_PauseMenu.OnPause.GetInvocationList().Length));
 
             GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
             Assert.Equal((2, 1, 1, 0), (area.Placed.CardLevel, area.InPlot.Count, CardUI.CardsOnHand, Wave.Data.TurnsLeft));
