@@ -23,8 +23,8 @@ namespace Core
     public class GameplayUI_PauseMenu : UISubController<GameplayUI>, IUIPanelEnabler, IUIInitializer, IUIFadeInFromBottomAnimation
     {
         /// <summary>
-        /// Invoked by both Show and Hide, so listeners get a call on pausing and on resuming and
-        /// must read PauseMenuOnScreen to tell which.
+        /// Invoked by both Show and Hide once PauseMenuOnScreen is set, so listeners get a call on
+        /// pausing and on resuming and must read PauseMenuOnScreen to tell which.
         /// </summary>
         public static System.Action OnPause { get; set; }
 
@@ -133,14 +133,13 @@ namespace Core
 
         public void Show()
         {
-            OnPause?.Invoke();
-
             // The fade starts only when the menu was closed, so Show from the Apply button does
             // not fade a menu that is already visible.
             if (!PauseMenuOnScreen)
                 Routine.Play("FadePauseMenu", FadeInRoutine(), this);
 
             PauseMenuOnScreen = true;
+            OnPause?.Invoke();
             m_HolderGroup.gameObject.SetActive(true);
             // Clears the selection so a button picked before pausing does not stay highlighted or
             // react to input.
@@ -151,12 +150,11 @@ namespace Core
         }
         public void Hide()
         {
-            OnPause?.Invoke();
-
             // Stops an unfinished fade so it does not keep changing the alpha or blocking raycasts
             // after the menu is hidden.
             Routine.Stop("FadePauseMenu", this);
             PauseMenuOnScreen = false;
+            OnPause?.Invoke();
             m_HolderGroup.gameObject.SetActive(false);
         }
         public void OnResumeBtn() => Hide();

@@ -47,11 +47,17 @@ namespace Game.Tests
             Assert.Equal((Wave.Options.FastSpeed, Wave.Options.SuperFastSpeed, Wave.Options.NormalSpeed),
                 (Time.timeScale, ScaleAfter(speed, "SuperFastSpeedBtn"), ScaleAfter(speed, "NormalSpeedBtn")));
 
+            var seen = new System.Collections.Generic.List<bool>();
+            System.Action listener = () => seen.Add(GameplayUI_PauseMenu.PauseMenuOnScreen);
+            GameplayUI_PauseMenu.OnPause += listener;
             PressMenu();
             (float time, Vector3 enemy) = (Time.time, Wave.Enemies[0].transform.position);
             Player.Run(1f);
             Assert.Equal((true, 0f, time, enemy), (GameplayUI_PauseMenu.PauseMenuOnScreen, Time.timeScale, Time.time, Wave.Enemies[0].transform.position));
             Assert.Equal(1f, ScaleAfter(pause, "ResumeBtn"));
+            GameplayUI_PauseMenu.OnPause -= listener;
+            // The pause event's listeners read the menu's new state.
+            Assert.Equal(new[] { true, false }, seen);
             Assert.False(GameplayUI_PauseMenu.PauseMenuOnScreen);
 
             PressMenu();
