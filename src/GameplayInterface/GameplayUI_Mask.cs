@@ -66,9 +66,8 @@ namespace GameplayInterface
 
         internal void MoveTo(Vector3 viewport)
         {
-            // Same routine name as the fades, so a move replaces a running Show or Hide, and the
-            // alpha stays wherever that fade stopped.
-            Routine.Play("FadeMask", MoveRoutine(), this);
+            // Its own routine name, so a move runs beside a Show or Hide and the fade still ends.
+            Routine.Play("MoveMask", MoveRoutine(), this);
 
             IEnumerator MoveRoutine()
             {

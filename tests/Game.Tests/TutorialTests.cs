@@ -71,6 +71,9 @@ namespace Game.Tests
             int hand = CardUI.CardsOnHand;
             GameplayScene.Drag(CardUI._onHandCards[0], area.transform.position);
             Assert.Equal((5, hand), (tutorial.Stage, CardUI.CardsOnHand));
+            // The mask moved by the drag still ends its fade in.
+            Player.Run(1f);
+            Assert.Equal(1f, GameplayUI.Instance.GetSubController<GameplayUI_Mask>().GetComponent<CanvasGroup>().alpha);
             GameplayScene.Drag(CardUI._onHandCards[0], pit.transform.position);
             Assert.Equal(-1, tutorial.Stage);
             Assert.True(Save.LoadSettings().TUTORIAL_ALREADY_PLAYED);
