@@ -95,10 +95,11 @@ namespace Core
         }
 
         /// <summary>
-        /// Removes only the links made in Initialize; the Wave.Begin handler stays subscribed.
+        /// Removes the links and the Wave.Begin handler made in Initialize.
         /// </summary>
         public void OnParentDisabled()
         {
+            Wave.Begin -= OnWaveStart;
             m_NormalButton.Unlink(SetNormalSpeed);
             m_FastButton.Unlink(SetFastSpeed);
             m_SuperFastButton.Unlink(SetSuperFastSpeed);

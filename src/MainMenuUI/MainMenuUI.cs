@@ -181,6 +181,7 @@ namespace MainMenuUI
 			Button quitBtn = Q<Button>("QuitBtn");
 			Button updateBtn = Q<Button>("UpdateBtn");
 
+			Q<TMP_InputField>("CheatInput").onValueChanged.RemoveListener(CheatValueChanged);
 			Q<TMP_InputField>("CheatInput").onValueChanged.AddListener(CheatValueChanged);
 
 			startBtn      .GetComponentInChildren<TMP_Text>().text = LocalizationManager.GetTermTranslation("MainMenu_Main_Start");
@@ -425,10 +426,10 @@ namespace MainMenuUI
 						break;
 					}
 
-					// Minutes and Seconds are components, so runs of an hour or more lose their
-					// hours: 3725 s shows as 02:05.
+					// TotalMinutes is used so runs of an hour or more keep their hours as minutes:
+					// 3725 s shows as 62:05.
 					System.TimeSpan timePlayed = System.TimeSpan.FromSeconds(Core.SaveSettings.Instance.MAX_TIME_IN_GAME);
-					m_CustomPhrase.text = m_CustomPhrase.text.Replace("{MAX_TIME_ALIVE}", string.Format("{0:00}:{1:00}", timePlayed.Minutes, timePlayed.Seconds));
+					m_CustomPhrase.text = m_CustomPhrase.text.Replace("{MAX_TIME_ALIVE}", string.Format("{0:00}:{1:00}", (int)timePlayed.TotalMinutes, timePlayed.Seconds));
 					break;
 				case 3:
 					if (sets.TOTAL_TIME_IN_GAME == 0)

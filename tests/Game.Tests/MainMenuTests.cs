@@ -114,7 +114,7 @@ namespace Game.Tests
             Assert.DoesNotContain(seen, text => text.StartsWith("Best wave"));
             settings.HighScore = new GameContainer { Wave = 7 };
             Draw();
-            Assert.Equal(new SortedSet<string> { "4 games played", "Best wave: 7", "Longest reign: 02:05", "Time played: 25:01:01",
+            Assert.Equal(new SortedSet<string> { "4 games played", "Best wave: 7", "Longest reign: 62:05", "Time played: 25:01:01",
                 "250 coins earned", "Long live the king!" }, seen);
         }
 

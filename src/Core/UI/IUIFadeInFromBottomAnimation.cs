@@ -43,13 +43,13 @@ namespace Core.UI {
 
         public void FadeInFromBottomAnimationLocal(float duration, AnimationCurve customCurve) {
             CanvasGroup group = UIExtentions.CanvasGroup(this as MonoBehaviour);
-            Vector3 startPos = (this as MonoBehaviour).transform.position;
+            Vector3 startPos = (this as MonoBehaviour).transform.localPosition;
             var enum_ = Routine.Progress((prog) => {
                 // The null check ends updates once the canvas group is destroyed while the routine
                 // is still running.
                 if (group == null) return;
                 group.alpha = Mathf.Lerp(0f, 1f, prog);
-                (this as MonoBehaviour).transform.position = Vector3.Lerp(startPos - new Vector3(0f, 2f, 0f), startPos, prog);
+                (this as MonoBehaviour).transform.localPosition = Vector3.Lerp(startPos - new Vector3(0f, 2f, 0f), startPos, prog);
             }, duration, customCurve);
 
             Routine.Play("onEnableCoroutine", enum_, this as MonoBehaviour);

@@ -20,7 +20,7 @@ namespace Core.UI
         /// <summary>
         /// Coroutine regresa el Coroutine controller del controller main
         /// </summary>
-        protected CoroutineController Coroutine => (m_Controller as UIController<T>).Coroutine;
+        protected CoroutineController Coroutine => (Controller as UIController<T>).Coroutine;
         
         public void SetParentController(T controller, out Action initFunc, out Action parentDisableFunc) {
             initFunc = this is IUIInitializer ? (this as IUIInitializer).Initialize : null;
