@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): Resources. An asset is <Application.dataPath>/Resources/<path>.json
 // in JsonUtility's form, loaded into a new instance of the asked type (or of the type its "$type" names, the full
 // name of a subclass); its UnityEngine.Object fields hold resource paths. Art without a file (sprites, textures,
-// materials, sounds) is a blank placeholder named by its path. A TextAsset is the text of a .txt (or .json, .csv,
-// .xml, .bytes) file at the path. Prefabs are not written: the host registers them
+// materials, sounds) is a blank placeholder named by its path. A TextAsset is the text of the .txt file at the
+// path. Prefabs are not written: the host registers them
 // (Player.Register) and Load returns those too.
 using System;
 using System.Collections.Generic;
@@ -140,10 +140,8 @@ namespace UnityEngine
 
         private static Object LoadText(string path)
         {
-            foreach (string extension in new[] { ".txt", ".json", ".csv", ".xml", ".bytes" })
-                if (File.Exists(Path.Combine(Root, path + extension)))
-                    return Remember(path, new TextAsset(File.ReadAllText(Path.Combine(Root, path + extension))));
-            return null;
+            string file = Path.Combine(Root, path + ".txt");
+            return File.Exists(file) ? Remember(path, new TextAsset(File.ReadAllText(file))) : null;
         }
 
         private static Object LoadFile(string path, string file, Type asked)
