@@ -260,30 +260,30 @@ namespace GameplayInterface
         IEnumerator FadePanelCoroutine()
         {
             //Get reference to cg
-            CanvasGroup title = Q<CanvasGroup>("MerchantViewHolder");
+            CanvasGroup holder = Q<CanvasGroup>("MerchantViewHolder");
             // Clicks are blocked at the start of the fade-out but restored only at the end of the
             // fade-in, so a half-visible panel never takes input.
-            title.blocksRaycasts = false;
+            holder.blocksRaycasts = false;
 
             foreach (var progress in new Progress(0.5f, Controller.PanelAnimation))
             {
-                title.alpha = 1 - progress;
+                holder.alpha = 1 - progress;
                 yield return null;
             }
-            title.alpha = 0;
+            holder.alpha = 0;
         }
         IEnumerator ShowPanelCoroutine()
         {
             //Get reference to cg
-            CanvasGroup title = Q<CanvasGroup>("MerchantViewHolder");
+            CanvasGroup holder = Q<CanvasGroup>("MerchantViewHolder");
 
             foreach (var progress in new Progress(0.5f, Controller.PanelAnimation))
             {
-                title.alpha = progress;
+                holder.alpha = progress;
                 yield return null;
             }
-            title.alpha = 1;
-            title.blocksRaycasts = true;
+            holder.alpha = 1;
+            holder.blocksRaycasts = true;
         }
     }
 }
