@@ -156,9 +156,9 @@ namespace GameplayInterface
             float startLife = slider.value;
             // Eases from the current slider value, so a bar already part way through a move
             // continues smoothly from there.
-            foreach (var opacity in new Progress(1, Controller.PanelAnimation))
+            foreach (var progress in new Progress(1, Controller.PanelAnimation))
             {
-                slider.value = Mathf.Lerp(startLife, targetLife, opacity);
+                slider.value = Mathf.Lerp(startLife, targetLife, progress);
                 yield return null;
             }
             // Lands exactly on the target whatever the curve's final sample.
