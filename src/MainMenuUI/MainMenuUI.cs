@@ -47,16 +47,16 @@ namespace MainMenuUI
 
 		public void Initialize()
 		{
-			Button button1 = Q<Button>("ReallyWantToExit_YesBtn");
-			Button button2 = Q<Button>("ReallyWantToExit_NoBtn");
+			Button yesBtn = Q<Button>("ReallyWantToExit_YesBtn");
+			Button noBtn = Q<Button>("ReallyWantToExit_NoBtn");
 
-			Button[] buttons = Game.CreateArray(button1, button2);
+			Button[] buttons = Game.CreateArray(yesBtn, noBtn);
 
 			Audio.LinkClickSFX("UI_ButtonClick", buttons);
 			Audio.LinkHoverSFX("UI_ButtonHover", buttons);
 
-			button1.Link(OnYes);
-			button2.Link(OnNo);
+			yesBtn.Link(OnYes);
+			noBtn.Link(OnNo);
 		}
 
 		public void OnParentDisabled()
