@@ -1753,7 +1753,7 @@ namespace Core {
                         // and the rest are hidden. For example, a power of 2 shows pips 1 and 2.
                         for(int i = 0;i < 3; i++) {
                             VisualElement levelIllustration = btn.Q<VisualElement>($"Level_0{i + 1}");
-                            levelIllustration.style.backgroundImage = new StyleBackground(i < (int)card.CardPower ? Wave.PlayerKing.Scriptable.CardLevelOn : Wave.PlayerKing.Scriptable.CardLevelOff);
+                            levelIllustration.style.backgroundImage = new StyleBackground(i < card.CardPower ? Wave.PlayerKing.Scriptable.CardLevelOn : Wave.PlayerKing.Scriptable.CardLevelOff);
                             // The pip tint comes from the card owner's king, while the on/off
                             // sprites come from the player king.
                             levelIllustration.style.unityBackgroundImageTintColor = Wave.Data.GetKing(card.Owner).Scriptable.TypeColor;
@@ -1771,7 +1771,7 @@ namespace Core {
                                 levelIllustration.style.backgroundImage = new StyleBackground(Instance.m_TroopIcon);
                             }
 
-                            levelIllustration.style.opacity = i < (int)card.CardPower ? 1 : 0;
+                            levelIllustration.style.opacity = i < card.CardPower ? 1 : 0;
                         }
                     }
 
