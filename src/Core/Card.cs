@@ -198,8 +198,8 @@ namespace Core
             var ownerless02 =
                 openPolicies.Where(policy => policy != ownerless01).GetRandom();
 
-            var forceAddToUsedPolicies = Wave.LastWaveKing.Scriptable;
-            var cardSelectedPoliciesOwner = Wave.PlayerKing.Scriptable;
+            var lastWaveKing = Wave.LastWaveKing.Scriptable;
+            var playerKing = Wave.PlayerKing.Scriptable;
 
             void addToUsedPolicies(Policy policy)
             {
@@ -213,15 +213,15 @@ namespace Core
             }
 
             CardUI.CreatePolicyCard(
-                new CardInterface(ownerless01, forceAddToUsedPolicies),
+                new CardInterface(ownerless01, lastWaveKing),
                 x => addToUsedPolicies(x.Policy));
 
             CardUI.CreatePolicyCard(
-                new CardInterface(currentActive, cardSelectedPoliciesOwner),
+                new CardInterface(currentActive, playerKing),
                 x => addToUsedPolicies(x.Policy));
 
             CardUI.CreatePolicyCard(
-                new CardInterface(ownerless02, forceAddToUsedPolicies),
+                new CardInterface(ownerless02, lastWaveKing),
                 x => addToUsedPolicies(x.Policy));
 
         }
