@@ -126,7 +126,7 @@ namespace Core.Channels
                     3 => typeof(ChannelInfo<,,>),
                     _ => typeof(ChannelInfo<>)
                 };
-                if (!m_TypedChannels.TryGetValue(id, out var outOfDict))
+                if (!m_TypedChannels.TryGetValue(id, out var channelsByName))
                 {
                     System.Collections.Generic.Dictionary<string, ChannelInfoBase> channel = new ();
                     m_TypedChannels.Add(id, channel);
@@ -141,13 +141,13 @@ namespace Core.Channels
                 }
                 else
                 {
-                    if (!outOfDict.TryGetValue(name, out var newOutOfDict))
+                    if (!channelsByName.TryGetValue(name, out var existing))
                     {
                         ChannelInfoBase channelInfo = Activator.CreateInstance(definition.MakeGenericType(type),name) as ChannelInfoBase;
-                        outOfDict.Add(name, channelInfo);
+                        channelsByName.Add(name, channelInfo);
                         return channelInfo;
                     }
-                    return newOutOfDict;
+                    return existing;
                 }
             }
         }
