@@ -113,9 +113,9 @@ namespace Core.Entities
                 var times = Wave.Data.CombatOn ? PlayData.WalkSpeed : BEFORE_BATTLE_WALK_SPEED;
                 // If one frame's step would carry the unit past the target, it snaps onto it
                 // instead, so it never oscillates around the point.
-                var targetTopIsCloseThanMovingTop = transform.position.DistanceTo(TargetPosition.Value) <
+                var targetIsCloserThanStep = transform.position.DistanceTo(TargetPosition.Value) <
                                                     transform.position.DistanceTo(transform.position + (Vector3)(times * Time.deltaTime * DeltaTarget));
-                if (targetTopIsCloseThanMovingTop)
+                if (targetIsCloserThanStep)
                 {
                     transform.position = TargetPosition.Value;
                     return;
@@ -289,7 +289,7 @@ namespace Core.Entities
             if (critical)
                 attackStrength *= PlayData.CritMultiplier;
 
-            void Thunder_Freeze(Entity start)
+            void ChainThunder(Entity start)
             {           
                 if (PlayData.ThunderPower == 0)
                     return;
@@ -366,7 +366,7 @@ namespace Core.Entities
                             // flight, the whole effect is skipped.
                             if (targetEntity == null || !targetEntity.IsAlive) return;
 
-                            Thunder_Freeze(targetEntity);
+                            ChainThunder(targetEntity);
                             Freeze();
 
                             CurrentHP = Mathf.Clamp(CurrentHP + (PlayData.AttackStrength * PlayData.LifeSteal), 0, PlayData.MaxHP);
@@ -377,7 +377,7 @@ namespace Core.Entities
                 }
                 else
                 {
-                    Thunder_Freeze(m_AttackEntity);
+                    ChainThunder(m_AttackEntity);
                     Freeze();
 
                     CurrentHP = Mathf.Clamp(CurrentHP + (attackStrength * PlayData.LifeSteal), 0, PlayData.MaxHP);
@@ -412,7 +412,7 @@ namespace Core.Entities
 
                 if (!entity.IsEnemy.Equals(IsEnemy) && entity != this)
                 {
-                    Thunder_Freeze(entity);
+                    ChainThunder(entity);
                     entity.Damage(attackStrength, 0, PlayData.CombustionPower, this, critical);
                     Area?.AddDamage(attackStrength);
                 }
@@ -661,10 +661,10 @@ namespace Core.Entities
             {
                 foreach (KingdomArea kingdomArea in Area.SkeletonDeathCount())
                 {
-                    TroopSo Scriptable = Game.GetTroop("Skeleton");
-                    TroopSo copy = Object.Instantiate(Scriptable);
+                    TroopSo skeleton = Game.GetTroop("Skeleton");
+                    TroopSo copy = Object.Instantiate(skeleton);
                     copy.CardLevel = kingdomArea.Placed.CardLevel;
-                    var troop = Object.Instantiate(Scriptable.ObjectPrefab).GetComponent<Troop>();
+                    var troop = Object.Instantiate(skeleton.ObjectPrefab).GetComponent<Troop>();
                     troop.transform.position = Extensions.V2(transform.position).GetRandomPosition(0.6f);
                     troop.GetComponentInChildren<SpriteRenderer>().sprite = copy.GetSprite();
                     troop.IsEnemy = false;
