@@ -360,7 +360,7 @@ namespace Core.Entities
                     var targetEntity = m_AttackEntity;
 
                     ProjectileEffect.Create(transform.position, targetEntity.transform.position, Scriptable.ProjectileSize, Scriptable.ProjDuration, Scriptable.MaxAltitude, Scriptable.AltitudeCurve, 
-                        Scriptable.ProjSprite, EntityColor, new System.Action(() =>
+                        Scriptable.ProjSprite, EntityColor, () =>
                         {
                             // The projectile lands later; if the target died or was destroyed in
                             // flight, the whole effect is skipped.
@@ -373,7 +373,7 @@ namespace Core.Entities
 
                             targetEntity.Damage(attackStrength, Scriptable.ProjectileRange, PlayData.CombustionPower, this, false);
                             Area?.AddDamage(attackStrength);
-                        }));
+                        });
                 }
                 else
                 {
@@ -481,8 +481,7 @@ namespace Core.Entities
                 {
                     CanAttack = true;
                     AlreadyAttackedAnEntity = true;
-                    var nearestMelee = Wave.Enemies.Where(entity => entity.Range == EntityRange.Melee).ToArray().GetNearest(this);
-                    m_AttackEntity = nearestMelee;
+                    m_AttackEntity = Wave.Enemies.Where(entity => entity.Range == EntityRange.Melee).ToArray().GetNearest(this);
                 }
             }
 
@@ -547,8 +546,7 @@ namespace Core.Entities
                 {
                     CanAttack = true;
                     AlreadyAttackedAnEntity = true;
-                    var result = AttackPoint.GetRandomEnemyMelee(); 
-                    m_AttackEntity = result;
+                    m_AttackEntity = AttackPoint.GetRandomEnemyMelee();
                     return;
                 }
             }
@@ -643,7 +641,7 @@ namespace Core.Entities
                 Save.Settings();
             }
 
-            if ((int)Range == 0)
+            if (Range == EntityRange.Melee)
             {
                 if (IsEnemy)
                 {
