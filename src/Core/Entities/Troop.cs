@@ -655,9 +655,9 @@ namespace Core.Entities
 
             // Skeletons never spawn from skeletons, which stops endless chains; each listed area
             // summons one at its card level.
-            if (!IsEnemy &&Area.SkeletonDeathCount().Length != 0 && !Area.Skeletons.Contains(this))
+            if (!IsEnemy &&Area.SkeletonDeathAreas().Length != 0 && !Area.Skeletons.Contains(this))
             {
-                foreach (KingdomArea kingdomArea in Area.SkeletonDeathCount())
+                foreach (KingdomArea kingdomArea in Area.SkeletonDeathAreas())
                 {
                     TroopSo skeleton = Game.GetTroop("Skeleton");
                     TroopSo copy = Object.Instantiate(skeleton);

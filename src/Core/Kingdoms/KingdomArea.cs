@@ -1065,12 +1065,12 @@ namespace Core.Kingdoms
             return m_InMiddleOfWave;
         }
 
-        internal void AddAttackSpeed(float m_SpeedBoost)
+        internal void AddAttackSpeed(float speedBoost)
         {
             BuildSo b = Game.GetBuilding("Library");
             // The third value is the attack-speed factor. The other factors stay at 1 and the
             // additive fields at 0, and the boost is credited to the Library card.
-            Boost boost = new Boost(1, 1, m_SpeedBoost, 1, 1, 1, 1, 0, 0, 0, 1, 1, 0, 0);
+            Boost boost = new Boost(1, 1, speedBoost, 1, 1, 1, 1, 0, 0, 0, 1, 1, 0, 0);
             AddLocalBoost(b, boost);
         }
 
@@ -1092,16 +1092,16 @@ namespace Core.Kingdoms
 
             IEnumerator Blink()
             {
-                var particles = GetComponentInChildren<Building>().GetComponentsInChildren<SpriteRenderer>();
-                Material[] materials = particles.Select((renderer) => renderer.material).ToArray();
+                var renderers = GetComponentInChildren<Building>().GetComponentsInChildren<SpriteRenderer>();
+                Material[] materials = renderers.Select((renderer) => renderer.material).ToArray();
 
                 Color c = Color.white;
-                foreach(var __ in new Progress(0.3f))
+                foreach(var progress in new Progress(0.3f))
                 {
                     foreach (var material in materials)
                         material.SetColor("_Tint", c);
 
-                    c = c.SetAlpha(1 - __);
+                    c = c.SetAlpha(1 - progress);
                     yield return null;
                 }
 
@@ -1115,7 +1115,7 @@ namespace Core.Kingdoms
         /// <summary>
         /// This returns the adjacent building plots whose building spawns skeletons on death.
         /// </summary>
-        public KingdomArea[] SkeletonDeathCount()
+        public KingdomArea[] SkeletonDeathAreas()
         {
             List<KingdomArea> areas = new();
 
