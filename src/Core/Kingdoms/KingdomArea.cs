@@ -196,7 +196,7 @@ namespace Core.Kingdoms
                 var troop = Instantiate(Placed.ObjectPrefab).GetComponent<Troop>();
                 var placed = Placed as TroopSo;
 
-                troop.GetComponentInChildren<SpriteRenderer>().sprite = (Placed as TroopSo).GetSprite();
+                troop.GetComponentInChildren<SpriteRenderer>().sprite = placed.GetSprite();
 
                 var spawnTroopParticles = Instantiate(GameEffectSO.GetEffect("SpawnRandomAdjacentTroopEffect"), troop.transform);
                 spawnTroopParticles.transform.localPosition = Vector3.zero;
@@ -208,7 +208,7 @@ namespace Core.Kingdoms
                 troop.SpawnPosition = Vector2.zero;
                 troop.SetColor(Wave.PlayerKing.Scriptable.KingColor);
                 troop.transform.eulerAngles = new Vector3(Camera.main.transform.eulerAngles.x, 0, 0);
-                InPlot.Add(troop as Entity);
+                InPlot.Add(troop);
 
                 ++_inPlotCount;
             }
