@@ -90,18 +90,18 @@ namespace Core.Itens
         /// </summary>
         public TroopSo[] GetMerchants()
         {
-            List<TroopSo> merques = new List<TroopSo>(Length);
+            List<TroopSo> merchants = new List<TroopSo>(Length);
 
             for (int i = 0; i < Length; i++)
             {
                 if (GroupArray[i].Card is TroopSo && ((TroopSo)GroupArray[i].Card).Type == EntityType.Merchant)
-                    merques.Add(((TroopSo)GroupArray[i].Card));
+                    merchants.Add(((TroopSo)GroupArray[i].Card));
             }
 
-            if (merques.Count == 0)
+            if (merchants.Count == 0)
                 throw new System.Exception("King doesn't have any Merchants");
 
-            return merques.ToArray();
+            return merchants.ToArray();
         }
     }
 }
