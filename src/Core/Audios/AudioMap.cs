@@ -8,21 +8,21 @@ namespace Core.Audios
     /// </summary>
     public class AudioMap
     {
-        public class Indexer<T3, T4>
+        public class Indexer<TKey, TValue>
         {
-            private Dictionary<T3, T4> _dictionary;
-            public Indexer(Dictionary<T3, T4> dictionary) => _dictionary = dictionary;
+            private Dictionary<TKey, TValue> _dictionary;
+            public Indexer(Dictionary<TKey, TValue> dictionary) => _dictionary = dictionary;
             /// <summary>
             /// A missing key throws KeyNotFoundException; check Contains first.
             /// </summary>
-            public T4 this[T3 index]
+            public TValue this[TKey index]
             {
                 get => _dictionary[index];
                 // Writing through an indexer updates only this direction; use Add to keep both
                 // sides paired.
                 set => _dictionary[index] = value;
             }
-            public bool Contains(T3 key) => _dictionary.ContainsKey(key);
+            public bool Contains(TKey key) => _dictionary.ContainsKey(key);
         }
 
         private Dictionary<string, AudioSource> _forward = new Dictionary<string, AudioSource>();
@@ -40,7 +40,7 @@ namespace Core.Audios
         /// <summary>
         /// A duplicate name or source throws ArgumentException.
         /// </summary>
-        public void Add(string t1, AudioSource t2) { _forward.Add(t1, t2); _reverse.Add(t2, t1); }
+        public void Add(string name, AudioSource source) { _forward.Add(name, source); _reverse.Add(source, name); }
 
         public void Remove(string key) { _forward.Remove(key, out AudioSource value); _reverse.Remove(value); }
         public void Remove(AudioSource value) { _reverse.Remove(value, out string key); _forward.Remove(key); }
