@@ -57,7 +57,6 @@ namespace Core.Dialogues
             // Every literal {Color} token is removed; the rest of the sentence comes back
             // unchanged.
             var ignoreColor = sentence.Replace(@"{Color}", "");
-            var result = sentence.Split(' ');
             return ignoreColor;
         }
     }
