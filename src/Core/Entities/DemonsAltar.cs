@@ -130,7 +130,7 @@ namespace Core.Entities
 			
 			for (int i = 0; i <= count; i++)
 			{
-				Vector2 point = Vector2.Lerp(start, randomPosition, (float)i / (float)count) + new Vector2(Random.Range(-0.1f, 0.1f), 0);
+				Vector2 point = Vector2.Lerp(start, randomPosition, (float)i / count) + new Vector2(Random.Range(-0.1f, 0.1f), 0);
 				ThunderEffect.CreateRed(prevPoint, point);
 				prevPoint = point;
 			}
