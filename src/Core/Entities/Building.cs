@@ -40,15 +40,15 @@ namespace Core.Entities
 
 		protected override void SetAttackEntity()
 		{
-			int rng = GetRandom();
+			int index = GetRandom();
 
 			// A negative index from GetRandom means no enemy is available.
-			if (rng < 0)
+			if (index < 0)
 			{
 				m_AttackEntity = null;
 				return;
 			}
-			m_AttackEntity = m_Enemies[rng];
+			m_AttackEntity = m_Enemies[index];
 		}
 
 		protected override EntityData GetPlayData()
