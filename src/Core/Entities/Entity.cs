@@ -628,8 +628,8 @@ namespace Core.Entities
         private IEnumerator DamageAnimationRoutine()
         {
             // Evaluates to 2, so the hit tint starts with red at double intensity.
-            var totalCombustionScale = Mathf.Pow(2, 1f);
-            var target = new Color(1f * totalCombustionScale, 0f, 0f, 1f);
+            var intensity = Mathf.Pow(2, 1f);
+            var target = new Color(1f * intensity, 0f, 0f, 1f);
 
             SetTint(target);
 
