@@ -55,8 +55,8 @@ namespace Core.Itens
         public override void Instantiate(RVector2 spawnArea, KingdomArea area, Transform parent = null)
         {
             // Centre of the spawn rectangle, e.g. Min (0,0) and Max (4,2) gives (2,1).
-            Vector3 GlobalVector = ((spawnArea.Min + spawnArea.Max) / 2);
-            Instantiate(GlobalVector, area, parent);
+            Vector3 center = ((spawnArea.Min + spawnArea.Max) / 2);
+            Instantiate(center, area, parent);
         }
 
         public override void First(KingdomArea area, RVector2 spawnArea)

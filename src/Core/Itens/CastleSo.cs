@@ -31,8 +31,8 @@ namespace Core.Itens
 
         public override void Instantiate(RVector2 spawnArea, KingdomArea section, Transform parent = null)
         {
-            Vector3 GlobalVector = ((spawnArea.Min + spawnArea.Max) / 2);
-            Instantiate(GlobalVector, section, parent);
+            Vector3 center = ((spawnArea.Min + spawnArea.Max) / 2);
+            Instantiate(center, section, parent);
         }
 
         public override void Regen(int count, KingdomArea section, RVector2 spawnArea)
