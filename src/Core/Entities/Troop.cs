@@ -113,9 +113,9 @@ namespace Core.Entities
                 var times = Wave.Data.CombatOn ? PlayData.WalkSpeed : BEFORE_BATTLE_WALK_SPEED;
                 // If one frame's step would carry the unit past the target, it snaps onto it
                 // instead, so it never oscillates around the point.
-                var targetTopIsCloseThanMovingTop = transform.position.DistanceTo(TargetPosition.Value) <
+                var targetIsCloserThanStep = transform.position.DistanceTo(TargetPosition.Value) <
                                                     transform.position.DistanceTo(transform.position + (Vector3)(times * Time.deltaTime * DeltaTarget));
-                if (targetTopIsCloseThanMovingTop)
+                if (targetIsCloserThanStep)
                 {
                     transform.position = TargetPosition.Value;
                     return;
@@ -289,7 +289,7 @@ namespace Core.Entities
             if (critical)
                 attackStrength *= PlayData.CritMultiplier;
 
-            void Thunder_Freeze(Entity start)
+            void ChainThunder(Entity start)
             {           
                 if (PlayData.ThunderPower == 0)
                     return;
@@ -360,24 +360,24 @@ namespace Core.Entities
                     var targetEntity = m_AttackEntity;
 
                     ProjectileEffect.Create(transform.position, targetEntity.transform.position, Scriptable.ProjectileSize, Scriptable.ProjDuration, Scriptable.MaxAltitude, Scriptable.AltitudeCurve, 
-                        Scriptable.ProjSprite, EntityColor, new System.Action(() =>
+                        Scriptable.ProjSprite, EntityColor, () =>
                         {
                             // The projectile lands later; if the target died or was destroyed in
                             // flight, the whole effect is skipped.
                             if (targetEntity == null || !targetEntity.IsAlive) return;
 
-                            Thunder_Freeze(targetEntity);
+                            ChainThunder(targetEntity);
                             Freeze();
 
                             CurrentHP = Mathf.Clamp(CurrentHP + (PlayData.AttackStrength * PlayData.LifeSteal), 0, PlayData.MaxHP);
 
                             targetEntity.Damage(attackStrength, Scriptable.ProjectileRange, PlayData.CombustionPower, this, false);
                             Area?.AddDamage(attackStrength);
-                        }));
+                        });
                 }
                 else
                 {
-                    Thunder_Freeze(m_AttackEntity);
+                    ChainThunder(m_AttackEntity);
                     Freeze();
 
                     CurrentHP = Mathf.Clamp(CurrentHP + (attackStrength * PlayData.LifeSteal), 0, PlayData.MaxHP);
@@ -412,7 +412,7 @@ namespace Core.Entities
 
                 if (!entity.IsEnemy.Equals(IsEnemy) && entity != this)
                 {
-                    Thunder_Freeze(entity);
+                    ChainThunder(entity);
                     entity.Damage(attackStrength, 0, PlayData.CombustionPower, this, critical);
                     Area?.AddDamage(attackStrength);
                 }
@@ -481,8 +481,7 @@ namespace Core.Entities
                 {
                     CanAttack = true;
                     AlreadyAttackedAnEntity = true;
-                    var nearestMelee = Wave.Enemies.Where(entity => entity.Range == EntityRange.Melee).ToArray().GetNearest(this);
-                    m_AttackEntity = nearestMelee;
+                    m_AttackEntity = Wave.Enemies.Where(entity => entity.Range == EntityRange.Melee).ToArray().GetNearest(this);
                 }
             }
 
@@ -547,8 +546,7 @@ namespace Core.Entities
                 {
                     CanAttack = true;
                     AlreadyAttackedAnEntity = true;
-                    var result = AttackPoint.GetRandomEnemyMelee(); 
-                    m_AttackEntity = result;
+                    m_AttackEntity = AttackPoint.GetRandomEnemyMelee();
                     return;
                 }
             }
@@ -643,7 +641,7 @@ namespace Core.Entities
                 Save.Settings();
             }
 
-            if ((int)Range == 0)
+            if (Range == EntityRange.Melee)
             {
                 if (IsEnemy)
                 {
@@ -657,14 +655,14 @@ namespace Core.Entities
 
             // Skeletons never spawn from skeletons, which stops endless chains; each listed area
             // summons one at its card level.
-            if (!IsEnemy &&Area.SkeletonDeathCount().Length != 0 && !Area.Skeletons.Contains(this))
+            if (!IsEnemy &&Area.SkeletonDeathAreas().Length != 0 && !Area.Skeletons.Contains(this))
             {
-                foreach (KingdomArea kingdomArea in Area.SkeletonDeathCount())
+                foreach (KingdomArea kingdomArea in Area.SkeletonDeathAreas())
                 {
-                    TroopSo Scriptable = Game.GetTroop("Skeleton");
-                    TroopSo copy = Object.Instantiate(Scriptable);
+                    TroopSo skeleton = Game.GetTroop("Skeleton");
+                    TroopSo copy = Object.Instantiate(skeleton);
                     copy.CardLevel = kingdomArea.Placed.CardLevel;
-                    var troop = Object.Instantiate(Scriptable.ObjectPrefab).GetComponent<Troop>();
+                    var troop = Object.Instantiate(skeleton.ObjectPrefab).GetComponent<Troop>();
                     troop.transform.position = Extensions.V2(transform.position).GetRandomPosition(0.6f);
                     troop.GetComponentInChildren<SpriteRenderer>().sprite = copy.GetSprite();
                     troop.IsEnemy = false;
