@@ -226,14 +226,14 @@ namespace Core
                 // point follows the rotated plot.
                 matrix.SetTRS(matrix.GetPosition(), Quaternion.Euler(matrix.rotation.eulerAngles + kingdomArea.RotateAngle), matrix.lossyScale);
 
-                RVector2 rect = new RVector2(default(Vector2), (Vector2) kingdomArea.MinCoord, (Vector2) kingdomArea.MaxCoord);
+                RVector2 rect = new RVector2(default(Vector2), kingdomArea.MinCoord, kingdomArea.MaxCoord);
 
-                Vector3 point00 = matrix.MultiplyPoint3x4(new Vector3((rect.Min.x + rect.Max.x)/2, (rect.Min.y + rect.Max.y)/2));
+                Vector3 center = matrix.MultiplyPoint3x4(new Vector3((rect.Min.x + rect.Max.x)/2, (rect.Min.y + rect.Max.y)/2));
 
                 // Bolts start at 1.1 of the viewport height, just above the top edge of the
                 // screen.
                 ThunderEffect.Create(transform.position + new Vector3(0, 1), new Vector2(transform.position.x, Camera.main.ViewportToWorldPoint(new Vector3(0, 1.1f)).y), 1);
-                ThunderEffect.Create(point00, new Vector2(point00.x, Camera.main.ViewportToWorldPoint(new Vector3(0, 1.1f)).y), 1);
+                ThunderEffect.Create(center, new Vector2(center.x, Camera.main.ViewportToWorldPoint(new Vector3(0, 1.1f)).y), 1);
             }
         }
     }
