@@ -508,10 +508,10 @@ namespace Core
         /// </summary>
         public static string GetUserLocation()
         {
-            var text2 = CultureInfo.CurrentCulture.NativeName;
-            var start = text2.IndexOf("(");
+            var nativeName = CultureInfo.CurrentCulture.NativeName;
+            var start = nativeName.IndexOf("(");
             if (start == -1) return string.Empty;
-            var location = text2.Substring(start + 1, text2.LastIndexOf(")") - start - 1);
+            var location = nativeName.Substring(start + 1, nativeName.LastIndexOf(")") - start - 1);
 
             return location;
         }
