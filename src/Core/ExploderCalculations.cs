@@ -9,7 +9,7 @@ namespace Core
     /// </summary>
     public class ExploderCalculations : MonoBehaviour
     {
-        private Entity[] m_Exploders;
+        private Exploder[] m_Exploders;
 
         private void Awake()
         {
@@ -55,7 +55,7 @@ namespace Core
                     // The 0.1 margin only adds to the distance: at range 3 a foe must be within
                     // 2.9.
                     if (((exploder.transform.position - target.transform.position).magnitude + 0.1f) <= exploder.Scriptable.AttackRange)
-                        (exploder as Exploder).ExploderAttack();
+                        exploder.ExploderAttack();
                 }
             }
         }
