@@ -214,7 +214,7 @@ namespace Core
                 string language = m_LanguageDropdown.options[i].text;
                 // Keeps the text before the first space as the language key, as in ApplyLanguage;
                 // a name with no space makes IndexOf return -1 and Substring throws.
-                string result = language.Substring(0, language.IndexOf(" ") - 0);
+                string result = language.Substring(0, language.IndexOf(" "));
                 if (result == settings.LOCALIZATION_LANGUAGE)
                 {
                     m_LanguageDropdown.value = i;
@@ -255,7 +255,7 @@ namespace Core
             SaveSettings settings = SaveSettings.Instance;
 
             string language = m_LanguageDropdown.options[index].text;
-            settings.LOCALIZATION_LANGUAGE = language.Substring(0, language.IndexOf(" ") - 0);
+            settings.LOCALIZATION_LANGUAGE = language.Substring(0, language.IndexOf(" "));
 
             Game.SetGameLanguage();
             Translate();
