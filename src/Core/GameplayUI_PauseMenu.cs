@@ -42,17 +42,17 @@ namespace Core
 
         public void Initialize()
         {
-            Button m_ResumeBtn = Q<Button>("ResumeBtn"),
-                m_OptionsBtn = Q<Button>("OptionsBtn"),
-                m_MenuBtn = Q<Button>("MenuBtn"),
-                m_SteamBtn = Q<Button>("SteamBtn"),
-                m_ApplyBtn = Q<Button>("ApplyBtn");
+            Button resumeBtn = Q<Button>("ResumeBtn"),
+                optionsBtn = Q<Button>("OptionsBtn"),
+                menuBtn = Q<Button>("MenuBtn"),
+                steamBtn = Q<Button>("SteamBtn"),
+                applyBtn = Q<Button>("ApplyBtn");
 
-            m_ResumeBtn.onClick.AddListener(OnResumeBtn);
-            m_OptionsBtn.onClick.AddListener(OnOptionsBtn);
-            m_MenuBtn.onClick.AddListener(OnMenuBtn);
-            ButtonExtentions.Link(m_SteamBtn, OnSteamBtn);
-            m_ApplyBtn.onClick.AddListener(OnApplyBtn);
+            resumeBtn.onClick.AddListener(OnResumeBtn);
+            optionsBtn.onClick.AddListener(OnOptionsBtn);
+            menuBtn.onClick.AddListener(OnMenuBtn);
+            ButtonExtentions.Link(steamBtn, OnSteamBtn);
+            applyBtn.onClick.AddListener(OnApplyBtn);
 
             // The controls are looked up through their named Image parent, so renaming that Image
             // breaks the lookup.
@@ -96,12 +96,12 @@ namespace Core
         void Translate()
         {
             Button
-                m_ResumeBtn = Q<Button>("ResumeBtn"),
-                m_OptionsBtn = Q<Button>("OptionsBtn"),
-                m_MenuBtn = Q<Button>("MenuBtn"),
-                m_ApplyBtn = Q<Button>("ApplyBtn");
+                resumeBtn = Q<Button>("ResumeBtn"),
+                optionsBtn = Q<Button>("OptionsBtn"),
+                menuBtn = Q<Button>("MenuBtn"),
+                applyBtn = Q<Button>("ApplyBtn");
 
-            m_ApplyBtn.TranslateChildrenText("MainMenu_Options_ApplyBtn");
+            applyBtn.TranslateChildrenText("MainMenu_Options_ApplyBtn");
 
             m_MusicSlider.transform.parent.TranslateChildrenText("MainMenu_Options_MusicVolume");
             m_SfxSlider.transform.parent.TranslateChildrenText("MainMenu_Options_SfxVolume");
@@ -110,10 +110,10 @@ namespace Core
             m_FullscreenToggle.transform.parent.TranslateChildrenText("MainMenu_Options_FullscreenToggle");
             m_PlotDamageToggle.transform.parent.TranslateChildrenText("MainMenu_Options_PlotDamageToggle");
 
-            m_ResumeBtn.TranslateChildrenText("PauseMenu_ResumeBtn");
-            m_OptionsBtn.TranslateChildrenText("MainMenu_Main_Options");
-            m_MenuBtn.TranslateChildrenText("PauseMenu_MenuBtn");
-            m_ApplyBtn.TranslateChildrenText("MainMenu_Options_ApplyBtn");
+            resumeBtn.TranslateChildrenText("PauseMenu_ResumeBtn");
+            optionsBtn.TranslateChildrenText("MainMenu_Main_Options");
+            menuBtn.TranslateChildrenText("PauseMenu_MenuBtn");
+            applyBtn.TranslateChildrenText("MainMenu_Options_ApplyBtn");
         }
 
         void Update()
