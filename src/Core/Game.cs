@@ -43,7 +43,7 @@ namespace Core
             OnScreen = false;
             // The Game component is added here, so its Awake runs before the language is set in
             // the next line.
-            GameObject go = new GameObject("Game", typeof(Game), typeof(InputSystemUIInputModule));
+            new GameObject("Game", typeof(Game), typeof(InputSystemUIInputModule));
 
             SetGameLanguage();
             _isQuitting = false;
