@@ -43,7 +43,7 @@ namespace Core
             OnScreen = false;
             // The Game component is added here, so its Awake runs before the language is set in
             // the next line.
-            GameObject go = new GameObject("Game", typeof(Game), typeof(InputSystemUIInputModule));
+            new GameObject("Game", typeof(Game), typeof(InputSystemUIInputModule));
 
             SetGameLanguage();
             _isQuitting = false;
@@ -508,10 +508,10 @@ namespace Core
         /// </summary>
         public static string GetUserLocation()
         {
-            var text2 = CultureInfo.CurrentCulture.NativeName;
-            var start = text2.IndexOf("(");
+            var nativeName = CultureInfo.CurrentCulture.NativeName;
+            var start = nativeName.IndexOf("(");
             if (start == -1) return string.Empty;
-            var location = text2.Substring(start + 1, text2.LastIndexOf(")") - start - 1);
+            var location = nativeName.Substring(start + 1, nativeName.LastIndexOf(")") - start - 1);
 
             return location;
         }
