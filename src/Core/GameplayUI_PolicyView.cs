@@ -29,7 +29,7 @@ namespace Core
         public void Initialize()
         {
             TMP_Text title = Q<TMP_Text>("Title");
-            title.text = LocalizationManager.GetTermTranslation("GameplayUI_PolicyView_Title", true, 0, true, false, null, null, true);
+            title.text = LocalizationManager.GetTermTranslation("GameplayUI_PolicyView_Title");
         }
 
         public void Show()

@@ -37,7 +37,7 @@ namespace GameplayInterface
             m_OpenPanel.SetActive(false);
 
             TMP_Text panelTitle = Q<TMP_Text>("Title");
-            panelTitle.text = LocalizationManager.GetTermTranslation("DeleteMode_Title", true, 0, true, false, null, null, true);
+            panelTitle.text = LocalizationManager.GetTermTranslation("DeleteMode_Title");
 
             Button deleteBtn = m_ClosePanel.QChilds<Button>("DeleteBtn");
             Button destroyExitBtn = m_OpenPanel.QChilds<Button>("DestroyExitBtn");

@@ -31,7 +31,7 @@ namespace GameplayInterface
             m_CanvasGroup.blocksRaycasts = false;
 
             TMP_Text panelTitle = Q<TMP_Text>("EnemiesTitle");
-            panelTitle.text = I2.Loc.LocalizationManager.GetTermTranslation("GameplayUI_EnemyShowcase_Title", true, 0, true, false, null, null, true);
+            panelTitle.text = I2.Loc.LocalizationManager.GetTermTranslation("GameplayUI_EnemyShowcase_Title");
 
             Button acceptBtn = Q<Button>("AcceptBtn");
             acceptBtn.TranslateChildrenText("GameplayUI_EnemyShowcase_AcceptBtn");

@@ -78,7 +78,7 @@ namespace GameplayInterface
             m_CanvasGroup = GetComponent<CanvasGroup>();
             m_BgImage = GetComponent<Image>();
             m_Title = Q<TMP_Text>("Title");
-            m_Title.text = LocalizationManager.GetTermTranslation("GameplayUI_MerchantView_Title", true, 0, true, false, null, null, true);
+            m_Title.text = LocalizationManager.GetTermTranslation("GameplayUI_MerchantView_Title");
 
             // Background lets clicks through while cards are shown; ShowCamp turns it on to block
             // clicks.
@@ -104,7 +104,7 @@ namespace GameplayInterface
             m_RerollText = m_RerollBtn.GetComponentInChildren<TMP_Text>();
             // Rendered once here and then after each reroll, because the cost is baked into the
             // text.
-            m_RerollText.text = LocalizationManager.GetTermTranslation("GameplayUI_MerchantView_RerollBtn", true, 0, true, false, null, null, true).Replace("{COST}", NextRollCost.ToString());
+            m_RerollText.text = LocalizationManager.GetTermTranslation("GameplayUI_MerchantView_RerollBtn").Replace("{COST}", NextRollCost.ToString());
         }
 
         public void OnParentDisabled()
@@ -238,7 +238,7 @@ namespace GameplayInterface
             // price.
             GenerateStore(m_CurrentStore);
             m_RolledTimes++;
-            m_RerollText.text = LocalizationManager.GetTermTranslation("GameplayUI_MerchantView_RerollBtn", true, 0, true, false, null, null, true).Replace("{COST}", NextRollCost.ToString());
+            m_RerollText.text = LocalizationManager.GetTermTranslation("GameplayUI_MerchantView_RerollBtn").Replace("{COST}", NextRollCost.ToString());
         }
 
         void GenerateStore(MerchantStoreSO store)

@@ -28,7 +28,7 @@ namespace GameplayInterface
         public void Initialize()
         {
             TMP_Text title = Q<TMP_Text>("Title");
-            title.text = LocalizationManager.GetTermTranslation("GameplayUI_ShopView_Title", true, 0, true, false, null, null, true);
+            title.text = LocalizationManager.GetTermTranslation("GameplayUI_ShopView_Title");
         }
 
         public void Show()

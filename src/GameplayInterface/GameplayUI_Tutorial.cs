@@ -86,7 +86,7 @@ namespace GameplayInterface
             Stage = stage;
             LastStage = stage;
 
-            m_StageText.text = LocalizationManager.GetTermTranslation($"GameplayUI_Tutorial_Stage_{stage}", true, 0, true, false, null, null, true);
+            m_StageText.text = LocalizationManager.GetTermTranslation($"GameplayUI_Tutorial_Stage_{stage}");
             Routine.Play("TutorialStage", Fade(1), this);
             Controller.GetSubController<GameplayUI_Mask>().Show(m_MaskViewports[stage]);
 

@@ -33,7 +33,7 @@ namespace GameplayInterface
         public void ShowcaseYear()
         {
             // The year that starts is the one after the wave just played, as the day cycle counts.
-            m_YearText.text = LocalizationManager.GetTermTranslation("GameplayUI_YearShowcasePanel_Year", true, 0, true, false, null, null, true).Replace("{YEAR}", (Wave.Data.Wave + 1).ToString());
+            m_YearText.text = LocalizationManager.GetTermTranslation("GameplayUI_YearShowcasePanel_Year").Replace("{YEAR}", (Wave.Data.Wave + 1).ToString());
 
             // Object must be active before Routine.Play starts the coroutine on this component.
             gameObject.SetActive(true);

@@ -42,18 +42,16 @@ namespace I2.Loc
         }
 
         /// <summary>
-        /// The term in the current language (or overrideLanguage); a term the table lacks, or one
-        /// not translated in that language, comes back as the term itself.
+        /// The term in the current language; a term the table lacks, or one not translated in that
+        /// language, comes back as the term itself.
         /// </summary>
-        public static string GetTermTranslation(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0,
-            bool ignoreRTLnumbers = true, bool applyParameters = false, GameObject localParametersRoot = null,
-            string overrideLanguage = null, bool allowLocalizedParameters = true)
+        public static string GetTermTranslation(string Term)
         {
             LoadTable();
             if (Term == null || !s_Terms.TryGetValue(Term, out var translations))
                 return Term;
 
-            var index = IndexOfLanguage(overrideLanguage ?? s_CurrentLanguage);
+            var index = IndexOfLanguage(s_CurrentLanguage);
             if (index < 0 || index >= translations.Length || translations[index].Length == 0)
                 return Term;
             return translations[index];
