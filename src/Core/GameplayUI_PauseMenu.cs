@@ -227,11 +227,11 @@ namespace Core
 
             // Volumes go to the mixer after a delay of Time.deltaTime through a routine, not right
             // here during Initialize.
-            IEnumerator enumerator = Routinef.Invoke(new System.Action(() =>
+            IEnumerator enumerator = Routinef.Invoke(() =>
             {
                 ApplyMusicVolume(m_MusicSlider.value);
                 ApplySfxVolume(m_SfxSlider.value);
-            }), Time.deltaTime);
+            }, Time.deltaTime);
 
             Routine.Play("ApplyMixerProperties", enumerator);
         }
